@@ -1,0 +1,83 @@
+using System;
+using LanriRen.QUALARO.Wpf;
+using System.Windows.Input;
+using GalraVia.Business.Wpf.Implementation;
+using Ninject;
+using GalraVia.Business.Wpf;
+using GalraVia.Wpf.Internal;
+using GalraVia.Models.Wpf.ChooseConnectedDevices;
+using GalraVia.Shared.Enums;
+
+namespace GalraVia.Wpf.ViewModels.StandardOverlays
+{
+    /// <summary>
+    /// Overlay that follows a firmware update. Its buttons stay disabled until the model makes them
+    /// visible.
+    /// </summary>
+    public class FirmwareupdateOverlay : OverlayViewModel<FirmwareupdateOverlayModel>
+    {
+        public static ICommand RetryCommand => GetResource<ICommand>();
+        public static ICommand CancelCommand => GetResource<ICommand>();
+        public static ICommand OKCommand => GetResource<ICommand>();
+
+        [Inject]
+        private StateMachine StateMachine { get; set; }
+
+        public FirmwareupdateOverlay() : base(null)
+        {
+            CommandHandler.Register(CancelCommand, base.OnCloseRequested, CanReturnToPrevious);
+            CommandHandler.Register(RetryCommand, OnRetryRequested, CanRetry);
+            CommandHandler.Register(OKCommand, OnOkRequested, CanOk);
+        }
+
+        public override void Initialize()
+        {
+            // The model is shared through the state machine, so every field is reset here to drop
+            // the status of an earlier run.
+            Model = StateMachine.GetScreenModel<FirmwareupdateOverlayModel>();
+            Model.UpdateStatusses.Clear();
+            Model.CurrentPercentageNumber = 0;
+            Model.CurrentUpdateStatus = "";
+            Model.CancelButtonVisible = false;
+            Model.OkButtonVisible = false;
+            Model.RetryButtonVisible = false;
+            Model.ErrorHasOccured = false;
+            Model.ErrorMessage = "";
+            Model.ErrorStep = "";
+        }
+
+        public void OnRetryRequested()
+        {
+            // The state is reset before the retry starts, so new progress does not mix with the
+            // failed run's status.
+            Initialize();
+            ((IOLinkCommunicationFacade)CommunicationFacadeSwitcher.CommunicationFacade).RetryFirmwareUpdate();
+        }
+
+        public void OnOkRequested()
+        {
+            base.OnCloseRequested();
+            Commands.BusyIndicator.Start();
+            // After the update, the application switches to user mode and rereads all parameters
+            // from the device.
+            StateMachine.ProgramMode = ProgramMode.User;
+            CommunicationFacadeSwitcher.CommunicationFacade.ReadAllParametersAsync();
+            // The handler is attached after the async read has started, so a completion raised
+            // before this line would be missed and the busy indicator would keep running.
+            CommunicationFacadeSwitcher.CommunicationFacade.DataLoadingCompleted += OnDataLoadingCompleted;
+        }
+
+        private void OnDataLoadingCompleted(object sender, EventArgs args)
+        {
+            // The handler detaches itself, so each OK press stops the indicator only once.
+            CommunicationFacadeSwitcher.CommunicationFacade.DataLoadingCompleted -= OnDataLoadingCompleted;
+            Commands.BusyIndicator.Stop();
+        }
+
+        #region command conditions
+        private bool CanReturnToPrevious() => Model.CancelButtonVisible;
+        private bool CanRetry() => Model.RetryButtonVisible;
+        private bool CanOk() => Model.OkButtonVisible;
+        #endregion
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using GalraVia.Business.Wpf.Implementation;
+using GalraVia.Business.Wpf.Interfaces;
+using GalraVia.Shared.Settings;
+using GalraVia.Shared.ValueConverterSets;
+
+using LanriRen.QUALARO.Shared;
+using LanriRen.QUALARO.Shared.Translation;
+
+namespace GalraVia.Business.Wpf
+{
+    public class BusinessModule : GalraVia.Business.BusinessModule
+    {
+        public override void Load()
+        {
+            base.Load();
+            var thisAssembly = this.GetType().Assembly;
+            var commonAssembly = typeof(GalraVia.Business.BusinessModule).Assembly;
+
+            IList<Type> wpfTypeList = new List<Type>();
+            wpfTypeList.Add(typeof(IOLinkCommunicationFacade));
+            wpfTypeList.Add(typeof(SerialCommunicationFacade));
+
+            // One shared instance, so every consumer of the serial service talks over the same
+            // IO-Link connection.
+            Bind<ISerialCommunicationService>().To<IOLinkCommunicationFacade>().InSingletonScope();
+            Bind<IParameterValueConverterSet>().To<IOLinkParameterValueConverterSet>().InSingletonScope();
+            Bind<StateMachine>().ToSelf().InSingletonScope();
+
+            Bind<ITranslationEngine>().ToConstant(Translation.Engine);
+            Bind<IBootstrapper>().To<BusinessBootstrapper>();
+
+            // The two communication facades are passed in the type list alongside the facade base
+            // type.
+            Register(thisAssembly, null, typeof(AbstractBusinessFacade), wpfTypeList);
+            // Rebind replaces the context binding made earlier, so the desktop context with login
+            // tracking wins.
+            Rebind<IApplicationServiceContext>().To<ServiceContextWPF>().InSingletonScope();
+
+            // Mapper configuration from this assembly is built first and then extended with the
+            // common assembly's maps.
+            var mce = RegisterAutoMapper(thisAssembly, null);
+            RegisterAutoMapper(commonAssembly, mce);
+            RegisterAutoMapper(mce);
+
+            RegisterValidators(thisAssembly);
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using AutoMapper;
+using GalraVia.Entities;
+using GalraVia.Models.Wpf.Parameters;
+using System.Linq;
+
+namespace GalraVia.Business.Wpf.Mappings
+{
+    public class WriteOnlyParameterProfile : Profile
+    {
+        public WriteOnlyParameterProfile()
+        {
+            CreateMap<Parameter, WriteOnlyParameterModel>()
+                .IncludeBase<Parameter, ParameterModel>()
+                .ForMember(target => target.Range, source => source.MapFrom(x => BaseRangeParameterModelProfile<double>.GetNamedValue(x, x.ValidDataValues.Split(';').ToList(), x.ParameterValidValues.Cast<BaseParameterValidValue<double>>())));
+        }
+    }
+}

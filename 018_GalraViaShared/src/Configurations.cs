@@ -1,0 +1,9 @@
+namespace GalraVia.Shared
+{
+    public class Configurations
+    {
+        public Configurations()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace LanriRen.QUALARO.Wpf
+{
+    public enum DialogResult
+    {
+        /// <summary>
+        /// Cancel is zero and therefore the default value.
+        /// </summary>
+        Cancel,
+        OK
+    }
+}
