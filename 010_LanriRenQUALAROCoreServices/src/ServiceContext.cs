@@ -7,10 +7,10 @@ namespace LanriRen.QUALARO.Core.Services
     public class ServiceContext : IServiceContext
     {
         /// <summary>
-        /// Read from the current web request's user on every access, so the value follows the
-        /// request rather than the instance; an empty string means no user is present.
+        /// Read from the current principal on every access, so the value follows the
+        /// thread rather than the instance; an empty string means no user is present.
         /// </summary>
-        public string UserName { get => System.Web.HttpContext.Current.User != null ? System.Web.HttpContext.Current.User.Identity.Name : ""; private set { } }
+        public string UserName { get => ClaimsPrincipal.Current != null ? ClaimsPrincipal.Current.Identity.Name : ""; private set { } }
         #region Instance-related
 
         // Note: The order of declaration is important here.
