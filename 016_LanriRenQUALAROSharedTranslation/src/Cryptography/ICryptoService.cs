@@ -1,0 +1,6 @@
+namespace LanriRen.QUALARO.Shared.Cryptography
+{
+    public interface ICryptoService
+    {
+    }
+}

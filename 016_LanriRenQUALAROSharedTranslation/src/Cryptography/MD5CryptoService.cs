@@ -1,0 +1,6 @@
+namespace LanriRen.QUALARO.Shared.Cryptography
+{
+    public class MD5CryptoService : ICryptoService
+    {
+    }
+}
