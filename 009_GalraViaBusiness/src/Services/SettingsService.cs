@@ -85,7 +85,7 @@ namespace GalraVia.Business.Services
                 deviceInterfaces = new List<SettingDeviceInterfaceSaveDataModel>();
             }
             IList<string> portNames = SerialPort.GetPortNames().ToList();
-            IList<SettingDeviceInterfaceSaveDataModel> deviceInterfaceUpdateList = deviceInterfaces.Where(DevI => portNames.Contains(DevI.Name)).OrderBy(DevI => DevI.Position).ToList();
+            IList<SettingDeviceInterfaceSaveDataModel> deviceInterfaceUpdateList = deviceInterfaces.Where(DevI => portNames.Contains(DevI.Name) || File.Exists(DevI.Name)).OrderBy(DevI => DevI.Position).ToList();
             foreach (string name in portNames)
             {
                 if (!deviceInterfaces.Select(dI => dI.Name).Contains(name))
