@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using LanriRen.QUALARO.Core.Services;
@@ -11,6 +12,13 @@ namespace LanriRen.QUALARO.Wpf
     public class Application : System.Windows.Application
     {
         public static IServiceContext Context { get; protected set; }
+
+        /// <summary>
+        /// Set by the program's start: builds an instance of the given type through the program's
+        /// container, with the given values as constructor arguments by position, and then injects
+        /// its [Inject] properties, public and non-public.
+        /// </summary>
+        public static Func<Type, object[], object> Resolver { get; set; }
 
         /// <summary>
         /// Initializes <see cref="Application"/> type information.
@@ -39,6 +47,15 @@ namespace LanriRen.QUALARO.Wpf
                 // Add commands of new data context
                 CommandHandler.RegisterUIElement(element, e.NewValue);
             }
+        }
+
+        /// <summary>
+        /// Creates a view model through the <see cref="Resolver"/>. No parameters (null or empty)
+        /// select the parameterless constructor.
+        /// </summary>
+        public static object Create(Type type, params object[] parameters)
+        {
+            return Resolver(type, parameters ?? new object[0]);
         }
 
         protected static void Init()

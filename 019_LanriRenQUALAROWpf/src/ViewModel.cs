@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq.Expressions;
+using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using LanriRen.QUALARO.Wpf.Commands;
 using LanriRen.QUALARO.Wpf.Windows;
@@ -114,6 +115,14 @@ namespace LanriRen.QUALARO.Wpf
         {
             // FindResource throws when the key is missing, and the cast throws on a type mismatch.
             return (T0)System.Windows.Application.Current.FindResource(resourceKey);
+        }
+
+        /// <summary>
+        /// Looks up the resource named like the calling property.
+        /// </summary>
+        protected static T0 GetResource<T0>([CallerMemberName] string resourceKey = null)
+        {
+            return GetResource<T0>((object)resourceKey);
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
+using System.Windows;
 
 namespace LanriRen.QUALARO.Wpf.Windows
 {
@@ -29,6 +30,16 @@ namespace LanriRen.QUALARO.Wpf.Windows
     /// </summary>
     public interface IWindowManager
     {
+        /// <summary>
+        /// Owner of new windows when no managed window has the focus.
+        /// </summary>
+        Window MainWindow { get; set; }
+
+        /// <summary>
+        /// Window type created for every managed window.
+        /// </summary>
+        Type Template { get; set; }
+
         /// <summary>
         /// Raised after a managed window has closed. Handlers recognise their own window by
         /// comparing WindowEventArgs.ViewModel.
