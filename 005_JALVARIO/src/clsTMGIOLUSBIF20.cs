@@ -140,7 +140,7 @@ namespace JALVARIO
 			{
 				// A handle of zero means the driver could not open the named master; no
 				// sub-objects are built in that case.
-				vHandle = clsTMGIOLUSBIF20_DLL.IOL_Create(ref Name);
+				vHandle = clsTMGIOLUSBIF20_DLL.IOL_Create(Name);
 				if (vHandle == 0)
 				{
 					return eError.DEVICE_NOT_AVAILABLE;
@@ -631,7 +631,7 @@ namespace JALVARIO
                                 // data bytes are read. Example: 3 gives 2 data bytes.
                                 objLastEntry.InData = new byte[Data[index] - 2 + 1];
 								index = index + 1;
-                                objLastEntry.InputsValid = Data[index + Data[index] - 2] == 0;
+                                objLastEntry.InputsValid = Data[index + Data[index - 1] - 1] == 0;
                                 for (int dataByte = 0; dataByte <= objLastEntry.InData.Length - 1; dataByte++)
                                 {
                                     objLastEntry.InData[dataByte] = Data[index];
@@ -1202,7 +1202,7 @@ namespace JALVARIO
                     updatestate.blobReturnValue = 5555;
                     updatestate.nextState = 6;
 
-                    int retVal = clsTMGIOLUSBIF20_DLL.IOL_FwUpdateStartByMetafile(vHandle, vPort, ref Filename, ref updateinfo, ref updatestate);
+                    int retVal = clsTMGIOLUSBIF20_DLL.IOL_FwUpdateStartByMetafile(vHandle, vPort, Filename, ref updateinfo, ref updatestate);
 
                     copyStatus(ref updatestate, ref FWUpdateState);
                     copyInfo(ref updateinfo, ref FwUpdateInfo);
@@ -1214,7 +1214,7 @@ namespace JALVARIO
                 {
                     clsTMGIOLUSBIF20_DLL.TFWUpdateState updatestate = new clsTMGIOLUSBIF20_DLL.TFWUpdateState();
 
-                    int retVal = clsTMGIOLUSBIF20_DLL.IOL_FwUpdateContinue(vHandle, vPort, ref Password, ref updatestate);
+                    int retVal = clsTMGIOLUSBIF20_DLL.IOL_FwUpdateContinue(vHandle, vPort, Password, ref updatestate);
 
                     copyStatus(ref updatestate, ref FWUpdateState);
 
@@ -1449,6 +1449,7 @@ namespace JALVARIO
             DEVICE_NOT_AVAILABLE = -2,
             INTERNAL_ERROR = -1,
             OK = 0,
+            NoError = OK,
             RESULT_STATE_CONFLICT = 1,
             RESULT_NOT_SUPPORTED = 2,
             RESULT_SERVICE_PENDING = 3,

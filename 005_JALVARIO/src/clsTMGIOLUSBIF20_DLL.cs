@@ -78,7 +78,7 @@ namespace JALVARIO
 			public byte nextState;
 			/// <summary>
 			/// The nested TBLOBStatus is embedded inline, so with Pack = 1 this struct is 3 + 4 + 4
-			/// + 1 + 12 = 24 bytes: 12 bytes of its own fields plus the 12-byte BLOB status.
+			/// + 1 + 13 = 25 bytes: 12 bytes of its own fields plus the 13-byte BLOB status.
 			/// </summary>
 			public TBLOBStatus BlobStatus;
 		}
@@ -225,11 +225,11 @@ namespace JALVARIO
 		}
 
 		/// <summary>
-		/// VBByRefStr passes the string as a modifiable ANSI buffer and copies native changes back
-		/// into the managed string, so the string's length bounds what the native side can write.
+		/// The name goes to the driver as a null-terminated ANSI string (LPStr; VBByRefStr is
+		/// refused by .NET outside Windows), so native changes are not copied back.
 		/// </summary>
 		[DllImport("TMGIOLUSBIF20_271.DLL", EntryPoint = "IOL_Create", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
-		public static extern int IOL_Create([MarshalAs(UnmanagedType.VBByRefStr)] ref string Device);
+		public static extern int IOL_Create([MarshalAs(UnmanagedType.LPStr)] string Device);
 
 		[DllImport("TMGIOLUSBIF20_271.DLL", EntryPoint = "IOL_Destroy", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
 		public static extern int IOL_Destroy(int Handle);
@@ -288,7 +288,7 @@ namespace JALVARIO
 		/// the one requested; this variant takes milliseconds, the buffer variant microseconds.
 		/// </summary>
 		[DllImport("TMGIOLUSBIF20_271.DLL", EntryPoint = "IOL_StartDataLogging", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
-		public static extern int IOL_StartDataLogging(int Handle, uint Port, [MarshalAs(UnmanagedType.VBByRefStr)] ref string pFileName, ref uint pSampleTimeMs);
+		public static extern int IOL_StartDataLogging(int Handle, uint Port, [MarshalAs(UnmanagedType.LPStr)] string pFileName, ref uint pSampleTimeMs);
 
 		[DllImport("TMGIOLUSBIF20_271.DLL", EntryPoint = "IOL_StartDataLoggingInBuffer", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
 		public static extern int IOL_StartDataLoggingInBuffer(int Handle, uint Port, uint BufferSize, uint LoggingMode, ref uint pSampleTimeUs);
@@ -344,14 +344,14 @@ namespace JALVARIO
 		public static extern int IOL_FwUpdateStart(int Handle, uint Port, ref TFwUpdateInfo pFwUpdateInfo);
 
 		[DllImport("TMGIOLUSBIF20_271.DLL", EntryPoint = "IOL_FwUpdateStartByMetafile", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
-		public static extern int IOL_FwUpdateStartByMetafile(int Handle, uint Port, [MarshalAs(UnmanagedType.VBByRefStr)] ref string Filename, ref TFwUpdateInfo FwUpdateInfo, ref TFWUpdateState pFWUpdateState);
+		public static extern int IOL_FwUpdateStartByMetafile(int Handle, uint Port, [MarshalAs(UnmanagedType.LPStr)] string Filename, ref TFwUpdateInfo FwUpdateInfo, ref TFWUpdateState pFWUpdateState);
 
 		/// <summary>
 		/// The state struct is updated in place; its nextState field is what a caller reads to
 		/// drive the following step of the update sequence.
 		/// </summary>
 		[DllImport("TMGIOLUSBIF20_271.DLL", EntryPoint = "IOL_FwUpdateContinue", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
-		public static extern int IOL_FwUpdateContinue(int Handle, uint Port, [MarshalAs(UnmanagedType.VBByRefStr)] ref string Password, ref TFWUpdateState FWUpdateState);
+		public static extern int IOL_FwUpdateContinue(int Handle, uint Port, [MarshalAs(UnmanagedType.LPStr)] string Password, ref TFWUpdateState FWUpdateState);
 
 		[DllImport("TMGIOLUSBIF20_271.DLL", EntryPoint = "IOL_FwUpdateAbort", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
 		public static extern int IOL_FwUpdateAbort(int Handle, ref TFWUpdateState pUpdateState);
