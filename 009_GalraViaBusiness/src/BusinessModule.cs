@@ -5,7 +5,6 @@ using FluentValidation;
 
 using Ninject;
 using Ninject.Extensions.Factory;
-using Ninject.Infrastructure.Language;
 using Ninject.Modules;
 
 using GalraVia.Data;

@@ -1,7 +1,6 @@
 using GalraVia.Shared.Settings;
 using System;
 using LanriRen.QUALARO.Core.Services;
-using LanriRen.QUALARO.DomainModels;
 using LanriRen.QUALARO.RepositoryModels;
 
 namespace GalraVia.Business

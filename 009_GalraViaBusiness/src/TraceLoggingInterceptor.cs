@@ -1,5 +1,4 @@
 using Ninject.Extensions.Interception;
-using Ninject.Extensions.Interception.Advice;
 using NLog;
 
 

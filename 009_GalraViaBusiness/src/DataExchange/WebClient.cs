@@ -18,15 +18,15 @@ namespace GalraVia.Business.DataExchange
     {
         private string _baseEndpoint;
         private static HttpClient _client;
-        private static WebRequestHandler _handler;
+        private static HttpClientHandler _handler;
 
         public WebClient(string baseEndpoint)
         {
             _baseEndpoint = baseEndpoint;
             if (_client == null)
             {
-                _handler = new WebRequestHandler();
-                _handler.ServerCertificateValidationCallback += CertificateValidationCallBack;
+                _handler = new HttpClientHandler();
+                _handler.ServerCertificateCustomValidationCallback += CertificateValidationCallBack;
                 _handler.UseProxy = false;
                 _client = HttpClientFactory.Create(_handler);
                 _client.DefaultRequestHeaders.Add("Accept", "*/*");

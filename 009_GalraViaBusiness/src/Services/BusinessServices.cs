@@ -6,9 +6,7 @@ using System.Xml.Serialization;
 using AutoMapper;
 using NLog;
 using GalraVia.Business.Hardware.Interfaces;
-using GalraVia.Business.HardwareModel;
 using GalraVia.Data.Repositories;
-using GalraVia.DomainModels.FileSystem;
 using GalraVia.Entities;
 using GalraVia.Entities.FileSystem;
 using GalraVia.Hardware.Models;
@@ -16,7 +14,6 @@ using GalraVia.Models;
 using GalraVia.Shared;
 using GalraVia.Shared.Enums;
 using GalraVia.Shared.Tools;
-using GalraVia.Shared.Validators;
 using LanriRen.QUALARO.Core.Services;
 using LanriRen.QUALARO.Data;
 

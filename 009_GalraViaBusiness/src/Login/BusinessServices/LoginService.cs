@@ -1,7 +1,6 @@
 using LanriRen.QUALARO.Data;
 using LanriRen.QUALARO.BusinessService.Login.BusinessServices;
 using GalraVia.Data.Repositories;
-using LanriRen.QUALARO.DomainModels;
 using LanriRen.QUALARO.Shared.Cryptography;
 using System;
 using LanriRen.QUALARO.Core.Services;
