@@ -71,20 +71,22 @@ typedef struct { uint8_t executedState, errorCode, additionalCode; int32_t dllRe
 
 typedef struct { uint16_t index; uint8_t sub; uint8_t access; uint8_t max; uint8_t len; uint8_t data[64]; uint8_t dflt[64]; uint8_t dlen; } Isdu;
 
-/* Indexes 16..23 and 36 are the IO-Link standard identification and status objects; 2 is the
-   standard system command. The others are the valve's own objects. */
+/* Indexes 16..24 and 36 are the IO-Link standard identification and status objects, 2 is the
+   standard system command; 64..70 are the valve's parameters as the shipped catalogue lists them
+   for device id 17767 / vendor id 291; 3516 and 3517 select the measurement points of the two
+   monitor channels; the rest are the valve's system command and password objects. */
 static Isdu isdu[] = {
     { 2, 0, ACC_WO, 1 },                      /* SystemCommand */
     { 16, 0, ACC_RO, 32 }, { 17, 0, ACC_RO, 32 }, { 18, 0, ACC_RO, 32 }, { 19, 0, ACC_RO, 32 },
     { 20, 0, ACC_RO, 32 }, { 21, 0, ACC_RO, 16 }, { 22, 0, ACC_RO, 16 }, { 23, 0, ACC_RO, 16 },
     { 24, 0, ACC_RW, 32 },                    /* application specific tag */
     { 36, 0, ACC_RO, 1 },                     /* device status */
+    { 64, 0, ACC_RW, 1 },                     /* ramp type */
+    { 65, 0, ACC_RW, 2 }, { 66, 0, ACC_RW, 2 },  /* ramp up / down time, ms */
+    { 67, 0, ACC_RW, 1 },                     /* device local (boolean) */
+    { 68, 0, ACC_RW, 2 },                     /* offset adjustment, 0.1 % */
+    { 70, 0, ACC_RO, 2 },                     /* error mask: bit 8 solenoid fault */
     { 85, 0, ACC_WO, 1 },                     /* calculate checksum */
-    { 86, 0, ACC_RO, 2 },                     /* parameter checksum */
-    { 96, 0, ACC_RW, 1 }, { 97, 0, ACC_RW, 1 },
-    { 100, 0, ACC_RW, 2 }, { 101, 0, ACC_RW, 2 }, { 102, 0, ACC_RW, 2 }, { 103, 0, ACC_RW, 2 },
-    { 110, 1, ACC_RW, 2 }, { 110, 2, ACC_RW, 2 },  /* ramp up / ramp down */
-    { 120, 0, ACC_RO, 2 }, { 121, 0, ACC_RO, 2 },  /* dynamic: actual value, temperature */
     { 3516, 0, ACC_RW, 1 }, { 3517, 0, ACC_RW, 1 },
     { 4001, 0, ACC_WO, 1 },                   /* vendor system command */
     { 4002, 0, ACC_WO, 16 },                  /* production password */
@@ -133,18 +135,20 @@ static void put_u16(uint16_t index, uint8_t sub, int v)
 }
 
 static char firmware_revision[17] = "1.2.0";
-static int fault;
+static uint8_t fault;
+static const uint8_t failure = 4;                       /* device status "failure" */
 static uint16_t event_code_pending[16];
 static uint8_t event_type_pending[16];
+static uint8_t event_mode_pending[16];
 static int events;
-static int device_restarts;
 
-static void queue_event(uint16_t code, uint8_t type)
+static void queue_event(uint16_t code, uint8_t type, uint8_t mode)
 {
     if (events < 16)
     {
         event_code_pending[events] = code;
         event_type_pending[events] = type;
+        event_mode_pending[events] = mode;
         events++;
     }
 }
@@ -162,17 +166,12 @@ static void load_defaults(void)
     put_str(23, firmware_revision);
     put_str(24, "***");
     put(36, 0, &zero, 1);
-    put_u16(86, 0, 0);
-    put(96, 0, &one, 1);
-    put(97, 0, &zero, 1);
-    put_u16(100, 0, 0);
-    put_u16(101, 0, 1000);
-    put_u16(102, 0, 0);
-    put_u16(103, 0, 0);
-    put_u16(110, 1, 100);
-    put_u16(110, 2, 100);
-    put_u16(120, 0, 0);
-    put_u16(121, 0, 350);
+    put(64, 0, &zero, 1);
+    put_u16(65, 0, 100);
+    put_u16(66, 0, 100);
+    put(67, 0, &one, 1);
+    put_u16(68, 0, 0);
+    put_u16(70, 0, 0);
     put(3516, 0, &zero, 1);
     put(3517, 0, &one, 1);
     for (size_t i = 0; i < ISDU_COUNT; i++)
@@ -216,14 +215,28 @@ static uint32_t fw_length;
 static int operating(uint32_t port) { return port == 0 && (port_mode[0] == 0x0C || port_mode[0] == 0x0A); }
 
 /* One cycle of the valve: the status word follows the control word, the actual value moves
-   halfway to the setpoint, channel 1 shows the setpoint, channel 2 the deviation. */
+   halfway to the setpoint, channel 1 shows the setpoint, channel 2 the deviation. A setpoint
+   beyond +-10000 while active is a solenoid fault (error mask bit 8, error event 0x7710) until the
+   control word's R bit resets it. */
 static void device_cycle(void)
 {
     uint8_t cw = pd_out[0][0];
     int target = (int16_t)((pd_out[0][2] << 8) | pd_out[0][3]);
     int actual = (int16_t)((pd_in[2] << 8) | pd_in[3]);
-    if (cw & 0x08)
+    if ((cw & 0x08) && fault)
+    {
         fault = 0;                                      /* R: reset fault */
+        put_u16(70, 0, 0);
+        put(36, 0, &fault, 1);
+        queue_event(0x7710, 0x30, 0x80);
+    }
+    if ((cw & 0x04) && !(cw & 0x03) && !fault && pd_out_valid && (target > 10000 || target < -10000))
+    {
+        fault = 1;
+        put_u16(70, 0, 0x0100);
+        put(36, 0, &failure, 1);
+        queue_event(0x7710, 0x30, 0xC0);
+    }
     uint8_t sw0 = 0, sw1 = 0x20 | 0x40;                 /* HW enable, UB H-bridge */
     if (cw & 0x01)
         sw0 |= 0x01;                                    /* D: disabled */
@@ -250,7 +263,6 @@ static void device_cycle(void)
     pd_in[5] = (uint8_t)(target & 0xFF);
     pd_in[6] = (uint8_t)(((target - actual) >> 8) & 0xFF);
     pd_in[7] = (uint8_t)((target - actual) & 0xFF);
-    put_u16(120, 0, actual);
 }
 
 static uint32_t state_byte(uint32_t port)
@@ -381,9 +393,7 @@ EXPORT int IOL_SetCommand(int h, uint32_t port, uint32_t cmd)
         pd_out_valid = 1;
     else if (cmd == 7)
         pd_out_valid = 0;
-    else if (cmd == 9)
-        device_restarts++;
-    else if (cmd != 5)
+    else if (cmd != 5 && cmd != 9)                      /* FALLBACK, RESTART */
         return -11;                                     /* WRONG_COMMAND */
     return RET_OK;
 }
@@ -520,16 +530,6 @@ EXPORT int IOL_ReadReq(int h, uint32_t port, TParameter *p)
     return RET_OK;
 }
 
-static void update_checksum(void)
-{
-    int sum = 0;
-    for (size_t i = 0; i < ISDU_COUNT; i++)
-        if (isdu[i].access == ACC_RW)
-            for (int b = 0; b < isdu[i].len; b++)
-                sum += isdu[i].data[b];
-    put_u16(86, 0, sum & 0xFFFF);
-}
-
 EXPORT int IOL_WriteReq(int h, uint32_t port, TParameter *p)
 {
     int ret;
@@ -543,18 +543,14 @@ EXPORT int IOL_WriteReq(int h, uint32_t port, TParameter *p)
         case 2:
             if (p->Result[0] == 0x81 || p->Result[0] == 0x82)
                 restore_defaults();                     /* restore customer area / factory */
-            else if (p->Result[0] != 0x80 && p->Result[0] != 0x83)
+            else if (p->Result[0] != 0x05 && p->Result[0] != 0x80 && p->Result[0] != 0x83)
                 return isdu_error(p, 0x36);             /* function not available */
-            return RET_OK;
-        case 85:
-            update_checksum();
             return RET_OK;
         case 4001:
             if (p->Result[0] < 1 || p->Result[0] > 6)
                 return isdu_error(p, 0x30);             /* value out of range */
-            if (p->Result[0] == 6)
-                device_restarts++;
             return RET_OK;
+        case 85:
         case 4961:
         case 10001:
             return RET_OK;
@@ -569,7 +565,7 @@ EXPORT int IOL_WriteReq(int h, uint32_t port, TParameter *p)
         return isdu_error(p, p->Length > e->max ? 0x33 : 0x34);
     memcpy(e->data, p->Result, p->Length);
     e->len = p->Length;
-    queue_event(0xFF91, 0x10);                          /* data storage upload request */
+    queue_event(0xFF91, 0x10, 0x40);                          /* data storage upload request */
     return RET_OK;
 }
 
@@ -587,11 +583,12 @@ EXPORT int IOL_ReadEvent(int h, TEvent *ev, uint32_t *status)
     ev->Port = 0;
     ev->EventCode = event_code_pending[0];
     ev->Instance = 4;                                   /* APP */
-    ev->Mode = 0x40;                                    /* single shot */
+    ev->Mode = event_mode_pending[0];
     ev->Type = event_type_pending[0];
     ev->PDValid = 1;
     memmove(event_code_pending, event_code_pending + 1, sizeof(event_code_pending[0]) * (size_t)(events - 1));
     memmove(event_type_pending, event_type_pending + 1, sizeof(event_type_pending[0]) * (size_t)(events - 1));
+    memmove(event_mode_pending, event_mode_pending + 1, sizeof(event_mode_pending[0]) * (size_t)(events - 1));
     events--;
     *status = state_byte(0);
     return RET_OK;

@@ -52,11 +52,11 @@ namespace GalraVia.Tests.IOLink
         {
             byte[] value = { 0x01, 0xF4 };
             int error = 0;
-            Assert.Equal(clsTMGIOLUSBIF20.eError.OK, _port.IOL_WriteReq(101, 0, ref value, ref error));
+            Assert.Equal(clsTMGIOLUSBIF20.eError.OK, _port.IOL_WriteReq(65, 0, ref value, ref error));
             Assert.Equal(0, error);
 
             byte[] read = null;
-            Assert.Equal(clsTMGIOLUSBIF20.eError.OK, _port.IOL_ReadReq(101, 0, ref read, ref error));
+            Assert.Equal(clsTMGIOLUSBIF20.eError.OK, _port.IOL_ReadReq(65, 0, ref read, ref error));
             Assert.Equal(new byte[] { 0x01, 0xF4 }, read);
 
             byte[] untouched = null;
