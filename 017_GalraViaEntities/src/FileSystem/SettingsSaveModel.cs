@@ -2,13 +2,6 @@ using System.Collections.Generic;
 
 namespace GalraVia.Entities.FileSystem
 {
-    public class SettingDeviceInterfaceSaveDataModel
-    {
-        public bool Activated { get; set; }
-        public string Name { get; set; }
-        public int Position { get; set; }
-    }
-
     public class SettingsSaveModel
     {
         private string _cultureInfo;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
+using GalraVia.Entities.FileSystem;
 
 namespace GalraVia.Shared.Settings
 {

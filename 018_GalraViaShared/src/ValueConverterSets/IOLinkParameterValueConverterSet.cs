@@ -392,8 +392,9 @@ namespace GalraVia.Shared.ValueConverterSets
             byte[] bytes;
             using (MemoryStream ms = new MemoryStream())
             {
-                System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-                bf.Serialize(ms, value);
+                // BinaryFormatter no longer exists on .NET 9 and later; the value's text is written as UTF-8.
+                byte[] text = Encoding.UTF8.GetBytes(value?.ToString() ?? string.Empty);
+                ms.Write(text, 0, text.Length);
                 bytes = ms.ToArray();
             }
 
