@@ -32,11 +32,6 @@ namespace GalraVia.Entities
         public string Name { get; set; }
 
         /// <summary>
-        /// The customer area ID.
-        /// </summary>
-        public long Id { get; set; }
-
-        /// <summary>
         /// The password.
         /// </summary>
         public string Password { get; set; }
