@@ -193,7 +193,7 @@ namespace GalraVia.Business.Hardware.BusinessServices
             RaiseParameterValuesReceived(receivedCodes);
 
             RaiseMessageOccurred(true, "DataLoadingCompleted");
-            DataLoadingCompleted(this, new DataLoadingCompleteEventArgs(_electronicType));
+            DataLoadingCompleted(this, new DataLoadingCompleteEventArgs(_electronicType, false));
         }
 
         /// <summary>
@@ -1063,7 +1063,9 @@ namespace GalraVia.Business.Hardware.BusinessServices
 
             foreach (var plannedPort in _settings.PortList)
             {
-                if (availablePorts.Contains(plannedPort))
+                // A port the settings name is also taken when its path exists (a pseudo-terminal is
+                // not listed by GetPortNames); RTS is set only on listed ports.
+                if (availablePorts.Contains(plannedPort) || System.IO.File.Exists(plannedPort))
                 {
                     _portList.Add(new SerialPort(plannedPort)
                     {
@@ -1073,7 +1075,7 @@ namespace GalraVia.Business.Hardware.BusinessServices
                         DataBits = _settings.ConfigDataBits,
                         StopBits = _settings.ConfigStopBits,
                         Handshake = Handshake.None,
-                        RtsEnable = true
+                        RtsEnable = availablePorts.Contains(plannedPort)
                     });
                 }
             }
@@ -2401,7 +2403,7 @@ namespace GalraVia.Business.Hardware.BusinessServices
                 int.TryParse(response, out valueInletMin);
             }
 
-            this.MinMaxDataReceived(this, new MinMaxEventArgs(valueTempMax, valuTempMin, valueInletMax, valueInletMin));
+            this.MinMaxDataReceived(this, new MinMaxEventArgs(valuTempMin, valueTempMax, valueInletMin, valueInletMax));
         }
 
         private void RaiseProcessValuesReceived(bool isProcessValueAble = true)
@@ -2492,7 +2494,7 @@ namespace GalraVia.Business.Hardware.BusinessServices
 
         private void RaiseDataLoadingCompleted()
         {
-            this.DataLoadingCompleted(this, new DataLoadingCompleteEventArgs(_electronicType));
+            this.DataLoadingCompleted(this, new DataLoadingCompleteEventArgs(_electronicType, false));
         }
 
         private void RaiseElectronicTypeDoesNotExists(string type, string version)
