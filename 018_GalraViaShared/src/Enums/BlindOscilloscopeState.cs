@@ -6,17 +6,18 @@ namespace GalraVia.Shared.Enums
     /// </summary>
     public enum BlindOscilloscopeState
     {
-        Open = 0,
-        offline = Open,
-        Idle = 1,
-        ready = Idle,
+        // The lower-case names come first, so that ToString (and so TranslateEnum) gives them.
+        offline = 0,
+        Open = offline,
+        ready = 1,
+        Idle = ready,
         Automatic = 2,
         Observed = 3,
-        Observed2 = 4,
-        armed = Observed2,
-        WasTriggered = 5,
-        triggered = WasTriggered,
-        WasTriggered2 = 6,
-        acquisitionComplete = WasTriggered2
+        armed = 4,
+        Observed2 = armed,
+        triggered = 5,
+        WasTriggered = triggered,
+        acquisitionComplete = 6,
+        WasTriggered2 = acquisitionComplete
     }
 }

@@ -14,6 +14,40 @@ namespace GalraVia.Shared.Resources
         { }
 
         /// <summary>
+        /// An enum key ("Namespace.Type.Value") names one spelling of a value; a value with several
+        /// spellings (aliases) finds its text under any of them.
+        /// </summary>
+        public override string GetString(string name, CultureInfo culture)
+        {
+            string text = base.GetString(name, culture);
+            int dot = name.LastIndexOf('.');
+            if (text != null || dot < 0)
+            {
+                return text;
+            }
+
+            Type enumType = typeof(ResourceProvider).Assembly.GetType(name.Substring(0, dot));
+            if (enumType == null || !enumType.IsEnum || !Enum.TryParse(enumType, name.Substring(dot + 1), out object value))
+            {
+                return null;
+            }
+
+            foreach (string alias in Enum.GetNames(enumType))
+            {
+                if (value.Equals(Enum.Parse(enumType, alias)))
+                {
+                    text = base.GetString(enumType.FullName + "." + alias, culture);
+                    if (text != null)
+                    {
+                        return text;
+                    }
+                }
+            }
+
+            return null;
+        }
+
+        /// <summary>
         /// Writes a T-SQL script: for each de-DE string it deletes, then re-inserts, the global row
         /// (ElectronicType_Id NULL) for that key.
         /// </summary>
