@@ -3,6 +3,8 @@ using NLog;
 using GalraVia.Shared.Settings;
 using System;
 using System.Data.Common;
+using System.IO;
+using Microsoft.Data.Sqlite;
 using LanriRen.QUALARO.Data.EntityFrameworkCore;
 
 namespace GalraVia.Data.EntityFrameworkCore
@@ -69,6 +71,13 @@ namespace GalraVia.Data.EntityFrameworkCore
                     {
                         connectionString = "DataSource=" + (ovrSrcPath);
                     }
+
+                    // SQLite creates the file but not its folder, and the configured path is
+                    // written with Windows separators; both are settled before the file is opened.
+                    var sqliteBuilder = new SqliteConnectionStringBuilder(connectionString);
+                    sqliteBuilder.DataSource = sqliteBuilder.DataSource.Replace('\\', Path.DirectorySeparatorChar);
+                    Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(sqliteBuilder.DataSource)));
+                    connectionString = sqliteBuilder.ConnectionString;
 
                     builder.UseSqlite(connectionString);
                     _logger.Info("ConnectionString: " + HidePassword(connectionString));
