@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using SharpVectors.Converters;
 
 namespace LanriRen.QUALARO.Components
 {

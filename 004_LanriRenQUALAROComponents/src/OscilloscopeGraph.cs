@@ -110,6 +110,13 @@ namespace LanriRen.QUALARO.Components
         public static DependencyProperty ZoomFactorProperty = DependencyProperty.Register("ZoomFactor", typeof(double),typeof(OscilloscopeGraph), new FrameworkPropertyMetadata(1.0, FrameworkPropertyMetadataOptions.AffectsRender, OnZoomChanged));
         #endregion
         #region Constructors
+        static OscilloscopeGraph()
+        {
+            // The default style in Themes/Generic.xaml holds the template parts OnApplyTemplate
+            // looks up.
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(OscilloscopeGraph), new FrameworkPropertyMetadata(typeof(OscilloscopeGraph)));
+        }
+
 public OscilloscopeGraph()
 	{
 	}

@@ -7,6 +7,24 @@ namespace LanriRen.QUALARO.Components.Enums
         /// OneControlInput and TwoControlInput carry their input count as value.
         /// </summary>
         OneControlInput = 1,
-        TwoControlInput = 2
+        TwoControlInput = 2,
+
+        // Spellings of the device view models for the input parameter values "1", "2" and other.
+        // "Analog" stands for "1" in the DFP view model; the D1FP view model uses it for its
+        // analog set point (other).
+        Normal = Default,
+        NA = Default,
+        NoInput = Default,
+        Basic = Default,
+        First = OneControlInput,
+        SingleMode = OneControlInput,
+        Analog = OneControlInput,
+        InputOne = OneControlInput,
+        AnalogOperation = OneControlInput,
+        FirstAndSecond = TwoControlInput,
+        DualMode = TwoControlInput,
+        Logic = TwoControlInput,
+        InputTwo = TwoControlInput,
+        DoubleRunoff = TwoControlInput
     }
 }

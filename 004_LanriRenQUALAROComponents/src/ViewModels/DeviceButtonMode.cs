@@ -7,6 +7,13 @@ namespace LanriRen.QUALARO.Components.ViewModels
         /// </summary>
         Blue = 0,
         White = 1,
-        LightGrey = 2
+        LightGrey = 2,
+
+        // Spellings used by the view models: active buttons are blue, inactive and disabled ones
+        // light grey. Small has no size of its own and keeps the blue background.
+        Active = Blue,
+        Small = Blue,
+        Inactive = LightGrey,
+        Disabled = LightGrey
     }
 }

@@ -1,3 +1,5 @@
+using LanriRen.QUALARO.Components.Models;
+
 namespace LanriRen.QUALARO.Components.ViewModels
 {
     public class QuadrantItemViewModel : Model
@@ -6,7 +8,7 @@ namespace LanriRen.QUALARO.Components.ViewModels
         /// Fields are set directly here, so construction raises no change notifications. Id never
         /// notifies on change.
         /// </summary>
-        public QuadrantItemViewModel(int id, string label, string value, string unit)
+        public QuadrantItemViewModel(int id, string label, string value, string unit = null)
         {
             Id = id;
             _label = label;

@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using LanriRen.QUALARO.Components.Models;
 
 namespace LanriRen.QUALARO.Components.ViewModels
 {
