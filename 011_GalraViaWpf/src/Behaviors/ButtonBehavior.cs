@@ -1,4 +1,3 @@
-using GalraVia.Wpf.Effects;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;

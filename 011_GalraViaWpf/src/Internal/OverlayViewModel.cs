@@ -1,5 +1,4 @@
 using System;
-using GalraVia.Models.IO2PLC;
 using LanriRen.QUALARO.Wpf;
 using LanriRen.QUALARO.Wpf.Windows;
 
@@ -30,7 +29,7 @@ namespace GalraVia.Wpf.Internal
 		/// <summary>
 		/// Every overlay is tied to the shared WindowManager instance.
 		/// </summary>
-		public OverlayViewModel(T model) : base(model, WindowManager.Instance)
+		public OverlayViewModel(T model) : base(model, LanriRen.QUALARO.Wpf.Windows.WindowManager.Instance)
 		{ }
 
 		public virtual void Initialize() { }

@@ -6,16 +6,11 @@ using GalraVia.Business;
 using GalraVia.Business.Wpf;
 using GalraVia.Business.Wpf.Interfaces;
 using GalraVia.Models.Wpf;
-using GalraVia.Models.Wpf.IO2PLC;
-using GalraVia.Models.Wpf.Menu;
-using GalraVia.Models.Wpf.Section;
 using GalraVia.Shared.Enums;
 using GalraVia.Wpf.ViewModels;
 using GalraVia.Wpf.ViewModels.StandardOverlays;
-using LanriRen.QUALARO.Shared.Diagnostics;
 using LanriRen.QUALARO.Shared.Translation;
 using LanriRen.QUALARO.Wpf;
-using LanriRen.QUALARO.Wpf.Services;
 
 namespace GalraVia.Wpf.Internal
 {
@@ -87,6 +82,15 @@ namespace GalraVia.Wpf.Internal
         protected void Request<T>(params object[] parameters) where T : IViewModel
         {
             OnViewRequested(typeof(T), parameters);
+        }
+
+        /// <summary>
+        /// Typed form for message overlays, so actions can be written as lambdas; the values are
+        /// passed on by position (the two flags become the overlay's no / cancel button visibility).
+        /// </summary>
+        protected void Request<T>(Action yesAction, Action noAction, Action cancelAction, string yesText, string noText, string cancelText, string title, string text, bool isGreenPrimaryButton, bool isRedPrimaryButton, object parameters) where T : IViewModel
+        {
+            OnViewRequested(typeof(T), new object[] { yesAction, noAction, cancelAction, yesText, noText, cancelText, title, text, isGreenPrimaryButton, isRedPrimaryButton, parameters });
         }
 
         protected void Request(Type type, params object[] parameters)

@@ -9,7 +9,7 @@ namespace GalraVia.Wpf.Internal
 	{
 		public object[] Parameters { get; private set; }
 		public Type Type { get; private set; }
-		internal ViewRequestedEventArgs(Type type, object[] parameters)
+		internal ViewRequestedEventArgs(Type type, params object[] parameters)
 		{
 			this.Parameters = parameters;
 			this.Type = type;

@@ -1,7 +1,6 @@
 using GalraVia.Business.Services;
 using GalraVia.Business.Wpf.Implementation;
 using GalraVia.Business.Wpf.Interfaces;
-using GalraVia.Models.Wpf.Custom;
 using GalraVia.Models.Wpf.DataModels;
 using GalraVia.Models.Wpf.NewParameterFile;
 using GalraVia.Models.Wpf.Oscilloscope;
@@ -9,16 +8,11 @@ using GalraVia.Models.Wpf.Parameters;
 using GalraVia.Models.Wpf.StandardOverlays;
 using GalraVia.Shared.Event;
 using GalraVia.Shared.Tools;
-using GalraVia.Shared.Traits;
-using GalraVia.Shared.Translation;
-using GalraVia.Wpf.Common.Parameters;
-using GalraVia.Wpf.Extensions;
 using GalraVia.Wpf.Internal;
 using GalraVia.Wpf.ViewModels.BaseOverlays;
 using GalraVia.Wpf.ViewModels.DeviceModels;
 using GalraVia.Wpf.ViewModels.DevicePages;
 using GalraVia.Wpf.ViewModels.StandardOverlays;
-using GalraVia.Wpf.ViewModels.Traits;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -37,9 +31,9 @@ using Ninject;
 using GalraVia.Shared;
 using IScreenViewModel = GalraVia.Wpf.Internal.IScreenViewModel;
 using ParameterModel = GalraVia.Models.Wpf.Parameters.ParameterModel;
-using GalraVia.SharedModels.Parameters;
 using System.IO.Packaging;
 using System.Windows.Forms;
+using DialogResult = System.Windows.Forms.DialogResult;
 
 namespace GalraVia.Wpf.ViewModels
 {

@@ -20,11 +20,11 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using DialogResult = System.Windows.Forms.DialogResult;
 using System.Windows.Input;
 using LanriRen.QUALARO.Components.Enums;
 using LanriRen.QUALARO.Shared.Translation;
 using LanriRen.QUALARO.Wpf;
-using LanriRen.QUALARO.Wpf.Extensions;
 using LanriRen.QUALARO.Wpf.Translation;
 using LanriRen.QUALARO.Shared.Extensions;
 

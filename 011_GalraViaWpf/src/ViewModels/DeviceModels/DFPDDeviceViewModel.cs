@@ -7,7 +7,6 @@ using System.Linq;
 using LanriRen.QUALARO.Components.Enums;
 using LanriRen.QUALARO.Components.ViewModels;
 using LanriRen.QUALARO.Shared.Translation;
-using static GalraVia.Wpf.MachineContext;
 
 namespace GalraVia.Wpf.ViewModels.DeviceModels
 {

@@ -4,6 +4,7 @@ using GalraVia.Shared.Tools;
 using System.Linq;
 using LanriRen.QUALARO.Components.ViewModels;
 using LanriRen.QUALARO.Shared.Translation;
+using UIRes = GalraVia.Shared.Resources.Translation;
 
 namespace GalraVia.Wpf.ViewModels.DeviceModels
 {
@@ -78,10 +79,10 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                     Model.Inputs.Add(q1);
                 }
                 QuadrantTextBlockViewModel q2 = new QuadrantTextBlockViewModel(1, Model.DeviceButtonInternalSetPoint.Text);
-                q2.Items.Add(new QuadrantItemViewModel(0, TE.TranslateString(nameof(UIRes.InternalSetpoint1)), TE.TranslateEnum(IBPressed), null));
-                q2.Items.Add(new QuadrantItemViewModel(1, TE.TranslateString(nameof(UIRes.InternalSetpoint2)), TE.TranslateEnum(IBeing), null));
-                q2.Items.Add(new QuadrantItemViewModel(2, TE.TranslateString(nameof(UIRes.InternalSetpoint3)), TE.TranslateEnum(ICPressed), null));
-                q2.Items.Add(new QuadrantItemViewModel(3, TE.TranslateString(nameof(UIRes.InternalSetpoint4)), TE.TranslateEnum(IDPressed), null));
+                q2.Items.Add(new QuadrantItemViewModel(0, TE.TranslateString("InternalSetpoint1"), TE.TranslateEnum(IBPressed), null));
+                q2.Items.Add(new QuadrantItemViewModel(1, TE.TranslateString("InternalSetpoint2"), TE.TranslateEnum(IBeing), null));
+                q2.Items.Add(new QuadrantItemViewModel(2, TE.TranslateString("InternalSetpoint3"), TE.TranslateEnum(ICPressed), null));
+                q2.Items.Add(new QuadrantItemViewModel(3, TE.TranslateString("InternalSetpoint4"), TE.TranslateEnum(IDPressed), null));
                 Model.Inputs.Add(q2);
                 // This panel is built and its enabled state set, but it is never added to Inputs,
                 // so the refresh for Id 0 finds no panel.
@@ -120,12 +121,12 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 // A panel, 2 carries IB on the B panel. The refresh loop writes both Ids into
                 // every Id 3 panel, so these item Ids must stay distinct.
                 var q5 = new QuadrantTextBlockViewModel(3, Model.DeviceButtonMagnetA.Text);
-                q5.Items.Add(new QuadrantItemViewModel(0, TE.TranslateString(nameof(UIRes.CurrentRange_Max)), ia, null));
+                q5.Items.Add(new QuadrantItemViewModel(0, TE.TranslateString("CurrentRange_Max"), ia, null));
 
                 q5.IsEnabled = Model.DeviceButtonMagnetA.IsEnabled;
                 Model.Outputs.Add(q5);
                 var q6 = new QuadrantTextBlockViewModel(3, Model.DeviceButtonMagnetB.Text);
-                q6.Items.Add(new QuadrantItemViewModel(2, TE.TranslateString(nameof(UIRes.CurrentRange_Max)), ib, null));
+                q6.Items.Add(new QuadrantItemViewModel(2, TE.TranslateString("CurrentRange_Max"), ib, null));
                 q6.IsEnabled = Model.DeviceButtonMagnetB.IsEnabled;
                 Model.Outputs.Add(q6);
 

@@ -6,7 +6,6 @@ using GalraVia.Models.Wpf.Parameters;
 using GalraVia.Shared.Enums;
 using LanriRen.QUALARO.Components.Enums;
 using LanriRen.QUALARO.Components.ViewModels;
-using LanriRen.QUALARO.Shared.Interfaces;
 using LanriRen.QUALARO.Shared.Translation;
 
 namespace GalraVia.Wpf.ViewModels.DeviceModels

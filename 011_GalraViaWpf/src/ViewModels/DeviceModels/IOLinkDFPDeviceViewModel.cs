@@ -5,18 +5,10 @@ using System.Windows;
 using GalraVia.Models.Wpf.DeviceModels;
 using GalraVia.Models.Wpf.Parameters;
 using GalraVia.Shared.Enums;
-using LanriRen.QUALARO.Wpf.Control;
 using GalraVia.Wpf.Controls;
 using System.ComponentModel;
 using LanriRen.QUALARO.Wpf;
-using GalraVia.Business.Helper;
-using GalraVia.Wpf.Models.DeviceModelFacade;
-using GalraVia.Wpf.Models;
-using GalraVia.Wpf.Views;
-using GalraVia.Wpf.Views.DeviceModels;
-using GalraVia.Wpf.Views.MeasurementFunctionViews;
 using LanriRen.QUALARO.Components.ViewModels;
-using LanriRen.QUALARO.Components.Control;
 using LanriRen.QUALARO.Components.Enums;
 
 namespace GalraVia.Wpf.ViewModels.DeviceModels

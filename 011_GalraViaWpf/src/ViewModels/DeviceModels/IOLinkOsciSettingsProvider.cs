@@ -1,5 +1,3 @@
-using HMS.PCMasterVI.UIManage;
-
 namespace GalraVia.Wpf.ViewModels.DeviceModels
 {
     /// <summary>

@@ -2,11 +2,9 @@ using GalraVia.Models.Wpf.DeviceModels;
 using GalraVia.Models.Wpf.Parameters;
 using GalraVia.Shared.Enums;
 using GalraVia.Shared.Tools;
-using GalraVia.Wpf.ViewModels.Base;
 using System.Linq;
 using LanriRen.QUALARO.Components.ViewModels;
 using LanriRen.QUALARO.Shared.Translation;
-using LanriRen.QUALARO.Wpf.Messenger;
 
 
 namespace GalraVia.Wpf.ViewModels.DeviceModels

@@ -3,7 +3,6 @@ using System.Windows.Input;
 using GalraVia.Models.Wpf.DataModels;
 using GalraVia.Models.Wpf.StandardOverlays;
 using GalraVia.Wpf.Internal;
-using LanriRen.QUALARO.Shared.ViewModel;
 using LanriRen.QUALARO.Wpf;
 
 namespace GalraVia.Wpf.ViewModels.StandardOverlays

@@ -1,5 +1,6 @@
 using System;
 using LanriRen.QUALARO.Wpf;
+using Commands = LanriRen.QUALARO.Wpf.Commands;
 using System.Windows.Input;
 using GalraVia.Business.Wpf.Implementation;
 using Ninject;

@@ -5,7 +5,6 @@ using GalraVia.Models.Wpf.StandardOverlays;
 using GalraVia.Shared.Enums;
 using GalraVia.Wpf.Internal;
 using LanriRen.QUALARO.Shared.Translation;
-using LanriRen.QUALARO.Shared.ViewModel;
 using LanriRen.QUALARO.Wpf;
 
 namespace GalraVia.Wpf.ViewModels.StandardOverlays
