@@ -1,6 +1,5 @@
 using System;
 using LanriRen.QUALARO.Components.Enums;
-using LanriRen.QUALARO.Components.Interfaces;
 
 namespace GalraVia.Models.Wpf.DataModels
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using LanriRen.QUALARO.Components.Interfaces;
 
 namespace GalraVia.Models.Wpf.DataModels
 {

@@ -1,7 +1,6 @@
 using LanriRen.QUALARO.Components;
 using LanriRen.QUALARO.Components.ViewModels;
 using LanriRen.QUALARO.Components.Enums;
-using LanriRen.QUALARO.CoreModules.Models;
 
 namespace GalraVia.Models.Wpf.DeviceModels
 {

@@ -1,6 +1,5 @@
 using LanriRen.QUALARO.Components.Enums;
 using LanriRen.QUALARO.Components.ViewModels;
-using LanriRen.QUALARO.Shared.Models;
 
 namespace GalraVia.Models.Wpf.DeviceModels
 {

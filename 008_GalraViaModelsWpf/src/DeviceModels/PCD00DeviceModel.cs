@@ -1,5 +1,4 @@
 using LanriRen.QUALARO.Components.ViewModels;
-using LanriRen.QUALARO.Shared.Models;
 
 namespace GalraVia.Models.Wpf.DeviceModels
 {

@@ -2,7 +2,6 @@ using System.Linq.Expressions;
 using System.Windows;
 using LanriRen.QUALARO.Components.Enums;
 using LanriRen.QUALARO.Components.ViewModels;
-using LanriRen.QUALARO.Shared.Models;
 
 namespace GalraVia.Models.Wpf.DeviceModels
 {

@@ -4,7 +4,6 @@ using GalraVia.Shared.Tools;
 using System.Collections.ObjectModel;
 using GalraVia.Shared.Enums;
 using GalraVia.Models.DataModels;
-using GalraVia.Shared.Helpers;
 using LanriRen.QUALARO.Wpf;
 
 #endregion

@@ -70,9 +70,9 @@ namespace GalraVia.Models.Wpf.Parameters
             // reference type and an entry's Value is null.
             var newValue = model._range.Where(x => x.Value.Equals(valueString)).FirstOrDefault();
             var newLoadedValue = model._range.Where(x => x.Value.Equals(loadedValueString)).FirstOrDefault();
-            // Sets the value on this model, not on the copy returned.
-            base.SetValue(newValue, false);
-            base.SetLoadedValue(newLoadedValue, false);
+            // Sets the value on the copy returned.
+            model.SetValue(newValue, false);
+            model.SetLoadedValue(newLoadedValue, false);
             return model;
         }
 

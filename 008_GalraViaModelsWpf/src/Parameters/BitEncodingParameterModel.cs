@@ -272,7 +272,7 @@ namespace GalraVia.Models.Wpf.Parameters
         /// <value>
         /// <c>true</c> if this instance has different values; otherwise, <c>false</c>.
         /// </value>
-        public override bool HasDifferentValues => !_value.Equals(_loadedValue);
+        public override bool HasDifferentValues => !Equals(_value, _loadedValue);
 
         public override object Clone()
         {
