@@ -38,7 +38,10 @@ namespace LanriRen.QUALARO.Wpf.Commands
             _dispatcher = window.Dispatcher;
         }
 
-        public static void UpdateInformation(string currentStep, int currentPercentage)
+        /// <summary>
+        /// A new step without a percentage starts at 0 %.
+        /// </summary>
+        public static void UpdateInformation(string currentStep, int currentPercentage = 0)
         {
             ChangeBusyIndicator?.Invoke(null, new BusyIndicatorEventArgs(currentStep, currentPercentage));
         }
