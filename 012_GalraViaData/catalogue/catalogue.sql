@@ -51,6 +51,7 @@ CREATE TABLE "ParameterGroup" (
     "Id" INTEGER NOT NULL CONSTRAINT "PK_ParameterGroup" PRIMARY KEY AUTOINCREMENT,
     "ControlType" INTEGER NOT NULL DEFAULT 0,
     "IsDeviceModelGroup" INTEGER NOT NULL,
+    "Identifier" TEXT NULL,
     "TranslationDE" TEXT NULL,
     "TranslationEN" TEXT NULL,
     "TranslationFR" TEXT NULL,

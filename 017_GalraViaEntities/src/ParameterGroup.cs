@@ -25,6 +25,7 @@ namespace GalraVia.Entities
         /// </summary>
         public ControlType ControlType { get; set; }
         public bool IsDeviceModelGroup { get; set; }
+        public string Identifier { get; set; }
 
         /// <summary>
         /// The navigation property together with ParameterGroup_Id.

@@ -1,4 +1,3 @@
-using GalraVia.Business.Wpf.Implementation.UI;
 using GalraVia.Business.Wpf.Interfaces;
 using GalraVia.Entities.FileSystem;
 using GalraVia.Models.Wpf;

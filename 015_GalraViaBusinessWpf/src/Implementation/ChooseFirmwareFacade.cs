@@ -2,7 +2,6 @@ using GalraVia.Business.Wpf.Interfaces;
 using LanriRen.QUALARO.Data;
 using AutoMapper;
 using GalraVia.Models.Wpf.ChooseConnectedDevices;
-using GalraVia.Business.Wpf.Implementation.UI;
 using GalraVia.Models.Wpf.DataModels;
 using GalraVia.Shared.Enums;
 using GalraVia.Business.Services;

@@ -1,7 +1,6 @@
 using AutoMapper;
 using GalraVia.Business.Wpf.Interfaces;
 using LanriRen.QUALARO.Data;
-using GalraVia.Business.Wpf.Implementation.UI;
 using GalraVia.Models.Wpf.DataModels;
 using GalraVia.Models.Wpf.ChooseConnectedDevices;
 using GalraVia.Business.Services;

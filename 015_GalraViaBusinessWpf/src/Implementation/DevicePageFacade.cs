@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 
 using LanriRen.QUALARO.Data;
 
-using GalraVia.Business.Helpers;
 using GalraVia.Business.Services;
 using GalraVia.Business.Wpf.Interfaces;
 using GalraVia.Models.Wpf;
@@ -271,7 +270,7 @@ namespace GalraVia.Business.Wpf.Implementation
                 model.CurrentProgramMode = stateMachine.ProgramMode;
                 // The control word counts as via bus only when V_Device_Local is present with
                 // value 0; a missing or null value means it is not.
-                model.IsControlWordViaBus = parameterFile.Parameters.Any(x => x.IOLinkId == "V_Device_Local" && x.Value != null && x.Value.Value == 0);
+                model.IsControlWordViaBus = parameterFile.Parameters.Any(x => x.IOLinkId == "V_Device_Local" && (x.Value as NamedValue<double>)?.Value == 0);
                 if (model.IsConnected == true) { model.ConnectionText = Translation.Engine.TranslateString("Online"); }
                 if (model.IsConnected == false) { model.ConnectionText = Translation.Engine.TranslateString("Offline"); }
                 // The key is "Disabled " with a trailing space, and the translation lookup uses it
@@ -304,11 +303,11 @@ namespace GalraVia.Business.Wpf.Implementation
 
             if (programMode == ProgramMode.Developer)
             {
-                if (parameters.Any(y => y.DeveloperPermission != Permission.Unavailable)) { return true; }
+                if (parameters.Any(y => y.DeveloperPermission != GalraViaRightsEnum.none)) { return true; }
             }
             else if (programMode == ProgramMode.Expert)
             {
-                if (parameters.Any(y => y.ExpertPermission != Permission.Unavailable)) { return true; }
+                if (parameters.Any(y => y.ExpertPermission != GalraViaRightsEnum.none)) { return true; }
             }
             else if (programMode == ProgramMode.CustomerArea)
             {
@@ -317,7 +316,7 @@ namespace GalraVia.Business.Wpf.Implementation
             }
             else
             {
-                if (parameters.Any(y => y.UserPermission != Permission.Unavailable)) { return true; }
+                if (parameters.Any(y => y.UserPermission != GalraViaRightsEnum.none)) { return true; }
             }
             return false;
         }
@@ -348,10 +347,10 @@ namespace GalraVia.Business.Wpf.Implementation
                 VendorId = parameterFile.VendorId,
                 IsIOLinkDevice = parameterFile.IsIOLinkDevice,
                 Parameters = parameterFile.Parameters,
-                ProgramMode = parameterFile.ProgramMode,
+                ProgramMode = programMode,
                 ErrorReactionModel = parameterFile.ErrorReactionModel,
                 ProductionErrorReactionModel = parameterFile.ProductionErrorReactionModel,
-                CustomerAreaId = parameterFile.CustomerAreaId,
+                CustomerAreaId = customerAreaId,
                 CustomerAreaName = parameterFile.CustomerAreaName,
             });
 

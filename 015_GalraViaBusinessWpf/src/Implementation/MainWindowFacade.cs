@@ -227,7 +227,7 @@ namespace GalraVia.Business.Wpf.Implementation
         {
             try
             {
-                Process.Start(this._serviceContext.Settings.OperatingInstructionsAddress);
+                Process.Start(new ProcessStartInfo(this._serviceContext.Settings.OperatingInstructionsAddress) { UseShellExecute = true });
             }
             catch (Exception ex)
             {
@@ -239,7 +239,7 @@ namespace GalraVia.Business.Wpf.Implementation
         {
             try
             {
-                Process.Start(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"GalraVia\License\License.pdf"));
+                Process.Start(new ProcessStartInfo(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"GalraVia\License\License.pdf")) { UseShellExecute = true });
             }
             catch (Exception ex)
             {
@@ -258,7 +258,7 @@ namespace GalraVia.Business.Wpf.Implementation
             {
                 if (this._serviceContext.Settings.AppManualPath != null && File.Exists(this._serviceContext.Settings.AppManualPath))
                 {
-                    Process.Start(this._serviceContext.Settings.AppManualPath);
+                    Process.Start(new ProcessStartInfo(this._serviceContext.Settings.AppManualPath) { UseShellExecute = true });
                 }
                 else
                 {
@@ -281,7 +281,7 @@ namespace GalraVia.Business.Wpf.Implementation
             {
                 if (this._serviceContext.Settings.QuickStartPath != null && File.Exists(this._serviceContext.Settings.QuickStartPath))
                 {
-                    Process.Start(this._serviceContext.Settings.QuickStartPath);
+                    Process.Start(new ProcessStartInfo(this._serviceContext.Settings.QuickStartPath) { UseShellExecute = true });
                 }
                 else
                 {
@@ -417,11 +417,11 @@ namespace GalraVia.Business.Wpf.Implementation
         {
             try
             {
-                Process.Start("https://www.vendor.example/pts");
+                Process.Start(new ProcessStartInfo("https://www.vendor.example/pts") { UseShellExecute = true });
             }
             catch (Exception ex)
             {
-                this._log.Error(ex, "An error occured while starting the webpage @ " + this._serviceContext.Settings.OperatingInstructionsAddress);
+                this._log.Error(ex, "An error occured while starting the webpage @ https://www.vendor.example/pts");
             }
         }
     }

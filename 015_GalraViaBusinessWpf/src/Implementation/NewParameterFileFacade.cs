@@ -10,7 +10,6 @@ using LanriRen.QUALARO.Data;
 
 using GalraVia.Business.Services;
 using GalraVia.Business.Wpf.Interfaces;
-using GalraVia.Models.Wpf.Dashboard;
 using GalraVia.Models.Wpf.DataModels;
 using GalraVia.Models.Wpf.NewParameterFile;
 using GalraVia.Shared.Enums;

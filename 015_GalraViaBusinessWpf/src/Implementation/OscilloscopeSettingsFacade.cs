@@ -1,7 +1,6 @@
 using AutoMapper;
 using GalraVia.Business.Wpf.Interfaces;
 using GalraVia.Data;
-using GalraVia.Entities.DomainModels.Models;
 using GalraVia.Entities.FileSystem;
 using GalraVia.Hardware;
 using GalraVia.Models.DataModels;
@@ -18,11 +17,9 @@ using LanriRen.QUALARO.Data;
 using LanriRen.QUALARO.Wpf.Translation;
 using GalraVia.Business.Services;
 using System.IO;
-using LanriRen.QUALARO.Components.Controls.Measurement.OscilloscopeV2;
 using LanriRen.QUALARO.Shared.Translation;
 using LanriRen.QUALARO.Components.Controls.Elements;
 using GalraVia.Models.Wpf.Oscilloscope;
-using GalraVia.Models.Wpf.Device;
 
 namespace GalraVia.Business.Wpf.Implementation
 {

@@ -5,18 +5,13 @@ using System.IO;
 using System.Linq;
 using AutoMapper;
 using GalraVia.Business.Services;
-using GalraVia.Business.Services.Mapping;
 using GalraVia.Business.Wpf.Interfaces;
 using GalraVia.Data.ExcelReports;
 using GalraVia.Entities;
-using GalraVia.Models.Wpf.Alarms;
 using GalraVia.Models.Wpf.DataModels;
-using GalraVia.Models.Wpf.Identity;
 using GalraVia.Models.Wpf.NewParameterFile;
 using GalraVia.Models.Wpf.Parameters;
 using GalraVia.Shared.Enums;
-using GalraVia.Shared.Services;
-using GalraVia.Shared.SettingsProvider;
 using GalraVia.Shared.ValueConverterSets;
 using LanriRen.QUALARO.Data;
 
@@ -158,9 +153,7 @@ namespace GalraVia.Business.Wpf.Implementation
                     // rebuilds the pair that Init expects.
                     KeyValuePair<string, string> existingLogEntryDictionaryValue =
                         dictionary.FirstOrDefault(x => x.Key.Equals(parameter.Name));
-                    // A fresh serial converter set is always used here. The
-                    // parameterValueConverterSet argument is not consulted.
-                    parameter.Init(existingLogEntryDictionaryValue, new SerialParameterValueConverterSet(), false,
+                    parameter.Init(existingLogEntryDictionaryValue, parameterValueConverterSet, false,
                         programMode);
                     parameter.IsLoadedFromFile = true;
                     // A successful load from file clears any earlier error code on the parameter.

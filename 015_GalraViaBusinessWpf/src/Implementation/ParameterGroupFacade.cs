@@ -8,11 +8,7 @@ using System.Collections.Generic;
 using LanriRen.QUALARO.Data;
 using LanriRen.QUALARO.Entities;
 using System.ComponentModel.DataAnnotations;
-using GalraVia.Business.Services.Resources;
 using System.Windows;
-using GalraVia.Data.QueryFilters;
-using GalraVia.Entities.Models;
-using GalraVia.Business.Wpf.Resources;
 using GalraVia.Models.DataModels;
 namespace GalraVia.Business.Wpf.Implementation
 {

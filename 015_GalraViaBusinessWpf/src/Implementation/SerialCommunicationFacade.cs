@@ -60,7 +60,7 @@ namespace GalraVia.Business.Wpf.Implementation
             // listed candidates.
             _serialCommunicationService = new SerialCommunicationService(new SettingsModel()
             {
-                ConfigBaudRates = new List<int>() { 9800, 115200 },
+                ConfigBaudRates = new List<int>() { 9600, 115200 },
                 ConfigDataBits = 8,
                 ConfigParity = Parity.None,
                 ConfigStopBits = StopBits.One,

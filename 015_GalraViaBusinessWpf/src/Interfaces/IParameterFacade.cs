@@ -27,7 +27,7 @@ namespace GalraVia.Business.Wpf.Interfaces
         /// Online filling takes its values from the device dictionary, not the database, with the
         /// program mode deciding how they apply.
         /// </summary>
-        void FillParametersOnline(IDictionary<string, string> dictionary, ParameterFile parameterFile, IParameterValueConverterSet parameterValueConverterSet, ProgramMode programMode, List<LoadParameterFileSettings> dataToLoad);
+        void FillParametersOnline(IDictionary<string, string> dictionary, ParameterFile parameterFile, IParameterValueConverterSet parameterValueConverterSet, ProgramMode programMode, List<LoadParameterFileSettings> dataToLoad = null);
 
         /// <summary>
         /// The language selects the report text; the file is written to the given path.

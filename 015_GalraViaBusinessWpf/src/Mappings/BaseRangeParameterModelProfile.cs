@@ -5,7 +5,6 @@ namespace GalraVia.Business.Wpf.Mappings
     using System.Linq;
 
     using GalraVia.Entities;
-    using GalraVia.Models.Wpf.Model;
     using GalraVia.Models.Wpf.Parameters;
 
     using LanriRen.QUALARO.Shared.Translation;

@@ -16,7 +16,7 @@ namespace GalraVia.Business.Wpf.Mappings
             // the File properties only, and the live models stay empty.
             CreateMap<ParameterFileDataModel, Models.Wpf.DataModels.ParameterFile>()
                 .ForMember(t => t.Firmware, source => source.MapFrom(s => s.FW == null ? null : new Firmware() { Version = new System.Version(s.FW) }))
-                .ForMember(t => t.Module, source => source.MapFrom(s => new Module() { ModuleType = s.Moduletype }))
+                .ForMember(t => t.Module, source => source.MapFrom(s => new Module() { ModuleType = (Shared.Enums.ModuleType?)s.Moduletype }))
                 .ForMember(t => t.FileDataParameter, source => source.MapFrom(s => GetParameterDictionary(s.Parameters)))
                 .ForMember(t => t.Filename, source => source.MapFrom(s => new FileInfo(s.Filename)))
                 .ForMember(t => t.DeviceCode, source => source.MapFrom(s => s.DeviceCode))
@@ -56,19 +56,19 @@ namespace GalraVia.Business.Wpf.Mappings
               .ForMember(t => t.ErrorId, source => source.MapFrom(s => s.ErrorCode))
               .ForMember(t => t.AutoAck, source => source.MapFrom(s => s.AutoAcknowledge.Value))
               .ForMember(t => t.Reaction, source => source.MapFrom(s => s.ReactionType.Value));
-            CreateMap<Parameters.ParameterModel, ParameterDataPair>()
+            CreateMap<Models.Wpf.Parameters.ParameterModel, ParameterDataPair>()
                 .ForMember(t => t.ParameterKey, source => source.MapFrom(s => s.Name))
                 .ForMember(t => t.ParameterValue, source => source.MapFrom(s => (s.DataValue.GetType() == typeof(string) ? ((string)s.DataValue).Replace("\0", "") : s.DataValue)));
         }
 
-        private List<Parameters.ParameterModel> GetRelevantParameters(Models.Wpf.DataModels.ParameterFile file)
+        private List<Models.Wpf.Parameters.ParameterModel> GetRelevantParameters(Models.Wpf.DataModels.ParameterFile file)
         {
             // Parameters marked SaveToFile are kept in every mode, and the mode branches below
             // only append to them. A parameter that matches both the base filter and a mode filter
             // appears twice in the result.
             var parameters = file.Parameters.Where(x => x.SaveToFile);
 
-            if (file.ProgramMode == Shared.Enums.ProgramMode.Production)
+            if (file.ProgramMode == Shared.Enums.ProgramMode.CustomerArea)
             {
                 // Parameters flagged for production custom files are added only when the file's
                 // customer area is among the parameter's area ids. A null CustomerAreaId becomes
