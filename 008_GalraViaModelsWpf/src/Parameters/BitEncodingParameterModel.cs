@@ -128,8 +128,9 @@ namespace GalraVia.Models.Wpf.Parameters
         protected override long GetValue()
         {
             // The stored value is always recomputed from the combo boxes, so the bit list takes
-            // priority over a value set earlier.
-            _value = ConvertBitList(_bitListValue, false);
+            // priority over a value set earlier. It is kept as a long like every set value, so
+            // HasDifferentValues compares like with like.
+            _value = (long)ConvertBitList(_bitListValue, false);
             return base.GetValue();
         }
 
@@ -177,7 +178,7 @@ namespace GalraVia.Models.Wpf.Parameters
 
         protected override long GetLoadedValue()
         {
-            _loadedValue = ConvertBitList(_bitListValue, true);
+            _loadedValue = (long)ConvertBitList(_bitListValue, true);
             return base.GetLoadedValue();
         }
 
