@@ -83,7 +83,7 @@ namespace GalraVia.Business.Wpf.Implementation
         {
             _stateMachine = stateMachine;
             _parameterValueConverterSet = parameterValueConverterSet;
-            _ioLinkCommunicationService = new IOLinkCommunicationService();
+            _ioLinkCommunicationService = new IOLinkCommunicationService() { GetElectronicType = GetElectronicType };
 
             _ioLinkCommunicationService.DataLoadingStarted += OnDataLoadingStarted;
             _ioLinkCommunicationService.DataLoadingCompleted += OnDataLoadingCompleted;

@@ -104,6 +104,11 @@ namespace GalraVia.Business.Hardware.BusinessServices
         public bool IsFirmwareUpdateRunning { get; private set; }
 
         /// <summary>
+        /// Looks up a device type by code (device id) and version (vendor id) while searching.
+        /// </summary>
+        public Func<string, string, IElectronicType> GetElectronicType { get; set; }
+
+        /// <summary>
         /// The password the firmware update continues with when the device asks for one.
         /// </summary>
         public string FirmwarePassword { get; set; }
@@ -119,7 +124,8 @@ namespace GalraVia.Business.Hardware.BusinessServices
 
         /// <summary>
         /// The port names of serial links mean nothing here: every port of the first master is
-        /// looked at, and each IO-Link device found is reported with its ids.
+        /// looked at, and each IO-Link device found is reported with its ids, as found or, when its
+        /// type is missing or inactive in the catalogue, as such.
         /// </summary>
         public void SearchDevices(IList<string> ports)
         {
@@ -146,8 +152,21 @@ namespace GalraVia.Business.Hardware.BusinessServices
                     var designation = ReadText(port, "18");
                     var serialNumber = ReadText(port, "21");
                     found = true;
-                    ElectronicTypeFound(this, new ElectronicTypeEventArgs(page.DeviceId().ToString(), page.VendorId().ToString(), _master.Name, 0,
-                        designation, serialNumber, page.DeviceId(), page.VendorId(), portNumber));
+                    var args = new ElectronicTypeEventArgs(page.DeviceId().ToString(), page.VendorId().ToString(), _master.Name, 0,
+                        designation, serialNumber, page.DeviceId(), page.VendorId(), portNumber);
+                    var electronicType = GetElectronicType?.Invoke(args.Type, args.Version);
+                    if (GetElectronicType != null && electronicType == null)
+                    {
+                        ElectronicTypeDoesNotExists(this, args);
+                    }
+                    else if (electronicType != null && !electronicType.IsActive)
+                    {
+                        ElectronicTypeIsNotActive(this, args);
+                    }
+                    else
+                    {
+                        ElectronicTypeFound(this, args);
+                    }
                 }
 
                 if (!found)
