@@ -75,6 +75,7 @@ namespace Ninject
     {
         private readonly object _sync = new object();
         private readonly List<Binding> _bindings = new List<Binding>();
+        private readonly HashSet<Binding> _activating = new HashSet<Binding>();
 
         public StandardKernel(params INinjectModule[] modules)
             : this(new NinjectSettings(), modules)
@@ -189,9 +190,24 @@ namespace Ninject
                     return binding.Instance;
                 }
 
-                object instance = binding.Method != null
-                    ? binding.Method(new Context(this, service))
-                    : Create(binding.Implementation ?? service, constructorArguments);
+                // Like Ninject, a binding that is needed again while it is being activated is a
+                // cyclical dependency.
+                if (!_activating.Add(binding))
+                {
+                    throw new ActivationException("Error activating " + service.FullName + ": a cyclical dependency was detected.");
+                }
+
+                object instance;
+                try
+                {
+                    instance = binding.Method != null
+                        ? binding.Method(new Context(this, service))
+                        : Create(binding.Implementation ?? service, constructorArguments);
+                }
+                finally
+                {
+                    _activating.Remove(binding);
+                }
 
                 if (binding.IsSingleton)
                 {
