@@ -25,7 +25,7 @@ namespace GalraVia.Models.Wpf
         private bool _isControlWordViaBus;
         private string _deviceState;
         private string _deviceStateText;
-        private string _pIDStatus;
+        private bool _pIDStatus;
         private string _connectionText;
         private ProgramMode _currentProgramMode;
 
@@ -169,7 +169,7 @@ namespace GalraVia.Models.Wpf
             }
         }
 
-        public string PIDStatus
+        public bool PIDStatus
         {
             get => _pIDStatus;
             set

@@ -10,13 +10,14 @@ namespace GalraVia.Wpf
     /// </summary>
     public partial class Application : LanriRen.QUALARO.Wpf.Application
     {
-        private readonly Boot _boot = new Boot();
+        private Boot _boot;
         private MainViewModel _mainViewModel;
 
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
 
+            _boot = new Boot();
             _boot.Start();
             Resolver = _boot.Create;
 
@@ -44,7 +45,7 @@ namespace GalraVia.Wpf
         protected override void OnExit(ExitEventArgs e)
         {
             _mainViewModel?.Dispose();
-            _boot.Dispose();
+            _boot?.Dispose();
             base.OnExit(e);
         }
     }

@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using GalraVia.Business.Wpf.Interfaces;
-using GalraVia.Shared.Resources;
 using LanriRen.QUALARO.Shared;
 using LanriRen.QUALARO.Shared.Translation;
 using Ninject;
@@ -16,16 +15,23 @@ namespace GalraVia.Wpf
     {
         private readonly DatabaseStringProvider _databaseTranslations = new DatabaseStringProvider();
 
+        /// <summary>
+        /// Translation engine and container; Start then boots the layers.
+        /// </summary>
+        public Boot()
+        {
+            // The module binds ITranslationEngine to Translation.Engine, and view models translate
+            // in their constructors, so the engine is set before the module loads.
+            Translation.Engine = new TranslationEngine(new GalraVia.Shared.Resources.ResourceProvider(), _databaseTranslations);
+
+            // Many [Inject] properties of the view models are private.
+            Kernel = new StandardKernel(new NinjectSettings { InjectNonPublic = true }, new GalraVia.Business.Wpf.BusinessModule());
+        }
+
         public IKernel Kernel { get; private set; }
 
         public void Start()
         {
-            // The module binds ITranslationEngine to Translation.Engine, and view models translate
-            // in their constructors, so the engine is set before the module loads.
-            Translation.Engine = new TranslationEngine(new ResourceProvider(), _databaseTranslations);
-
-            // Many [Inject] properties of the view models are private.
-            Kernel = new StandardKernel(new NinjectSettings { InjectNonPublic = true }, new GalraVia.Business.Wpf.BusinessModule());
             Kernel.Get<IBootstrapper>().Boot();
 
             // The database texts can be read only once the database is booted.

@@ -63,7 +63,7 @@ namespace GalraVia.Models.Wpf.DataModels
         /// </summary>
         public bool HasSaveToValve { get; set; }
 
-        public string PIDStatus { get; set; }
+        public bool PIDStatus { get; set; }
 
         /// <summary>
         /// "0" disabled, "1" enabled, "2" not available.
@@ -185,7 +185,7 @@ namespace GalraVia.Models.Wpf.DataModels
             CustomerAreaId = null;
             CustomerAreaName = null;
             HasSaveToValve = false;
-            PIDStatus = null;
+            PIDStatus = false;
             DeviceState = null;
         }
 

@@ -17,7 +17,7 @@ namespace GalraVia.Wpf.Behaviors
     public static class ControlBehavior
     {
         public static readonly DependencyProperty ShowSecuityWarningProperty =
-            DependencyProperty.RegisterAttached(nameof(ShowSecuityWarning), typeof(bool), typeof(ControlBehavior),
+            DependencyProperty.RegisterAttached("ShowSecuityWarning", typeof(bool), typeof(ControlBehavior),
                 new FrameworkPropertyMetadata(false, OnShowSecuityWarningChanged));
 
         private static void OnShowSecuityWarningChanged(object sender, DependencyPropertyChangedEventArgs e)

@@ -205,7 +205,7 @@ namespace GalraVia.Wpf.ViewModels
 
             if (ProgramMode == ProgramMode.Fachkraft)
             {
-                parameterGroup = Model.ParameterGroups.Where(x => x.Parameters.Any(y => y.DeveloperPermission != DeviceUserType.None))
+                parameterGroup = Model.ParameterGroups.Where(x => x.Parameters.Any(y => y.DeveloperPermission != GalraViaRightsEnum.none))
                     .FirstOrDefault(x => x.ControlType == _lastControlType);
             }
             else if (ProgramMode == ProgramMode.Communication)
@@ -215,10 +215,10 @@ namespace GalraVia.Wpf.ViewModels
             }
             else if (ProgramMode == ProgramMode.Experte)
             {
-                parameterGroup = Model.ParameterGroups.Where(x => x.Parameters.Any(y => y.ExpertPermission != DeviceUserType.None))
+                parameterGroup = Model.ParameterGroups.Where(x => x.Parameters.Any(y => y.ExpertPermission != GalraViaRightsEnum.none))
                     .FirstOrDefault(x => x.ControlType == _lastControlType);
             }
-            else parameterGroup = Model.ParameterGroups.Where(x => x.Parameters.Any(y => y.UserPermission != DeviceUserType.None))
+            else parameterGroup = Model.ParameterGroups.Where(x => x.Parameters.Any(y => y.UserPermission != GalraViaRightsEnum.none))
                     .FirstOrDefault(x => x.ControlType == _lastControlType);
 
             // In the Fachkraft and Communication modes with a connected IO-Link device, no page is

@@ -90,12 +90,12 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                     {
                         // ToList fixes the result at once, so later use of the list does not run
                         // the filter over the parameter file again.
-                        parameters = parameters.Concat(StateMachine.ParameterFile.Parameters.Where(x => x.ParameterGroup?.ControlType.Equals(listControlType) == true && x.UserPermission > ParameterAccessEnum.None)
+                        parameters = parameters.Concat(StateMachine.ParameterFile.Parameters.Where(x => x.ParameterGroup?.ControlType.Equals(listControlType) == true && x.UserPermission > GalraViaRightsEnum.none)
                             .ToList()).ToList();
                     }
                     else if (StateMachine.ProgramMode == ProgramMode.CalculateGainOffset)
                     {
-                        parameters = parameters.Concat(StateMachine.ParameterFile.Parameters.Where(x => x.ParameterGroup?.ControlType.Equals(listControlType) == true && x.ExpertPermission > ParameterAccessEnum.None)
+                        parameters = parameters.Concat(StateMachine.ParameterFile.Parameters.Where(x => x.ParameterGroup?.ControlType.Equals(listControlType) == true && x.ExpertPermission > GalraViaRightsEnum.none)
                             .ToList()).ToList();
                     }
                     else if (StateMachine.ProgramMode == ProgramMode.Production)
@@ -105,19 +105,19 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                     }
                     else if(StateMachine.ProgramMode == ProgramMode.Maintenance)
                     {
-                        parameters = parameters.Concat(StateMachine.ParameterFile.Parameters.Where(x => x.ParameterGroup?.ControlType.Equals(listControlType) == true && x.DeveloperPermission > ParameterAccessEnum.None)
+                        parameters = parameters.Concat(StateMachine.ParameterFile.Parameters.Where(x => x.ParameterGroup?.ControlType.Equals(listControlType) == true && x.DeveloperPermission > GalraViaRightsEnum.none)
                             .ToList()).ToList();
                     }
                 }
             }
             else if (StateMachine.ProgramMode == ProgramMode.PreView)
             {
-                parameters = StateMachine.ParameterFile.Parameters.Where(x => x.ParameterGroup?.ControlType.Equals(controlType) == true && x.UserPermission > ParameterAccessEnum.None)
+                parameters = StateMachine.ParameterFile.Parameters.Where(x => x.ParameterGroup?.ControlType.Equals(controlType) == true && x.UserPermission > GalraViaRightsEnum.none)
                     .ToList();
             }
             else if(StateMachine.ProgramMode == ProgramMode.CalculateGainOffset)
             {
-                parameters = StateMachine.ParameterFile.Parameters.Where(x => x.ParameterGroup?.ControlType.Equals(controlType) == true && x.ExpertPermission > ParameterAccessEnum.None)
+                parameters = StateMachine.ParameterFile.Parameters.Where(x => x.ParameterGroup?.ControlType.Equals(controlType) == true && x.ExpertPermission > GalraViaRightsEnum.none)
                     .ToList();
             }
             else if(StateMachine.ProgramMode == ProgramMode.Production)
@@ -127,7 +127,7 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
             }
             else if (StateMachine.ProgramMode == ProgramMode.Maintenance)
             {
-                parameters = StateMachine.ParameterFile.Parameters.Where(x => x.ParameterGroup?.ControlType.Equals(controlType) == true && x.DeveloperPermission > ParameterAccessEnum.None)
+                parameters = StateMachine.ParameterFile.Parameters.Where(x => x.ParameterGroup?.ControlType.Equals(controlType) == true && x.DeveloperPermission > GalraViaRightsEnum.none)
                     .ToList();
             }
 

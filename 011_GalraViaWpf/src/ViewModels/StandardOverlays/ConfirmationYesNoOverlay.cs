@@ -3,6 +3,7 @@ using System.Windows.Input;
 using GalraVia.Models.Wpf.DataModels;
 using GalraVia.Models.Wpf.StandardOverlays;
 using GalraVia.Wpf.Internal;
+using LanriRen.QUALARO.Shared.Translation;
 using LanriRen.QUALARO.Wpf;
 
 namespace GalraVia.Wpf.ViewModels.StandardOverlays
