@@ -185,18 +185,18 @@ namespace GalraVia.Business.Wpf.Implementation
         }
 
         /// <summary>
-        /// Reads the parameters marked dynamic and takes their values into the parameter file.
+        /// Reads the parameters marked dynamic and sets the device's values on the parameters of
+        /// the parameter file, as loaded values.
         /// </summary>
         public async Task RefreshDynamicParameters()
         {
             var dynamicParameters = _stateMachine.ParameterFile.Parameters.Where(x => x.IsDynamic).ToList();
-            var values = await Task.Run(() => dynamicParameters
-                .Select(x => _ioLinkCommunicationService.ReadParameter(x.ID, x.Name))
-                .Zip(dynamicParameters, (response, parameter) => new { response, parameter })
-                .Where(x => x.response.ErrorCode == 0)
-                .ToDictionary(x => x.parameter.Name, x => x.response.ValueString));
+            var responses = await Task.Run(() => dynamicParameters.Select(x => _ioLinkCommunicationService.ReadParameter(x.ID, x.Name)).ToList());
 
-            _stateMachine.ParameterFile.AcceptValues(values, true);
+            foreach (var item in dynamicParameters.Zip(responses, (parameter, response) => new { parameter, response }).Where(x => x.response.ErrorCode == 0))
+            {
+                item.parameter.Init(new KeyValuePair<string, string>(item.parameter.Name, item.response.ValueString), _parameterValueConverterSet, true, _stateMachine.ProgramMode);
+            }
         }
 
         /// <summary>
