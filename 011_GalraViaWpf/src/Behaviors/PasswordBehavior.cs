@@ -51,7 +51,8 @@ namespace GalraVia.Wpf.Behaviors
         private static void OnPasswordChanged(object sender, RoutedEventArgs e)
         {
             var passwordBox = (PasswordBox)sender;
-            SetSecurePassword(passwordBox, passwordBox.SecurePassword);
+            // SetCurrentValue keeps the binding, which passes the value on to the view model.
+            passwordBox.SetCurrentValue(SecurePasswordProperty, passwordBox.SecurePassword);
         }
     }
 }
