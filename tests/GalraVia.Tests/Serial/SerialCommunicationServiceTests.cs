@@ -22,6 +22,13 @@ namespace GalraVia.Tests.Serial
     public class SerialCommunicationServiceTests
     {
         private const string Type = "DFP02";
+        private const string Version = "2.1";
+        private readonly Catalogue _catalogue;
+
+        public SerialCommunicationServiceTests(Catalogue catalogue)
+        {
+            _catalogue = catalogue;
+        }
 
         private static SerialCommunicationService NewService()
         {
@@ -49,10 +56,10 @@ namespace GalraVia.Tests.Serial
         }
 
         /// <summary>
-        /// The facade's connect: search on the port from the settings, then Start with the found
+        /// The facade's connect: search on the ports of the settings, then Start with the found
         /// port and rate and the catalogue lookups; returns when DataLoadingCompleted is raised.
         /// </summary>
-        private static async Task<DataLoadingCompleteEventArgs> Connect(SerialCommunicationService service, SerialDevice device)
+        private async Task<DataLoadingCompleteEventArgs> Connect(SerialCommunicationService service, SerialDevice device)
         {
             var searchEnded = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
             var found = Next<ElectronicTypeEventArgs>(h => service.ElectronicTypeFound += h);
@@ -64,7 +71,7 @@ namespace GalraVia.Tests.Serial
                 }
             };
 
-            service.SearchDevices(new List<string> { device.Port });
+            service.SearchDevices(_catalogue.SearchPorts(device.Port));
             var type = await found;
             await searchEnded.Task.WaitAsync(TimeSpan.FromSeconds(20));
 
@@ -73,8 +80,8 @@ namespace GalraVia.Tests.Serial
             {
                 Port = type.Port,
                 BaudRate = type.BaudRate,
-                GetElectronicType = Catalogue.GetElectronicType,
-                GetElectronicTypeCommands = Catalogue.GetElectronicTypeCommands
+                GetElectronicType = _catalogue.GetElectronicType,
+                GetElectronicTypeCommands = _catalogue.GetElectronicTypeCommands
             });
 
             return await completed;
@@ -101,7 +108,7 @@ namespace GalraVia.Tests.Serial
                 var type = await found;
 
                 Assert.Equal(("DFP02", "2.1", device.Port, "DFP02-A-24", "100001"), (type.Type, type.Version, type.Port, type.Designation, type.SerialNumber));
-                Assert.Equal(Catalogue.GetElectronicType("DFP02", "2.1").Id, completed.ElectronicType.Id);
+                Assert.Equal(_catalogue.GetElectronicType(Type, Version).Id, completed.ElectronicType.Id);
                 var values = await processValues;
                 Assert.Equal(("35", "12", "240"), (values.TemperatureCurrent, values.Days, values.VoltageCurrent));
                 var limits = await minMax;
@@ -137,8 +144,7 @@ namespace GalraVia.Tests.Serial
         public async Task WrittenValueStoredToEepromIsReadBackAfterReconnectAndRefusedValueKeepsTheOld()
         {
             var eeprom = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
-            var p1 = Catalogue.GetParameterId(Type, "P1");
-            var p3 = Catalogue.GetParameterId(Type, "P3");
+            var p1 = _catalogue.GetParameter(Type, Version, "P1");
             try
             {
                 using (var device = new SerialDevice(Type, eeprom))
@@ -147,11 +153,11 @@ namespace GalraVia.Tests.Serial
                     await Connect(service, device);
 
                     var echo = Next<ParameterValuesEventArgs>(h => service.EditedParameterValuesReceived += h);
-                    service.SendEditedParameter(new ParameterModel { Id = p1, Value = "730" }, Catalogue.GetParameterStatements(p1));
+                    service.SendEditedParameter(new ParameterModel { Id = p1.Id, Value = "730" }, p1.Statements);
                     Assert.Equal("730", (await echo).ParameterValues["P1"]);
 
                     echo = Next<ParameterValuesEventArgs>(h => service.EditedParameterValuesReceived += h);
-                    service.SendEditedParameter(new ParameterModel { Id = p1, Value = "1200" }, Catalogue.GetParameterStatements(p1));
+                    service.SendEditedParameter(new ParameterModel { Id = p1.Id, Value = "1200" }, _catalogue.GetParameter(Type, Version, "P1").Statements);
                     Assert.Equal("730", (await echo).ParameterValues["P1"]);
 
                     service.SaveParameter();

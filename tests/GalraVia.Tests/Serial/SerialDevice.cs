@@ -3,12 +3,19 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading.Tasks;
+using AutoMapper;
+using GalraVia.Business;
 using GalraVia.Business.Hardware.Interfaces;
+using GalraVia.Business.Services;
+using GalraVia.Business.Wpf.Mappings;
+using GalraVia.Entities.FileSystem;
 using GalraVia.Hardware.Interfaces;
 using GalraVia.Hardware.Models;
 using GalraVia.Shared.Enums;
+using GalraVia.Tests.Business;
+using LanriRen.QUALARO.Data;
 using Microsoft.Data.Sqlite;
+using Xunit;
 
 namespace GalraVia.Tests.Serial
 {
@@ -57,15 +64,37 @@ namespace GalraVia.Tests.Serial
     }
 
     /// <summary>
-    /// The shipped device catalogue (012_GalraViaData/catalogue/catalogue.sql) in an in-memory
-    /// database, read the way the facade hands it to the service: the electronic type as
-    /// ElectronicTypeModel and its commands as CommandModels (as CommandService and the 015
-    /// statement mapping build them).
+    /// The shipped device catalogue (012_GalraViaData/catalogue/catalogue.sql) in the database of
+    /// a kernel from GalraVia.Business.BusinessModule, handed to the service as the facade does:
+    /// the electronic type mapped to ElectronicTypeModel, the commands from CommandService, a
+    /// parameter's write statements mapped to StatementModels, with the facade layer's mapping
+    /// profiles. One for all serial tests.
     /// </summary>
-    internal static class Catalogue
+    public sealed class Catalogue : IDisposable
     {
-        public static readonly string Root = FindRoot();
-        private static readonly SqliteConnection _connection = Open();
+        private readonly BusinessKernel _kernel = new BusinessKernel();
+        private readonly IMapper _mapper = new MapperConfiguration(x =>
+        {
+            x.AddProfile<ElectronicTypeProfile>();
+            x.AddProfile<StatementProfile>();
+            x.AddProfile<CommandStatementProfile>();
+            x.AddProfile<ParameterStatementProfile>();
+        }).CreateMapper();
+
+        public Catalogue()
+        {
+            using (var connection = new SqliteConnection("Data Source=" + Path.Combine(_kernel.Folder, "GalraVia.db")))
+            {
+                connection.Open();
+                using (var command = connection.CreateCommand())
+                {
+                    command.CommandText = File.ReadAllText(Path.Combine(Root, "012_GalraViaData", "catalogue", "catalogue.sql"));
+                    command.ExecuteNonQuery();
+                }
+            }
+        }
+
+        public static string Root { get; } = FindRoot();
 
         private static string FindRoot()
         {
@@ -78,119 +107,60 @@ namespace GalraVia.Tests.Serial
             return directory.FullName;
         }
 
-        private static SqliteConnection Open()
+        private T Read<T>(Func<IUnitOfWork, T> read)
         {
-            var connection = new SqliteConnection("Data Source=:memory:");
-            connection.Open();
-            using (var command = connection.CreateCommand())
+            using (var unitOfWork = _kernel.Get<IUnitOfWorkFactory>().Create())
             {
-                command.CommandText = File.ReadAllText(Path.Combine(Root, "012_GalraViaData", "catalogue", "catalogue.sql"));
-                command.ExecuteNonQuery();
-            }
-
-            return connection;
-        }
-
-        private static List<Dictionary<string, object>> Query(string sql, params object[] values)
-        {
-            lock (_connection)
-            {
-                using (var command = _connection.CreateCommand())
-                {
-                    command.CommandText = sql;
-                    for (int i = 0; i < values.Length; i++)
-                    {
-                        command.Parameters.AddWithValue("$" + i, values[i]);
-                    }
-
-                    var rows = new List<Dictionary<string, object>>();
-                    using (var reader = command.ExecuteReader())
-                    {
-                        while (reader.Read())
-                        {
-                            rows.Add(Enumerable.Range(0, reader.FieldCount).ToDictionary(reader.GetName, i => reader.IsDBNull(i) ? null : reader.GetValue(i)));
-                        }
-                    }
-
-                    return rows;
-                }
+                return read(unitOfWork);
             }
         }
 
-        public static IElectronicType GetElectronicType(string code, string version)
+        public IElectronicType GetElectronicType(string type, string version)
         {
-            var row = Query("SELECT * FROM ElectronicType WHERE Code = $0 AND Version = $1", code, version).SingleOrDefault();
-            if (row == null)
-            {
-                return null;
-            }
-
-            var model = new ElectronicTypeModel { Id = (long)row["Id"], ModuleType = (ModuleType)(long)row["ModuleType"] };
-            foreach (var property in typeof(ElectronicTypeModel).GetProperties().Where(x => x.PropertyType == typeof(bool) || x.PropertyType == typeof(int)))
-            {
-                var value = (long)row[property.Name];
-                property.SetValue(model, property.PropertyType == typeof(bool) ? (object)(value != 0) : (int)value);
-            }
-
-            return model;
+            return Read(x => _mapper.Map<ElectronicTypeModel>(_kernel.Get<ElectronicTypeService>().GetElectronicType(x, type, version)));
         }
 
-        public static IDictionary<CommandType, ICommand> GetElectronicTypeCommands(string code, string version)
+        public IDictionary<CommandType, ICommand> GetElectronicTypeCommands(string type, string version)
         {
-            var commands = new Dictionary<CommandType, ICommand>
-            {
-                [CommandType.Get] = new CommandModel
-                {
-                    Statements = Query("SELECT p.Name FROM Parameter p JOIN ElectronicType e ON e.Id = p.ElectronicType_Id WHERE e.Code = $0 AND e.Version = $1", code, version)
-                        .Select(x => new StatementModel((string)x["Name"])).ToList()
-                }
-            };
-
-            var statements = Query("SELECT c.CommandType, s.* FROM Command c JOIN ElectronicType e ON e.Id = c.ElectronicType_Id " +
-                "JOIN CommandStatement s ON s.CommandId = c.Id WHERE e.Code = $0 AND e.Version = $1 ORDER BY c.Id, s.\"Order\"", code, version);
-            foreach (var group in statements.GroupBy(x => (CommandType)(long)x["CommandType"]))
-            {
-                commands.Add(group.Key, new CommandModel { Statements = group.Select(ToStatement).ToList() });
-            }
-
-            return commands;
-        }
-
-        public static long GetParameterId(string code, string name)
-        {
-            return (long)Query("SELECT p.Id FROM Parameter p JOIN ElectronicType e ON e.Id = p.ElectronicType_Id WHERE e.Code = $0 AND p.Name = $1", code, name).Single()["Id"];
-        }
-
-        public static IList<IStatement> GetParameterStatements(long parameterId)
-        {
-            return Query("SELECT * FROM ParameterStatement WHERE ParameterId = $0 ORDER BY \"Order\"", parameterId).Select(ToStatement).ToList();
+            var service = new CommandService(_kernel.Get<IRepositoryFactory>(), _kernel.Get<IApplicationServiceContext>(), _mapper);
+            return Read(x => service.GetElectronicTypeCommands(x, type, version, false));
         }
 
         /// <summary>
-        /// As the 015 StatementProfile maps a stored statement (AutoMapper writes the non-public
-        /// setters the same way).
+        /// The id of a parameter of the type and its write statements, in their order.
         /// </summary>
-        private static IStatement ToStatement(Dictionary<string, object> row)
+        public (long Id, IList<IStatement> Statements) GetParameter(string type, string version, string name)
         {
-            var statement = new StatementModel((string)row["Parameter"]);
-            var waitTime = (long?)row["WaitTime"] ?? 0;
-            var values = new Dictionary<string, object>
+            return Read(x =>
             {
-                ["Value"] = row["Value"],
-                ["HasAnswer"] = (long)row["HasAnswer"] != 0,
-                ["HasExpectedResult"] = row["ExpectedAnswer"] != null,
-                ["ExpectedResult"] = row["ExpectedAnswer"],
-                ["HasSleepInterval"] = waitTime > 0,
-                ["SleepInterval"] = (int)waitTime,
-                ["HasAnyResponse"] = (long)row["HasAnswer"] != 0,
-                ["HasCustomValue"] = (long)row["HasCustomValue"] != 0
-            };
-            foreach (var value in values)
-            {
-                typeof(StatementModel).GetProperty(value.Key).SetValue(statement, value.Value);
-            }
-
-            return statement;
+                var parameter = _kernel.Get<ElectronicTypeService>().GetElectronicType(x, type, version).Parameters.Single(p => p.Name == name);
+                return (parameter.Id, (IList<IStatement>)parameter.ParameterStatements.OrderBy(s => s.Order).Select(s => (IStatement)_mapper.Map<StatementModel>(s)).ToList());
+            });
         }
+
+        /// <summary>
+        /// Names the port in settings.xml as the one activated device interface and returns the
+        /// ports the facade searches: the activated interfaces SettingsService loads, in order.
+        /// </summary>
+        public List<string> SearchPorts(string port)
+        {
+            var settingsService = _kernel.Get<SettingsService>();
+            var settings = settingsService.Load();
+            settings.DeviceInterfaces.ForEach(x => x.Activated = false);
+            settings.DeviceInterfaces.Add(new SettingDeviceInterfaceSaveDataModel { Activated = true, Name = port });
+            settingsService.Save(settings);
+
+            return settingsService.Load().DeviceInterfaces.Where(x => x.Activated).OrderBy(x => x.Position).Select(x => x.Name).ToList();
+        }
+
+        public void Dispose()
+        {
+            _kernel.Dispose();
+        }
+    }
+
+    [CollectionDefinition("SerialDevice")]
+    public class SerialDeviceCollection : ICollectionFixture<Catalogue>
+    {
     }
 }
