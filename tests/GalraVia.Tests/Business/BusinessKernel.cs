@@ -9,8 +9,9 @@ using Ninject;
 namespace GalraVia.Tests.Business
 {
     /// <summary>
-    /// A kernel built from GalraVia.Business.BusinessModule whose settings point at a temporary
-    /// folder (database, settings.xml, recent files) and at the given update service address.
+    /// A kernel built from GalraVia.Business.BusinessModule (or the given module, e.g. the desktop
+    /// part's) whose settings point at a temporary folder (database, settings.xml, recent files)
+    /// and at the given update service address.
     /// </summary>
     public sealed class BusinessKernel : IDisposable
     {
@@ -46,14 +47,14 @@ namespace GalraVia.Tests.Business
             }
         }
 
-        public BusinessKernel(string webserviceUrl = null)
+        public BusinessKernel(string webserviceUrl = null, Ninject.Modules.NinjectModule module = null)
         {
             Folder = Path.Combine(Path.GetTempPath(), "GalraVia.Business." + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
-            Kernel = new StandardKernel(new NinjectSettings { InjectNonPublic = true }, new BusinessModule());
+            Kernel = new StandardKernel(new NinjectSettings { InjectNonPublic = true }, module ?? new BusinessModule());
             Kernel.Get<LanriRen.QUALARO.Shared.Settings.ISettings>().AddSettings(new TemporaryConfiguration(Folder, webserviceUrl));
             // The desktop part binds its own service context; this one has no logged-in staff.
-            Kernel.Bind<IApplicationServiceContext>().ToMethod(c => new BaseServiceContext(null, c.Kernel.Get<GalraVia.Shared.Settings.ISettings>())).InSingletonScope();
+            Kernel.Rebind<IApplicationServiceContext>().ToMethod(c => new BaseServiceContext(null, c.Kernel.Get<GalraVia.Shared.Settings.ISettings>())).InSingletonScope();
         }
 
         public string Folder { get; }
