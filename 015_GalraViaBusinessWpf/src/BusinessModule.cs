@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using AutoMapper.Configuration;
 using GalraVia.Business.Wpf.Implementation;
 using GalraVia.Business.Wpf.Interfaces;
 using GalraVia.Shared.Settings;
@@ -40,7 +42,13 @@ namespace GalraVia.Business.Wpf
 
             // Mapper configuration from this assembly is built first and then extended with the
             // common assembly's maps.
-            var mce = RegisterAutoMapper(thisAssembly, null);
+            // AutoMapper 8 also takes the non-public helpers of .NET's Enumerable as source
+            // extension methods and closes them over every generic interface of a mapped type
+            // without checking their constraints (NamedValue<T> : IEquatable<NamedValue<T>> fails
+            // on MaxInteger<T>); only the public extension methods are kept.
+            var mce = new MapperConfigurationExpression();
+            ((List<MethodInfo>)((IProfileConfiguration)mce).SourceExtensionMethods).RemoveAll(x => !x.IsPublic);
+            RegisterAutoMapper(thisAssembly, mce);
             RegisterAutoMapper(commonAssembly, mce);
             RegisterAutoMapper(mce);
 

@@ -550,7 +550,7 @@ namespace GalraVia.Business.Wpf
             _receivedValues = e.ParameterValues;
             if (IsDeviceConnected && ParameterFile.IsConnected)
             {
-                ParameterFile.AcceptValues(e.ParameterValues, true);
+                TakeDeviceValues(e.ParameterValues);
             }
         }
 
@@ -561,9 +561,23 @@ namespace GalraVia.Business.Wpf
         {
             if (e.ParameterValues != null && ParameterFile.IsConnected)
             {
-                ParameterFile.AcceptValues(e.ParameterValues, true);
+                TakeDeviceValues(e.ParameterValues);
             }
             StatusValueChanged(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// What the device holds becomes the value and the loaded value of each parameter it
+        /// answered for, so a refused write shows the value the device kept.
+        /// </summary>
+        private void TakeDeviceValues(IDictionary<string, string> values)
+        {
+            ParameterFile.AcceptValues(values, true);
+            foreach (var parameter in ParameterFile.Parameters.Where(x => values.ContainsKey(x.Name)))
+            {
+                parameter.Init(new KeyValuePair<string, string>(parameter.Name, values[parameter.Name]),
+                    CommunicationFacadeSwitcher.ParameterValueConverterSet, true, ProgramMode);
+            }
         }
 
         /// <summary>

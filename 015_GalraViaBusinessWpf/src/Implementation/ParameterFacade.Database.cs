@@ -27,6 +27,12 @@ namespace GalraVia.Business.Wpf.Implementation
             foreach (Parameter definition in parameterDefinitions)
             {
                 ParameterModel model = _mappingEngine.Map<ParameterModel>(definition);
+                // The base map only picks the editor kind; the kind's own map fills its members
+                // (ranges, bits, scaling).
+                if (_mappingEngine.ConfigurationProvider.FindTypeMapFor(typeof(Parameter), model.GetType()) != null)
+                {
+                    _mappingEngine.Map(definition, model, typeof(Parameter), model.GetType());
+                }
                 model.SetDefaultValue(definition.DefaultValue, parameterValueConverterSet);
                 if (values.ContainsKey(model.Name))
                 {
