@@ -1,0 +1,177 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using GalraVia.Business.Hardware.BusinessServices;
+using GalraVia.Business.Wpf.Implementation;
+using GalraVia.Models.Wpf.DataModels;
+using GalraVia.Models.Wpf.Oscilloscope;
+using GalraVia.Models.Wpf.Parameters;
+using GalraVia.Models.Wpf.Terminalmode;
+using GalraVia.Shared.Enums;
+using GalraVia.Tests.Serial;
+using Xunit;
+
+namespace GalraVia.Tests.Facades
+{
+    /// <summary>
+    /// The device jobs through the serial facade and the state machine against the serial valve
+    /// stand-in.
+    /// </summary>
+    [Collection("Facades")]
+    public class SerialSessionTests : FacadeSession
+    {
+        private ParameterModel Parameter(string name)
+        {
+            return StateMachine.ParameterFile.Parameters.Single(x => x.Name == name);
+        }
+
+        private string ValueOf(string name)
+        {
+            return Convert.ToString(Parameter(name).DataValue);
+        }
+
+        [Fact]
+        public void ConnectReadsTheDeviceIntoAParameterFileOfItsType()
+        {
+            using (var device = new SerialDevice("DFP02"))
+            {
+                Connect(device);
+
+                var file = StateMachine.ParameterFile;
+                Assert.True(file.IsConnected);
+                Assert.Equal(("DFP02", "2.1", ModuleType.DFP02), (file.DeviceCode, file.Firmware.Version.ToString(), file.Module.ModuleType));
+                Assert.Equal(("Valve 1", "100", "U"), (ValueOf("N1"), ValueOf("P3"), ValueOf("E5")));
+                Assert.False(file.HasParametersDifferentFromValve);
+            }
+        }
+
+        [Fact]
+        public void EditedValueGoesToTheDeviceIsStoredReadAgainAndResetToFactory()
+        {
+            var eeprom = Path.Combine(Folder, "eeprom.json");
+            using (var device = new SerialDevice("DFP02", eeprom))
+            {
+                Connect(device);
+                Parameter("P3").Value = 250d;
+                Assert.True(StateMachine.ParameterFile.HasParametersDifferentFromValve);
+
+                Facade.SendParamterFilesToValve();
+
+                Assert.Equal("250", Facade.SendCommand("P3"));
+                Assert.True(StateMachine.ParameterFile.HasSaveToValve);
+                Facade.SaveParamterToValve();
+                Assert.False(StateMachine.ParameterFile.HasSaveToValve);
+                Assert.True(SpinWait.SpinUntil(() => File.Exists(eeprom) && File.ReadAllText(eeprom).Contains("\"250\""), 10000));
+
+                // Changed at the terminal, then read with all parameters.
+                Assert.Equal("Valve 2", Facade.SendCommand("N1=Valve 2"));
+
+                Facade.ReadAllParametersAsync().Wait();
+                Assert.True(SpinWait.SpinUntil(() => ValueOf("N1") == "Valve 2", 10000));
+
+                Facade.ResetVentil();
+                Facade.ReadAllParametersAsync().Wait();
+                Assert.True(SpinWait.SpinUntil(() => ValueOf("P3") == "100", 10000));
+            }
+        }
+
+        [Fact]
+        public void ChosenSignalTypeSendsTheDependentDefaultFirst()
+        {
+            using (var device = new SerialDevice("DFP02"))
+            {
+                Connect(device);
+                var signalType = (RangeStringParameterModel)Parameter("E5");
+                signalType.Value = signalType.GetCompleteRange().Single(x => x.Value == "I");
+
+                Facade.SendParamterFilesToValve();
+
+                Assert.Equal(("I", "1"), (Facade.SendCommand("E5"), Facade.SendCommand("P2")));
+                Assert.Equal("1", ValueOf("P2"));
+            }
+        }
+
+        [Fact]
+        public void TerminalCommandIsAnsweredAndTheHeaderNamesTheDevice()
+        {
+            using (var device = new SerialDevice("DFP02"))
+            {
+                Connect(device);
+                var terminal = StateMachine.GetScreenModel<TerminalmodeModel>();
+
+                Assert.Equal("DFP02", terminal.DeviceCode);
+                Assert.Equal("-80", Facade.SendCommand("u3"));
+                Assert.Equal("NA", Facade.SendCommand("Z9"));
+            }
+        }
+
+        /// <summary>
+        /// ProcessValueFacade words the operating time with WPF TranslatedStrings and cannot run
+        /// here: the values are taken where it takes them, from the state machine's event.
+        /// </summary>
+        [Fact]
+        public void ProcessValuesAndPendingErrorAreShownAndAcknowledgeClearsTheError()
+        {
+            using (var device = new SerialDevice("DFP02", fault: "4"))
+            {
+                Connect(device);
+                var received = new TaskCompletionSource<ProcessValuesEventArgs>();
+                StateMachine.ProcessValueReceived += (s, e) => received.TrySetResult(e);
+
+                CommunicationFacadeSwitcher.CommunicationFacade.RefreshProcessValues();
+
+                Assert.True(received.Task.Wait(10000));
+                Assert.Equal(("35", "240"), (received.Task.Result.TemperatureCurrent, received.Task.Result.VoltageCurrent));
+                Assert.True(SpinWait.SpinUntil(() => StateMachine.ParameterFile.ErrorMessage == "4", 10000));
+
+                Facade.ErrorAcknowledgment();
+
+                Assert.True(SpinWait.SpinUntil(() => StateMachine.ParameterFile.ErrorMessage == "0", 10000));
+            }
+        }
+
+        /// <summary>
+        /// The channel setup (OscilloscopeSettingsFacade.InitModel) builds WPF digital channels and
+        /// cannot run here: the recording goes into the series the screen hands over.
+        /// </summary>
+        [Fact]
+        public void OscilloscopeRecordsTheStreamUntilStopAndExportsCsv()
+        {
+            using (var device = new SerialDevice("DFP02"))
+            {
+                Connect(device);
+                Facade.SendCommand("U4=300");
+                var model = new OscilloscopeSettingsModel
+                {
+                    TimestampData = new List<DateTime>(),
+                    ShowChannel1 = true,
+                    ShowChannel2 = true,
+                    Channel1FullName = "CMD1",
+                    Channel2FullName = "CMD2"
+                };
+                var series = Enumerable.Range(0, 17).Select(x => new ObservableCollection<double?>()).ToArray();
+                model.MeasurementDataChannel1 = series[0];
+                model.MeasurementDataChannel2 = series[1];
+
+                StateMachine.StartAutoOscilloscope(OscilloscopeModes.Auto, series[0], series[1], series[2], series[3], series[4], series[5],
+                    series[6], series[7], series[8], series[9], series[10], series[11], series[12], series[13], series[14], series[15],
+                    series[16], model.TimestampData);
+
+                Assert.True(SpinWait.SpinUntil(() => model.TimestampData.Count >= 10, 10000));
+                Facade.StopOscilloscope();
+                Assert.False(Facade.IsOscilloscopeActive());
+                Assert.Equal((300d, 500d, 120d, -80d, 1d), (series[0][0], series[1][0], series[2][0], series[3][0], series[11][0]));
+
+                var csv = Path.Combine(Folder, "osci.csv");
+                Get<OscilloscopeSettingsFacade>().SaveOscilloscopeData(model, csv);
+                var lines = File.ReadAllLines(csv);
+                Assert.Equal("timestamp;CMD1;CMD2;;", lines[0]);
+                Assert.Equal(model.TimestampData[0].ToLongTimeString() + ";300;500;;", lines[1]);
+            }
+        }
+    }
+}
