@@ -60,6 +60,10 @@ namespace GalraVia.Tests.Start
             try
             {
                 LoadCatalogue("GalraVia.db");
+                // A fresh process: the module initialises AutoMapper's static configuration, and
+                // the first switcher picks the communication facade.
+                AutoMapper.Mapper.Reset();
+                CommunicationFacadeSwitcher.CommunicationFacade = null;
                 using (var boot = new Boot())
                 {
                     boot.Kernel.Get<LanriRen.QUALARO.Shared.Settings.ISettings>().AddSettings(new TemporaryConfiguration(Folder));
