@@ -95,6 +95,7 @@ namespace GalraVia.Tests.Start
             {
                 Translation.Engine = engine;
                 CommunicationFacadeSwitcher.CommunicationFacade = facade;
+                AutoMapper.Mapper.Reset();
             }
         }
     }
