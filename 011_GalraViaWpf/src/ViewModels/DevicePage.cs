@@ -712,13 +712,13 @@ namespace GalraVia.Wpf.ViewModels
         /// <summary>
         /// Casts the active facade to IOLinkCommunicationFacade, so this throws
         /// InvalidCastException when the serial facade is active. It returns false after showing an
-        /// error overlay with the driver error name. Only NoError counts as success.
+        /// error overlay with the driver error name. Only OK counts as success.
         /// </summary>
         private bool SendSystemCommand(int index, byte dec)
         {
             ITranslationEngine translator = LanriRen.QUALARO.Shared.Translation.Translation.Engine;
             clsTMGIOLUSBIF20.eError returnValue = ((IOLinkCommunicationFacade)CommunicationFacadeSwitcher.CommunicationFacade).WriteCommandWithReturn(index, new byte[] { dec });
-            if (returnValue != clsTMGIOLUSBIF20.eError.NoError)
+            if (returnValue != clsTMGIOLUSBIF20.eError.OK)
             {
                 string message = translator.TranslateString("IOLinkErrorOccured") + ": " + returnValue.ToString();
                 Request<ConfirmationYesNoOverlay>(new Action(() => { }), null, null, translator.TranslateString("Ok"), string.Empty, string.Empty, translator.TranslateString("IOLinkError"), message, false, false, new ConfirmationYesNoOverlayModel());
