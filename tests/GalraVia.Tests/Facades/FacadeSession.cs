@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.IO.Ports;
 using System.Linq;
@@ -41,7 +42,9 @@ namespace GalraVia.Tests.Facades
 
         protected FacadeSession()
         {
-            LanriRen.QUALARO.Shared.Translation.Translation.Engine = new TranslationEngine(new ResourceProvider());
+            var engine = new TranslationEngine(new ResourceProvider());
+            engine.SetCulture(new CultureInfo("de-DE"));
+            LanriRen.QUALARO.Shared.Translation.Translation.Engine = engine;
             // The program initializes the static mapper once per process; every session here is
             // a new program start.
             AutoMapper.Mapper.Reset();

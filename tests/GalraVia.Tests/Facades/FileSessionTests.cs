@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using GalraVia.Business.Wpf.Interfaces;
+using GalraVia.Models.Wpf;
+using GalraVia.Models.Wpf.DataModels;
+using GalraVia.Shared.Enums;
+using Xunit;
+
+namespace GalraVia.Tests.Facades
+{
+    /// <summary>
+    /// The offline jobs on parameter files through the facades and the state machine of one
+    /// session, with the shipped catalogue.
+    /// </summary>
+    [Collection("Facades")]
+    public class FileSessionTests : FacadeSession
+    {
+        private static readonly Firmware Dfp02Firmware = new Firmware { Version = new Version(2, 1) };
+
+        private string ValueOf(ParameterFile file, string name)
+        {
+            return Convert.ToString(file.Parameters.Single(x => x.Name == name).DataValue, CultureInfo.InvariantCulture);
+        }
+
+        private ParameterFile NewDfp02File(string name)
+        {
+            return StateMachine.CreateParameterFile("DFP02", Dfp02Firmware, new FileInfo(Path.Combine(Folder, name)));
+        }
+
+        [Fact]
+        public void NewFileForAChosenDeviceCodeAndFirmwareHoldsTheCatalogueDefaults()
+        {
+            var chooser = Get<INewParameterFileFacade>();
+            var model = chooser.GetInitialModel();
+            var module = model.ModuleTypes.Single(x => x.ModuleType == chooser.GetModuleTypeByDeviceCode("PCD00"));
+            chooser.SetCompatibleFirmwares(model, module);
+
+            var file = StateMachine.CreateParameterFile("PCD00", model.CompatibleFirmwares.Single(), new FileInfo(Path.Combine(Folder, "new.pxdx")));
+
+            Assert.Same(file, StateMachine.ParameterFile);
+            Assert.Equal((ModuleType.PCD00, "1.4", false), (file.Module.ModuleType, file.Firmware.Version.ToString(), file.IsConnected));
+            Assert.Equal(new[] { "N1", "P1", "P2", "P3" }, file.Parameters.Select(x => x.Name));
+            Assert.Equal(("1", "50"), (ValueOf(file, "P2"), ValueOf(file, "P3")));
+        }
+
+        [Fact]
+        public void SavedFileOpensAgainWithItsValuesAndIsKeptInTheRecentFilesUntilCleared()
+        {
+            var path = Path.Combine(Folder, "valve.pxdx");
+            var file = NewDfp02File("valve.pxdx");
+            file.Parameters.Single(x => x.Name == "P3").Value = 300d;
+            Assert.True(file.IsDirty(StateMachine.ProgramMode));
+
+            Get<IDevicePageFacade>().SaveParameterFile(file, false, StateMachine.ProgramMode, 0);
+            Assert.False(file.IsDirty(StateMachine.ProgramMode));
+            NewDfp02File("other.pxdx");
+
+            var candidate = StateMachine.ReadParameterFileContents(path);
+            StateMachine.FillParametersByDB(candidate, candidate.FileDataParameter, candidate.DeviceCode, candidate.Firmware, StateMachine.IsDeviceConnected);
+            StateMachine.LoadParameterFile(null, candidate, true, new FileInfo(path));
+
+            Assert.Equal(("DFP02", ModuleType.DFP02, "300"), (StateMachine.ParameterFile.DeviceCode, StateMachine.ParameterFile.Module.ModuleType, ValueOf(StateMachine.ParameterFile, "P3")));
+            var chooser = Get<INewParameterFileFacade>();
+            Assert.Equal(path, chooser.LoadRecentParameterFiles().Single().FileLocation);
+            chooser.DeleteAllRecentParameterFiles();
+            Assert.Empty(chooser.LoadRecentParameterFiles());
+        }
+
+        [Fact]
+        public void SaveAsUnderAnotherExtensionWritesPxdxAndDropsTheChosenFile()
+        {
+            var file = NewDfp02File("valve.pxdx");
+            var chosen = Path.Combine(Folder, "copy.xml");
+            File.WriteAllText(chosen, "old");
+            file.Filename = new FileInfo(chosen);
+
+            Get<IDevicePageFacade>().SaveParameterFile(file, false, ProgramMode.User, 0);
+
+            Assert.False(File.Exists(chosen));
+            Assert.Equal("DFP02", StateMachine.ReadParameterFileContents(Path.ChangeExtension(chosen, ".pxdx")).DeviceCode);
+        }
+
+        [Fact]
+        public void OldPxdFileGivesDeviceCodeAndValuesAndIsRejectedWithoutCode()
+        {
+            var path = Path.Combine(Folder, "old.pxd");
+            File.WriteAllLines(path, new[] { "bez1=DFP02", "bez2=Pumpe 3", "P3=700", "E5=I" });
+            File.WriteAllLines(Path.Combine(Folder, "nocode.pxd"), new[] { "bez2=Pumpe 3", "P3=700" });
+
+            var candidate = StateMachine.ReadParameterFileContents(path);
+            StateMachine.FillParametersByDB(candidate, candidate.FileDataParameter, candidate.DeviceCode, Dfp02Firmware, false);
+            StateMachine.LoadParameterFile(null, candidate, false, new FileInfo(path));
+
+            Assert.Equal(("DFP02", "700", "I"), (StateMachine.ParameterFile.DeviceCode, ValueOf(StateMachine.ParameterFile, "P3"), ValueOf(StateMachine.ParameterFile, "E5")));
+            Assert.Null(StateMachine.ReadParameterFileContents(Path.Combine(Folder, "nocode.pxd")));
+        }
+
+        [Fact]
+        public void LinearizationFileKeepsOnlyTheSupportPointsAndLoadsBack()
+        {
+            var file = NewDfp02File("curve.linx");
+            file.Parameters.Single(x => x.Name == "D2").Value = "80";
+
+            Get<IDevicePageFacade>().SaveLinearizationFile(file, false);
+            var loaded = StateMachine.LoadLinearizationFile(Path.Combine(Folder, "curve.linx"), false);
+
+            Assert.Equal(new Dictionary<string, string> { ["D1"] = "0", ["D2"] = "80" }, loaded.FileDataParameter);
+            Assert.Equal(ModuleType.DFP02, loaded.Module.ModuleType);
+        }
+
+        [Fact]
+        public void DeviceMenuShowsTheGroupsTheModeAndCustomerAreaMayUse()
+        {
+            NewDfp02File("valve.pxdx");
+            var page = StateMachine.GetScreenModel<DevicePageModel>();
+            Assert.Equal(new[] { "Allgemein", "Rampen", "Linearisierung", "Diagnose" }, page.ParameterGroups.Select(x => x.Name));
+
+            StateMachine.ProgramMode = ProgramMode.CustomerArea;
+            StateMachine.CustomerAreaId = 1;
+            StateMachine.RefreshScreenModel(page);
+
+            Assert.Equal(new[] { "Allgemein" }, page.ParameterGroups.Select(x => x.Name));
+            Assert.Equal(2, page.MenuModel.Count);
+        }
+
+        [Fact]
+        public void ExcelReportOfTheOpenFileIsWritten()
+        {
+            var file = NewDfp02File("valve.pxdx");
+            var report = new FileInfo(Path.Combine(Folder, "valve.xlsx"));
+
+            StateMachine.CreateXlsxReport(file, new Language { Culture = new CultureInfo("en-GB"), Name = "English" }, report);
+
+            Assert.True(report.Exists && report.Length > 0);
+        }
+    }
+}
