@@ -10,8 +10,6 @@ namespace LanriRen.QUALARO.Components.Enums
         TwoControlInput = 2,
 
         // Spellings of the device view models for the input parameter values "1", "2" and other.
-        // "Analog" stands for "1" in the DFP view model; the D1FP view model uses it for its
-        // analog set point (other).
         Normal = Default,
         NA = Default,
         NoInput = Default,

@@ -11,11 +11,6 @@ namespace GalraVia.Models.Wpf.DataModels
         public ModuleType? ModuleType { get; set; }
 
         /// <summary>
-        /// Device code of the module (ParameterGroupViewModel tells magnet variants apart by it).
-        /// </summary>
-        public string DeviceCode { get; set; }
-
-        /// <summary>
         /// Display name of the module type; null when no type is set.
         /// </summary>
         public string ModuleName => ModuleType.ToCorrectedString();

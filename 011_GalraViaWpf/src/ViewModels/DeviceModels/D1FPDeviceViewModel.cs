@@ -106,7 +106,7 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
             }
             else
             {
-                Model.InputType = DeviceInputType.Analog;
+                Model.InputType = DeviceInputType.NoInput;
                 Model.Inputs.Add(groupAnalogSetPoint);
                 Model.Inputs.Add(groupActualValueSecondControlLoop);
             }

@@ -1422,7 +1422,7 @@ namespace GalraVia.Wpf.ViewModels.DevicePages
 					case GalraVia.Shared.Enums.ModuleType.ControlLoop:
 						return true;
 					case GalraVia.Shared.Enums.ModuleType.MagnetsAndPressures:
-						string dc = StateMachine?.ParameterFile?.Module?.DeviceCode?.ToLower();
+						string dc = StateMachine?.ParameterFile?.DeviceCode?.ToLower();
 						if (dc == "c00" || dc == "a00" || dc == "j00" || dc == "l00")
 						{
 							return true;
