@@ -285,6 +285,11 @@ namespace GalraVia.Business.Wpf
             switch (model)
             {
                 case MainScreenModel m:
+                    // The start page names the connected device by its electronic type.
+                    if (ParameterFile.IsConnected && ElectronicType != null)
+                    {
+                        m.ConnectedDeviceId = ElectronicType.Id;
+                    }
                     return init ? _mainWindowFacade.InitModel(m, ParameterFile, ProgramMode, this) : _mainWindowFacade.Refresh(m, ParameterFile, ProgramMode, this);
                 case DevicePageModel m:
                     return init ? _devicePageFacade.InitModel(m, ParameterFile, ProgramMode, this) : _devicePageFacade.Refresh(m, ParameterFile, ProgramMode, this);

@@ -7,7 +7,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using GalraVia.Business.Hardware.BusinessServices;
 using GalraVia.Business.Wpf.Implementation;
+using GalraVia.Models.Wpf;
 using GalraVia.Models.Wpf.DataModels;
+using GalraVia.Models.Wpf.NewParameterFile;
 using GalraVia.Models.Wpf.Oscilloscope;
 using GalraVia.Models.Wpf.Parameters;
 using GalraVia.Models.Wpf.Terminalmode;
@@ -46,6 +48,9 @@ namespace GalraVia.Tests.Facades
                 Assert.Equal(("DFP02", "2.1", ModuleType.DFP02), (file.DeviceCode, file.Firmware.Version.ToString(), file.Module.ModuleType));
                 Assert.Equal(("Valve 1", "100", "U"), (ValueOf("N1"), ValueOf("P3"), ValueOf("E5")));
                 Assert.False(file.HasParametersDifferentFromValve);
+                var start = StateMachine.GetScreenModel<MainScreenModel>();
+                Assert.Equal(("DFP02", "2.1"), (start.ConnectedDeviceName, start.ConnectedDeviceFirmware));
+                Assert.True(StateMachine.GetScreenModel<DevicePageModel>().IsConnected);
             }
         }
 
@@ -92,6 +97,30 @@ namespace GalraVia.Tests.Facades
 
                 Assert.Equal(("I", "1"), (Facade.SendCommand("E5"), Facade.SendCommand("P2")));
                 Assert.Equal("1", ValueOf("P2"));
+            }
+        }
+
+        [Fact]
+        public void FileOpenedOnTheConnectedDeviceBringsOnlyTheChosenSectionsAsEdits()
+        {
+            using (var device = new SerialDevice("DFP02"))
+            {
+                Connect(device);
+                var path = Path.Combine(Folder, "customer.pxd");
+                File.WriteAllLines(path, new[] { "bez1=DFP02", "P1=700", "P3=900" });
+                var candidate = StateMachine.ReadParameterFileContents(path);
+                StateMachine.FillParametersByDB(candidate, candidate.FileDataParameter, candidate.DeviceCode, StateMachine.ParameterFile.Firmware, true);
+
+                StateMachine.LoadParameterFile(new List<LoadParameterFileSettings>
+                {
+                    new LoadParameterFileSettings(ParameterFileDataEnum.GalraViaSettings, "Settings") { IsSelected = false },
+                    new LoadParameterFileSettings(ParameterFileDataEnum.CustomerArea, "Kunde", 1)
+                }, candidate, false, new FileInfo(path));
+
+                Assert.Equal(("700", "100"), (ValueOf("P1"), ValueOf("P3")));
+                Assert.True(Parameter("P1").HasDifferentValues);
+                Facade.SendParamterFilesToValve();
+                Assert.Equal("700", Facade.SendCommand("P1"));
             }
         }
 
