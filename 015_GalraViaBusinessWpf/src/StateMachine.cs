@@ -58,7 +58,7 @@ namespace GalraVia.Business.Wpf
         private readonly Dictionary<Type, WpfModel> _screenModels = new Dictionary<Type, WpfModel>();
         private readonly object _oscilloscopeLock = new object();
 
-        private ParameterFile _parameterFile = new ParameterFile();
+        private ParameterFile _parameterFile = NoFile();
         private ProgramMode _programMode = ProgramMode.Standard;
         private Dictionary<string, string> _receivedValues;
         private clsTMGIOLUSBIF20.ClsPortProcessData _inputData;
@@ -122,7 +122,12 @@ namespace GalraVia.Business.Wpf
         public ParameterFile ParameterFile
         {
             get { return _parameterFile; }
-            set { _parameterFile = value ?? new ParameterFile(); }
+            set { _parameterFile = value ?? NoFile(); }
+        }
+
+        private static ParameterFile NoFile()
+        {
+            return new ParameterFile { Parameters = new List<ParameterModel>() };
         }
 
         /// <summary>

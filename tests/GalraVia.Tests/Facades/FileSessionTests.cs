@@ -50,6 +50,8 @@ namespace GalraVia.Tests.Facades
         public void SavedFileOpensAgainWithItsValuesAndIsKeptInTheRecentFilesUntilCleared()
         {
             var path = Path.Combine(Folder, "valve.pxdx");
+            var start = StateMachine.GetScreenModel<MainScreenModel>();
+            Assert.Empty(start.RecentParameterFiles);
             var file = NewDfp02File("valve.pxdx");
             file.Parameters.Single(x => x.Name == "P3").Value = 300d;
             Assert.True(file.IsDirty(StateMachine.ProgramMode));
@@ -63,10 +65,9 @@ namespace GalraVia.Tests.Facades
             StateMachine.LoadParameterFile(null, candidate, true, new FileInfo(path));
 
             Assert.Equal(("DFP02", ModuleType.DFP02, "300"), (StateMachine.ParameterFile.DeviceCode, StateMachine.ParameterFile.Module.ModuleType, ValueOf(StateMachine.ParameterFile, "P3")));
-            var chooser = Get<INewParameterFileFacade>();
-            Assert.Equal(path, chooser.LoadRecentParameterFiles().Single().FileLocation);
-            chooser.DeleteAllRecentParameterFiles();
-            Assert.Empty(chooser.LoadRecentParameterFiles());
+            Assert.Equal(path, StateMachine.GetScreenModel<MainScreenModel>().RecentParameterFiles.Single().FileLocation);
+            Get<INewParameterFileFacade>().DeleteAllRecentParameterFiles();
+            Assert.Empty(StateMachine.GetScreenModel<MainScreenModel>().RecentParameterFiles);
         }
 
         [Fact]
@@ -96,6 +97,34 @@ namespace GalraVia.Tests.Facades
 
             Assert.Equal(("DFP02", "700", "I"), (StateMachine.ParameterFile.DeviceCode, ValueOf(StateMachine.ParameterFile, "P3"), ValueOf(StateMachine.ParameterFile, "E5")));
             Assert.Null(StateMachine.ReadParameterFileContents(Path.Combine(Folder, "nocode.pxd")));
+        }
+
+        /// <summary>
+        /// An IO-Link file names its device by device and vendor id; a file of another device id
+        /// of the same group counts as compatible.
+        /// </summary>
+        [Fact]
+        public void IOLinkFileFindsItsModuleTypeByDeviceAndVendorIdAndCompatibleIdsShareAGroup()
+        {
+            var path = Path.Combine(Folder, "iolink.pxdx");
+            Get<IDevicePageFacade>().SaveParameterFile(new ParameterFile
+            {
+                IsIOLinkDevice = true,
+                DeviceId = 17767,
+                VendorId = 291,
+                Firmware = new Firmware { Version = new Version(1, 5) },
+                Module = new Module { ModuleType = ModuleType.D1FP },
+                Parameters = new List<GalraVia.Models.Wpf.Parameters.ParameterModel>(),
+                Filename = new FileInfo(path)
+            }, false, ProgramMode.User, 0);
+
+            var candidate = StateMachine.ReadParameterFileContents(path);
+
+            Assert.Equal((true, 17767, ModuleType.D1FP), (candidate.IsIOLinkDevice, candidate.DeviceId, candidate.Module.ModuleType));
+            var deviceIds = Get<IDeviceIdFacade>();
+            Assert.True(deviceIds.DeviceIdsAreCompatible(17767, 17768));
+            Assert.False(deviceIds.DeviceIdsAreCompatible(17767, 4711));
+            Assert.Equal("D1FP", deviceIds.GetDeviceIdGroupName(candidate.DeviceId));
         }
 
         [Fact]

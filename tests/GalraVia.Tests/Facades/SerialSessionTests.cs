@@ -202,5 +202,29 @@ namespace GalraVia.Tests.Facades
                 Assert.Equal(model.TimestampData[0].ToLongTimeString() + ";300;500;;", lines[1]);
             }
         }
+
+        [Fact]
+        public void TimedRecordingEndsOnceItsTimeIsUp()
+        {
+            using (var device = new SerialDevice("DFP02"))
+            {
+                Connect(device);
+                var series = Enumerable.Range(0, 17).Select(x => new List<double?>()).ToArray();
+                var timestamps = new List<DateTime>();
+                var timeIsUp = 0;
+
+                StateMachine.StartTimedOscilloscope(OscilloscopeModes.Normal, series[0], series[1], series[2], series[3], series[4], series[5],
+                    series[6], series[7], series[8], series[9], series[10], series[11], series[12], series[13], series[14], series[15],
+                    series[16], timestamps, () => timeIsUp++, 1);
+
+                Assert.True(SpinWait.SpinUntil(() => timeIsUp > 0, 10000));
+                var recorded = timestamps.Count;
+                Thread.Sleep(500);
+                Facade.StopOscilloscope();
+
+                Assert.Equal((1, recorded), (timeIsUp, timestamps.Count));
+                Assert.True(recorded > 0 && series[0].Count == recorded);
+            }
+        }
     }
 }
