@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text;
 using System.Threading;
 using GalraVia.Business.Hardware.BusinessServices;
 using GalraVia.Business.Hardware.BusinessServices.ServiceEvents;
@@ -11,14 +9,13 @@ using GalraVia.Hardware.BusinessServices;
 using GalraVia.Hardware.Interfaces;
 using GalraVia.Hardware.Models;
 using GalraVia.Shared.Enums;
-using JALVARIO;
 using Xunit;
 
 namespace GalraVia.Tests.IOLink
 {
     /// <summary>
-    /// The IO-Link jobs through IOLinkCommunicationService (002) against the USB master stand-in,
-    /// with the catalogue's IO-Link type 17767 / 291 and its commands.
+    /// Rules of IOLinkCommunicationService (002) that the facade jobs rest on, against the USB
+    /// master stand-in with the catalogue's IO-Link type 17767 / 291 and its commands.
     /// </summary>
     [Collection("IOLinkMaster")]
     public class IOLinkCommunicationServiceTests : IDisposable
@@ -74,26 +71,6 @@ namespace GalraVia.Tests.IOLink
         }
 
         [Fact]
-        public void ConnectFindsTheDeviceIdentifiesItsTypeAndReadsItsParameters()
-        {
-            ElectronicTypeEventArgs found = null;
-            _service.ElectronicTypeFound += (s, e) => found = e;
-            _service.SearchDevices(new List<string>());
-            Assert.Equal(17767, found.DeviceId);
-            Assert.Equal(291, found.VendorId);
-            Assert.Equal(0, found.IOLinkPort);
-
-            var completed = false;
-            _service.DataLoadingCompleted += (s, e) => completed = true;
-            Connect();
-
-            Assert.True(completed);
-            Assert.Equal("00 64", _values.ParameterValues["65"]);
-            Assert.Equal("00 00", _values.ParameterValues["70"]);
-            Assert.Equal("IOL-DFP-01", _values.ArticleName);
-        }
-
-        [Fact]
         public void UnknownDeviceTypeIsReported()
         {
             ElectronicTypeEventArgs missing = null;
@@ -106,7 +83,7 @@ namespace GalraVia.Tests.IOLink
         }
 
         [Fact]
-        public void WrittenParameterIsReadBackAndRefusedWritesReportTheIsduError()
+        public void RefusedWriteReportsTheIsduErrorAndFactorySettingsAreReadAgain()
         {
             Connect();
             ParameterValuesEventArgs edited = null;
@@ -128,68 +105,6 @@ namespace GalraVia.Tests.IOLink
         }
 
         [Fact]
-        public void SystemCommandsAndControlWordReachTheDevice()
-        {
-            Connect();
-            Assert.Equal(clsTMGIOLUSBIF20.eError.NoError, _service.WriteCommand(0x0FA1, new byte[] { 0x06 }));
-            Assert.Equal(clsTMGIOLUSBIF20.eError.RESULT_NOT_SUPPORTED, _service.WriteCommand(0x0FA1, new byte[] { 0x09 }));
-
-            _service.DisableValve();
-            Assert.Equal(0x01, _service.InputData[0] & 0x07);
-
-            // Active (M) with a setpoint beyond the valve's range: solenoid fault until R resets it.
-            _service.EnableValve();
-            _service.WriteOutputData(new byte[] { 0x04, 0x00, 0x40, 0x00 });
-            Assert.Equal(0x00, _service.InputData[0] & 0x0C);
-            Assert.Equal("01 00", _service.SendCommand("70").Result);
-            _service.WriteOutputData(new byte[] { 0x04, 0x00, 0x04, 0x00 });
-            Assert.Equal(0x00, _service.InputData[0] & 0x0C);
-            _service.ErrorAcknowledgment();
-            Assert.Equal(0x0C, _service.InputData[0] & 0x0C);
-        }
-
-        [Fact]
-        public void PasswordsAreCheckedOnTheDevice()
-        {
-            Connect();
-            Assert.True(_service.CheckPassword(0x0FA2, Encoding.ASCII.GetBytes("valve-prod")));
-            Assert.False(_service.CheckPassword(0x0FA2, Encoding.ASCII.GetBytes("valve")));
-            Assert.True(_service.CheckPassword(0x2712, Encoding.ASCII.GetBytes("customer")));
-            Assert.False(_service.CheckPassword(0x0FA3, Encoding.ASCII.GetBytes("customer")));
-        }
-
-        [Fact]
-        public void FirmwareUpdateAsksForThePasswordAndRunsToTheEndOnRetry()
-        {
-            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".iolfw");
-            File.WriteAllText(file, "<IOLinkFWData xmlns=\"http://www.io-link.com/iolfw/2016\"><MetaInfo fwRevision=\"1.4.1\" /></IOLinkFWData>");
-            var updates = new List<FWUpdateStatusUpdatedEventArgs>();
-            _service.FWUpdateStatusUpdated += (s, e) => { lock (updates) updates.Add(e); };
-            try
-            {
-                Connect();
-                _service.StartFirmwareUpdate(file);
-                Assert.True(SpinWait.SpinUntil(() => !_service.IsFirmwareUpdateRunning, 5000));
-                Assert.True(updates.Last().RequestPassword);
-
-                _service.FirmwarePassword = "firmware";
-                _service.RetryFirmwareUpdate();
-                Assert.True(SpinWait.SpinUntil(() => !_service.IsFirmwareUpdateRunning, 5000));
-
-                var last = updates.Last();
-                Assert.Equal(clsTMGIOLUSBIF20.eFwUpdateReturnValue.FWUPDATE_RET_OK, last.UpdateReturnValue);
-                Assert.Equal(clsTMGIOLUSBIF20.eFwUpdateState.FWUPDATE_STATE_IDLE, last.UpdateStatus.nextState);
-                Assert.Equal(100, last.PercentComplete);
-                Assert.Contains(updates, x => x.PercentComplete == 50);
-                Assert.Equal(Encoding.ASCII.GetBytes("1.4.1"), _service.ReadParameter(0, "23").Value);
-            }
-            finally
-            {
-                File.Delete(file);
-            }
-        }
-
-        [Fact]
         public void OscilloscopeDeliversProcessDataBlocksUntilStopped()
         {
             Connect();
@@ -205,16 +120,6 @@ namespace GalraVia.Tests.IOLink
             {
                 Assert.All(blocks, x => Assert.True(x.PdoLength == 4 && x.PdiLength == 8 && x.ChannelValues.Length % 12 == 0));
             }
-        }
-
-        [Fact]
-        public void DisconnectReleasesTheMaster()
-        {
-            Connect();
-            _service.Disconnect();
-
-            Assert.False(_service.IsConnected);
-            Assert.Equal("NA", _service.SendCommand("65").Result);
         }
     }
 }

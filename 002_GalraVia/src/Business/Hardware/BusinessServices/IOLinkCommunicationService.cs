@@ -39,6 +39,7 @@ namespace GalraVia.Business.Hardware.BusinessServices
         private string _errorCode = string.Empty;
         private StatusValuesChangedEventArgs _previousStatus = new StatusValuesChangedEventArgs();
         private string _firmwareFile;
+        private int _firmwareRun;
         private uint _sampleTimeUs;
 
         #endregion
@@ -855,6 +856,7 @@ namespace GalraVia.Business.Hardware.BusinessServices
         /// </summary>
         public void StartFirmwareUpdate(string fileName)
         {
+            int run;
             lock (_deviceLock)
             {
                 if (IsFirmwareUpdateRunning || _port == null)
@@ -864,13 +866,15 @@ namespace GalraVia.Business.Hardware.BusinessServices
 
                 IsFirmwareUpdateRunning = true;
                 _firmwareFile = fileName;
+                run = ++_firmwareRun;
             }
 
-            Task.Run(() => RunFirmwareUpdate(fileName));
+            Task.Run(() => RunFirmwareUpdate(fileName, run));
         }
 
         /// <summary>
-        /// Aborts what is left of the last update and starts it again from the same file.
+        /// Ends the last update where it is, aborts it on the device and starts it again from the
+        /// same file.
         /// </summary>
         public void RetryFirmwareUpdate()
         {
@@ -882,6 +886,7 @@ namespace GalraVia.Business.Hardware.BusinessServices
             var status = new clsTMGIOLUSBIF20.clsFwUpdateStatus();
             lock (_deviceLock)
             {
+                _firmwareRun++;
                 _port.FirmwareUpdate.Abort(ref status);
                 IsFirmwareUpdateRunning = false;
             }
@@ -889,42 +894,55 @@ namespace GalraVia.Business.Hardware.BusinessServices
             StartFirmwareUpdate(_firmwareFile);
         }
 
-        private void RunFirmwareUpdate(string fileName)
+        /// <summary>
+        /// Every step runs only while this is still the current run (a retry starts a new one).
+        /// </summary>
+        private void RunFirmwareUpdate(string fileName, int run)
         {
             var info = new clsTMGIOLUSBIF20.clsFwUpdateInfo();
             var status = new clsTMGIOLUSBIF20.clsFwUpdateStatus();
-            clsTMGIOLUSBIF20.eFwUpdateReturnValue result;
+            var result = clsTMGIOLUSBIF20.eFwUpdateReturnValue.FWUPDATE_RET_OK;
             try
             {
-                lock (_deviceLock)
+                var requestPassword = false;
+                do
                 {
-                    result = _port.FirmwareUpdate.StartByMetafile(fileName, ref info, ref status);
-                }
-
-                RaiseFirmwareUpdateStatus(result, status, false);
-                while (result == clsTMGIOLUSBIF20.eFwUpdateReturnValue.FWUPDATE_RET_OK
-                    && status.nextState != clsTMGIOLUSBIF20.eFwUpdateState.FWUPDATE_STATE_IDLE
-                    && status.nextState != clsTMGIOLUSBIF20.eFwUpdateState.FWUPDATE_STATE_ERROR)
-                {
-                    if (status.nextState == clsTMGIOLUSBIF20.eFwUpdateState.FWUPDATE_STATE_PASSWORD && FirmwarePassword == null)
-                    {
-                        RaiseFirmwareUpdateStatus(result, status, true);
-                        return;
-                    }
-
-                    // Every step reports its own status object.
-                    status = new clsTMGIOLUSBIF20.clsFwUpdateStatus();
                     lock (_deviceLock)
                     {
-                        result = _port.FirmwareUpdate.IOL_FwUpdateContinue(FirmwarePassword ?? string.Empty, ref status);
+                        if (run != _firmwareRun)
+                        {
+                            return;
+                        }
+
+                        if (status.nextState == clsTMGIOLUSBIF20.eFwUpdateState.FWUPDATE_STATE_IDLE)
+                        {
+                            result = _port.FirmwareUpdate.StartByMetafile(fileName, ref info, ref status);
+                        }
+                        else
+                        {
+                            // Every step reports its own status object.
+                            status = new clsTMGIOLUSBIF20.clsFwUpdateStatus();
+                            result = _port.FirmwareUpdate.IOL_FwUpdateContinue(FirmwarePassword ?? string.Empty, ref status);
+                        }
+
+                        requestPassword = status.nextState == clsTMGIOLUSBIF20.eFwUpdateState.FWUPDATE_STATE_PASSWORD && FirmwarePassword == null;
                     }
 
-                    RaiseFirmwareUpdateStatus(result, status, false);
+                    RaiseFirmwareUpdateStatus(result, status, requestPassword);
                 }
+                while (result == clsTMGIOLUSBIF20.eFwUpdateReturnValue.FWUPDATE_RET_OK && !requestPassword
+                    && status.nextState != clsTMGIOLUSBIF20.eFwUpdateState.FWUPDATE_STATE_IDLE
+                    && status.nextState != clsTMGIOLUSBIF20.eFwUpdateState.FWUPDATE_STATE_ERROR);
             }
             finally
             {
-                IsFirmwareUpdateRunning = false;
+                lock (_deviceLock)
+                {
+                    if (run == _firmwareRun)
+                    {
+                        IsFirmwareUpdateRunning = false;
+                    }
+                }
             }
         }
 

@@ -1,0 +1,190 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using GalraVia.Business.Hardware.BusinessServices;
+using GalraVia.Business.Wpf;
+using GalraVia.Business.Wpf.Implementation;
+using GalraVia.Models.Wpf.ChooseConnectedDevices;
+using GalraVia.Shared.Enums;
+using GalraVia.Tests.Facades;
+using JALVARIO;
+using Xunit;
+
+namespace GalraVia.Tests.IOLink
+{
+    /// <summary>
+    /// The IO-Link jobs as the program runs them: the facade bound by the desktop part's
+    /// BusinessModule, its state machine, the shipped catalogue and the USB master stand-in.
+    /// </summary>
+    [Collection("Facades")]
+    public class IOLinkCommunicationFacadeTests : FacadeSession, IDisposable
+    {
+        private readonly IOLinkCommunicationFacade _facade;
+        private readonly StateMachine _stateMachine;
+
+        /// <summary>
+        /// The session starts on the serial facade; the switcher's next switch brings the IO-Link
+        /// facade, as the device chooser's switch does.
+        /// </summary>
+        public IOLinkCommunicationFacadeTests()
+        {
+            _stateMachine = StateMachine;
+            Get<CommunicationFacadeSwitcher>().SwitchFacade();
+            _facade = (IOLinkCommunicationFacade)CommunicationFacadeSwitcher.CommunicationFacade;
+
+            // As for the serial facade: its own DataLoadingCompleted handler stops the busy
+            // indicator, a WPF call that cannot run here.
+            var service = (IOLinkCommunicationService)typeof(IOLinkCommunicationFacade)
+                .GetField("_ioLinkCommunicationService", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_facade);
+            service.DataLoadingCompleted -= (EventHandler<DataLoadingCompleteEventArgs>)Delegate.CreateDelegate(typeof(EventHandler<DataLoadingCompleteEventArgs>),
+                _facade, typeof(IOLinkCommunicationFacade).GetMethod("OnDataLoadingCompleted", BindingFlags.NonPublic | BindingFlags.Instance));
+        }
+
+        public new void Dispose()
+        {
+            _facade.Disconnect();
+            base.Dispose();
+        }
+
+        private void Connect()
+        {
+            _facade.Start("0", 0, "291", "17767");
+            Assert.True(SpinWait.SpinUntil(() => _stateMachine.IsDeviceConnected, 10000));
+        }
+
+        private object ValueOf(string parameterName)
+        {
+            return _stateMachine.ParameterFile.Parameters.Single(x => x.Name == parameterName).Value;
+        }
+
+        [Fact]
+        public void ConnectFindsTheDeviceAndReadsItsParametersIntoTheParameterFile()
+        {
+            _facade.SearchDevices();
+            var device = _stateMachine.GetScreenModel<ChooseConnectedDevicesModel>().ConnectedDevices.Single();
+            Assert.Equal(17767, device.DeviceId);
+            Assert.Equal(0, device.IOLinkPort);
+            Assert.False(device.IsUnknownDevice);
+
+            Connect();
+
+            Assert.True(_stateMachine.ParameterFile.IsIOLinkDevice);
+            Assert.Equal(17767, _stateMachine.ParameterFile.DeviceId);
+            Assert.Equal(100d, Convert.ToDouble(ValueOf("65")));
+        }
+
+        [Fact]
+        public void WrittenParameterIsReadBackAndRefusedIndexesAnswerNA()
+        {
+            Connect();
+            var rampUp = _stateMachine.ParameterFile.Parameters.Single(x => x.Name == "65");
+            rampUp.Value = 500d;
+
+            _facade.SendParamterFilesToValve();
+
+            Assert.Equal("01 F4", _facade.SendCommand("65"));
+            Assert.False(rampUp.HasDifferentValues);
+            Assert.Equal("NA", _facade.SendCommand("70=00 01"));
+            Assert.Equal("NA", _facade.SendCommand("999"));
+        }
+
+        [Fact]
+        public void SystemCommandsControlWordAndDynamicParametersReachTheDevice()
+        {
+            Connect();
+            Assert.Equal(clsTMGIOLUSBIF20.eError.NoError, _facade.WriteCommandWithReturn(0x0FA1, new byte[] { 0x06 }));
+            Assert.NotEqual(clsTMGIOLUSBIF20.eError.NoError, _facade.WriteCommandWithReturn(0x0FA1, new byte[] { 0x09 }));
+
+            _facade.Disable();
+            Assert.Equal(0x01, _stateMachine.OutputData.Data[0] & 0x01);
+            _facade.Enable();
+
+            // Control word M with a setpoint beyond the range: the device reports a solenoid fault
+            // in its dynamic error mask.
+            _stateMachine.InputData = new clsTMGIOLUSBIF20.ClsPortProcessData { Data = new byte[] { 0x04, 0x00, 0x40, 0x00 }, Length = 4 };
+            Assert.Equal(0x00, _stateMachine.OutputData.Data[0] & 0x04);
+            _facade.RefreshDynamicParameters().Wait();
+            Assert.Equal(256L, Convert.ToInt64(ValueOf("70")));
+
+            _stateMachine.InputData = new clsTMGIOLUSBIF20.ClsPortProcessData { Data = new byte[] { 0x04, 0x00, 0x04, 0x00 }, Length = 4 };
+            _facade.ErrorAcknowledgment();
+            Assert.Equal(0x04, _stateMachine.OutputData.Data[0] & 0x04);
+        }
+
+        [Fact]
+        public void PasswordsAreCheckedOnTheDevice()
+        {
+            Connect();
+            Assert.True(_facade.CheckProductionPasswordOK(Encoding.ASCII.GetBytes("valve-prod")));
+            Assert.False(_facade.CheckProductionPasswordOK(Encoding.ASCII.GetBytes("Kunde2026")));
+            Assert.True(_facade.CheckCustomerAreaPassword(Encoding.ASCII.GetBytes("customer")));
+            Assert.False(_facade.CheckCustomerAreaPassword(Encoding.ASCII.GetBytes("valve-prod")));
+            Assert.False(_facade.CheckFirmwarePasswordOK(Encoding.ASCII.GetBytes("customer")));
+        }
+
+        [Fact]
+        public void FirmwareUpdateReportsCompatibilityRunsToTheEndAndIsRetriedAfterThePasswordStep()
+        {
+            Connect();
+            var overlay = _stateMachine.GetScreenModel<FirmwareupdateOverlayModel>();
+            string file = FirmwareFile("1.5.0");
+
+            // Without the firmware password the update stops at the password step.
+            _facade.StartFirmwareUpdate(file);
+            Assert.True(SpinWait.SpinUntil(() => overlay.UpdateStatusses.Any(x => x.ExecutedStateValue == clsTMGIOLUSBIF20.eFwUpdateState.FWUPDATE_STATE_IDENTIFICATION), 5000));
+            Assert.False(overlay.OkButtonVisible);
+
+            Assert.True(_facade.CheckFirmwarePasswordOK(Encoding.ASCII.GetBytes("firmware")));
+            _facade.RetryFirmwareUpdate();
+            Assert.True(SpinWait.SpinUntil(() => overlay.OkButtonVisible, 5000));
+            Assert.Equal(100, overlay.CurrentPercentageNumber);
+
+            Assert.Equal(FirmwareCompatibility.Compatible, _facade.StartFirmwareUpdate(FirmwareFile("1.6.0"), true));
+            Assert.Equal(FirmwareCompatibility.FirmwareDowngrade, _facade.StartFirmwareUpdate(FirmwareFile("1.4.0"), true));
+            Assert.Equal(FirmwareCompatibility.IncompatibleVersion, _facade.StartFirmwareUpdate(FirmwareFile("2.0.0"), true));
+        }
+
+        private string FirmwareFile(string revision)
+        {
+            var file = Path.Combine(SessionFolder, revision + ".iolfw");
+            File.WriteAllText(file, "<IOLinkFWData xmlns=\"http://www.io-link.com/iolfw/2016\" xmlns:f=\"http://www.io-link.com/iolfw/2016\">"
+                + "<MetaInfo f:fwRevision=\"" + revision + "\" /></IOLinkFWData>");
+            return file;
+        }
+
+        [Fact]
+        public void OscilloscopeRecordsProcessDataUntilStopped()
+        {
+            Connect();
+            var series = Enumerable.Range(0, 17).Select(x => new List<double?>()).ToArray();
+            var timestamps = new List<DateTime>();
+            _stateMachine.StartAutoOscilloscope(OscilloscopeModes.Normal, series[0], series[1], series[2], series[3], series[4], series[5], series[6],
+                series[7], series[8], series[9], series[10], series[11], series[12], series[13], series[14], series[15], series[16], timestamps);
+
+            _facade.StartOscilloscope();
+            Assert.True(_facade.IsOscilloscopeActive());
+            Assert.True(SpinWait.SpinUntil(() => { lock (timestamps) return timestamps.Count > 20; }, 5000));
+            _facade.StopOscilloscope();
+
+            Assert.False(_facade.IsOscilloscopeActive());
+            Thread.Sleep(50);
+            int recorded;
+            lock (timestamps) recorded = timestamps.Count;
+            Thread.Sleep(100);
+            lock (timestamps) Assert.Equal(recorded, timestamps.Count);
+        }
+
+        [Fact]
+        public void DisconnectReleasesTheDevice()
+        {
+            Connect();
+            _facade.Disconnect();
+
+            Assert.Equal("NA", _facade.SendCommand("65"));
+        }
+    }
+}
