@@ -1449,7 +1449,6 @@ namespace JALVARIO
             DEVICE_NOT_AVAILABLE = -2,
             INTERNAL_ERROR = -1,
             OK = 0,
-            NoError = OK,
             RESULT_STATE_CONFLICT = 1,
             RESULT_NOT_SUPPORTED = 2,
             RESULT_SERVICE_PENDING = 3,

@@ -320,7 +320,7 @@ namespace GalraVia.Business.Wpf.Implementation
         }
 
         /// <summary>
-        /// Writes a system command; only eError.NoError means the device carried it out.
+        /// Writes a system command; only eError.OK means the device carried it out.
         /// </summary>
         public clsTMGIOLUSBIF20.eError WriteCommandWithReturn(int index, byte[] data)
         {

@@ -96,8 +96,8 @@ namespace GalraVia.Tests.IOLink
         public void SystemCommandsControlWordAndDynamicParametersReachTheDevice()
         {
             Connect();
-            Assert.Equal(clsTMGIOLUSBIF20.eError.NoError, _facade.WriteCommandWithReturn(0x0FA1, new byte[] { 0x06 }));
-            Assert.NotEqual(clsTMGIOLUSBIF20.eError.NoError, _facade.WriteCommandWithReturn(0x0FA1, new byte[] { 0x09 }));
+            Assert.Equal(clsTMGIOLUSBIF20.eError.OK, _facade.WriteCommandWithReturn(0x0FA1, new byte[] { 0x06 }));
+            Assert.NotEqual(clsTMGIOLUSBIF20.eError.OK, _facade.WriteCommandWithReturn(0x0FA1, new byte[] { 0x09 }));
 
             _facade.Disable();
             Assert.Equal(0x01, _stateMachine.OutputData.Data[0] & 0x01);
