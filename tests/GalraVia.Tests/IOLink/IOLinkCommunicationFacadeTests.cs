@@ -109,6 +109,8 @@ namespace GalraVia.Tests.IOLink
             Assert.Equal(0x00, _stateMachine.OutputData.Data[0] & 0x04);
             _facade.RefreshDynamicParameters().Wait();
             Assert.Equal(256L, Convert.ToInt64(ValueOf("70")));
+            // The device's error event reaches the file with the next status poll.
+            Assert.True(SpinWait.SpinUntil(() => _stateMachine.ParameterFile.ErrorMessage == "0x7710", 5000));
 
             _stateMachine.InputData = new clsTMGIOLUSBIF20.ClsPortProcessData { Data = new byte[] { 0x04, 0x00, 0x04, 0x00 }, Length = 4 };
             _facade.ErrorAcknowledgment();
