@@ -191,8 +191,8 @@ namespace GalraVia.Business.Wpf
         }
 
         /// <summary>
-        /// Process data read from the IO-Link device; byte 0 holds one status bit per device
-        /// state: init (0), disabled (1), hold (2), active (3) and fault (4).
+        /// Process data read from the IO-Link device; byte 0 is the low byte of the status word:
+        /// disabled (0), hold (1), active (2), ready (3).
         /// </summary>
         public clsTMGIOLUSBIF20.ClsPortProcessData OutputData
         {
@@ -209,11 +209,19 @@ namespace GalraVia.Business.Wpf
         public bool IsControlBitMSet => IsBitSet(_inputData, 2);
         public bool IsControlBitRSet => IsBitSet(_inputData, 3);
 
-        public bool IsInitButtonActive => IsBitSet(_outputData, 0);
-        public bool IsDisabledButtonActive => IsBitSet(_outputData, 1);
-        public bool IsHoldButtonActive => IsBitSet(_outputData, 2);
-        public bool IsActiveButtonActive => IsBitSet(_outputData, 3);
-        public bool IsFaultButtonActive => IsBitSet(_outputData, 4);
+        public bool IsDisabledButtonActive => IsBitSet(_outputData, 0);
+        public bool IsHoldButtonActive => IsBitSet(_outputData, 1);
+        public bool IsActiveButtonActive => IsBitSet(_outputData, 2);
+
+        /// <summary>
+        /// The device is still initialising while it does not report ready.
+        /// </summary>
+        public bool IsInitButtonActive => _outputData?.Data != null && !IsBitSet(_outputData, 3);
+
+        /// <summary>
+        /// The status word has no fault bit: the device's pending error event marks the fault.
+        /// </summary>
+        public bool IsFaultButtonActive => _outputData?.Data != null && !string.IsNullOrEmpty(ParameterFile.ErrorMessage);
 
         public bool IsSignalGeneratorRunning { get; private set; }
         public int Amplitude { get; set; }

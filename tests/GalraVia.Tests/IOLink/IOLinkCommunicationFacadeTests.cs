@@ -100,21 +100,22 @@ namespace GalraVia.Tests.IOLink
             Assert.NotEqual(clsTMGIOLUSBIF20.eError.OK, _facade.WriteCommandWithReturn(0x0FA1, new byte[] { 0x09 }));
 
             _facade.Disable();
-            Assert.Equal(0x01, _stateMachine.OutputData.Data[0] & 0x01);
+            Assert.True(_stateMachine.IsDisabledButtonActive);
             _facade.Enable();
 
             // Control word M with a setpoint beyond the range: the device reports a solenoid fault
             // in its dynamic error mask.
             _stateMachine.InputData = new clsTMGIOLUSBIF20.ClsPortProcessData { Data = new byte[] { 0x04, 0x00, 0x40, 0x00 }, Length = 4 };
-            Assert.Equal(0x00, _stateMachine.OutputData.Data[0] & 0x04);
+            Assert.False(_stateMachine.IsActiveButtonActive);
             _facade.RefreshDynamicParameters().Wait();
             Assert.Equal(256L, Convert.ToInt64(ValueOf("70")));
             // The device's error event reaches the file with the next status poll.
             Assert.True(SpinWait.SpinUntil(() => _stateMachine.ParameterFile.ErrorMessage == "0x7710", 5000));
+            Assert.True(_stateMachine.IsFaultButtonActive);
 
             _stateMachine.InputData = new clsTMGIOLUSBIF20.ClsPortProcessData { Data = new byte[] { 0x04, 0x00, 0x04, 0x00 }, Length = 4 };
             _facade.ErrorAcknowledgment();
-            Assert.Equal(0x04, _stateMachine.OutputData.Data[0] & 0x04);
+            Assert.True(_stateMachine.IsActiveButtonActive);
         }
 
         [Fact]
