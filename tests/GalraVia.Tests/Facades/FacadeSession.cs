@@ -83,10 +83,25 @@ namespace GalraVia.Tests.Facades
         }
 
         /// <summary>
-        /// The start screen's connect: the device search on the interfaces of the settings (only
-        /// the stand-in's line is active), then Start with the port and rate the chooser lists.
+        /// The start screen's connect: the device search, then Start with the port and rate the
+        /// chooser lists.
         /// </summary>
         internal void Connect(SerialDevice device)
+        {
+            var searchEnded = Search(device);
+            var devices = StateMachine.GetScreenModel<ChooseConnectedDevicesModel>().ConnectedDevices;
+            Assert.True(SpinWait.SpinUntil(() => devices.Count > 0, 20000));
+            Assert.True(searchEnded.Wait(20000));
+
+            Facade.Start(devices[0].ConnectedAtPort, devices[0].ConnectedBaudRate, null, null);
+            Assert.True(SpinWait.SpinUntil(() => StateMachine.IsDeviceConnected, 20000));
+        }
+
+        /// <summary>
+        /// The device search on the interfaces of the settings, where only the stand-in's line is
+        /// active; the event is set when the search has ended.
+        /// </summary>
+        internal ManualResetEventSlim Search(SerialDevice device)
         {
             var settingsService = Get<SettingsService>();
             var settings = settingsService.Load();
@@ -103,12 +118,7 @@ namespace GalraVia.Tests.Facades
                 }
             };
             Facade.SearchDevices();
-            var devices = StateMachine.GetScreenModel<ChooseConnectedDevicesModel>().ConnectedDevices;
-            Assert.True(SpinWait.SpinUntil(() => devices.Count > 0, 20000));
-            Assert.True(searchEnded.Wait(20000));
-
-            Facade.Start(devices[0].ConnectedAtPort, devices[0].ConnectedBaudRate, null, null);
-            Assert.True(SpinWait.SpinUntil(() => StateMachine.IsDeviceConnected, 20000));
+            return searchEnded;
         }
     }
 }
