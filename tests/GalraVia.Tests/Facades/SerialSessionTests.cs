@@ -125,6 +125,24 @@ namespace GalraVia.Tests.Facades
         }
 
         [Fact]
+        public void DynamicParameterGoesToTheDeviceAtOnceWhileDynamicUpdateIsOn()
+        {
+            using (var device = new SerialDevice("DFP02"))
+            {
+                Connect(device);
+                Parameter("P3").Value = 400d;
+                Parameter("P1").Value = 30d;
+                Assert.Equal(("100", "500"), (Facade.SendCommand("P3"), Facade.SendCommand("P1")));
+
+                StateMachine.SwitchDynamicParameterUpdate();
+                Parameter("P1").Value = 60d;
+
+                Assert.True(SpinWait.SpinUntil(() => Facade.SendCommand("P1") == "60", 10000));
+                Assert.Equal("100", Facade.SendCommand("P3"));
+            }
+        }
+
+        [Fact]
         public void TerminalCommandIsAnsweredAndTheHeaderNamesTheDevice()
         {
             using (var device = new SerialDevice("DFP02"))
