@@ -115,12 +115,15 @@ namespace GalraVia.Business.Wpf.Implementation
                             .ParameterDefaults.Where(x => x.IsSetDefault);
                     foreach (ParameterDefault parameterDefault in parameterDefaults)
                     {
-                        // FirstOrDefault can return null when a default refers to a parameter
-                        // missing from the loaded file. Init on line 106 is then called on that
-                        // null.
+                        // FirstOrDefault returns null when a default refers to a parameter
+                        // missing from the loaded file; that default is skipped.
                         ParameterModel tmpParameter = stateMachine.ParameterFile.Parameters
                             .Select(x => x)
                             .FirstOrDefault(x => x.ID == parameterDefault.ParameterId);
+                        if (tmpParameter == null)
+                        {
+                            continue;
+                        }
                         // The default is fed through Init as if it were a loaded name/value pair.
                         // This way it goes through the same converter set as a device value. The
                         // trailing false flag is passed exactly as in FillParametersOnline.

@@ -697,7 +697,8 @@ namespace GalraVia.Business.Wpf.Implementation
         public async Task ReadAllParametersAsync()
         {
             _stateMachine.SetCurrentLoadingStep(Translation.Engine.TranslateString("LoadingParamters"));
-            // This subscribes again on every call, so the handler runs once for each earlier call.
+            // Subscribed once, however often all parameters are read.
+            _serialCommunicationService.DataLoadingCompleted -= _stateMachine.DataLoadingCompleted;
             _serialCommunicationService.DataLoadingCompleted += _stateMachine.DataLoadingCompleted;
             await _serialCommunicationService.ReadAllParametersAsync();
         }

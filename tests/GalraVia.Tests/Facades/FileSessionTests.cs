@@ -6,6 +6,7 @@ using System.Linq;
 using GalraVia.Business.Wpf.Interfaces;
 using GalraVia.Models.Wpf;
 using GalraVia.Models.Wpf.DataModels;
+using GalraVia.Models.Wpf.Parameters;
 using GalraVia.Shared.Enums;
 using Xunit;
 
@@ -44,6 +45,21 @@ namespace GalraVia.Tests.Facades
             Assert.Equal((ModuleType.PCD00, "1.4", false), (file.Module.ModuleType, file.Firmware.Version.ToString(), file.IsConnected));
             Assert.Equal(new[] { "N1", "P1", "P2", "P3" }, file.Parameters.Select(x => x.Name));
             Assert.Equal(("1", "50"), (ValueOf(file, "P2"), ValueOf(file, "P3")));
+        }
+
+        [Fact]
+        public void ChosenSignalTypeSetsItsDependentDefaultAndSkipsOneTheFileLacks()
+        {
+            var file = NewDfp02File("valve.pxdx");
+            var signalType = (RangeStringParameterModel)file.Parameters.Single(x => x.Name == "E5");
+            signalType.Value = signalType.GetCompleteRange().Single(x => x.Value == "I");
+            var parameterFacade = Get<IParameterFacade>();
+
+            parameterFacade.OverrideDefaultParameters(signalType, StateMachine);
+            Assert.Equal("1", ValueOf(file, "P2"));
+
+            file.Parameters.RemoveAll(x => x.Name == "P2");
+            parameterFacade.OverrideDefaultParameters(signalType, StateMachine);
         }
 
         [Fact]
@@ -114,7 +130,7 @@ namespace GalraVia.Tests.Facades
                 VendorId = 291,
                 Firmware = new Firmware { Version = new Version(1, 5) },
                 Module = new Module { ModuleType = ModuleType.D1FP },
-                Parameters = new List<GalraVia.Models.Wpf.Parameters.ParameterModel>(),
+                Parameters = new List<ParameterModel>(),
                 Filename = new FileInfo(path)
             }, false, ProgramMode.User, 0);
 
