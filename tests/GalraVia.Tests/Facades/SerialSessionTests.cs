@@ -244,5 +244,30 @@ namespace GalraVia.Tests.Facades
                 Assert.True(recorded > 0 && series[0].Count == recorded);
             }
         }
+
+        [Theory]
+        [InlineData(OscilloscopeModes.Single, true)]
+        [InlineData(OscilloscopeModes.Normal, false)]
+        public void TriggeredRecordingStopsAtTheTriggerOnlyOutsideNormalMode(OscilloscopeModes mode, bool stops)
+        {
+            using (var device = new SerialDevice("DFP02"))
+            {
+                Connect(device);
+                var series = Enumerable.Range(0, 17).Select(x => new List<double?>()).ToArray();
+                var timestamps = new List<DateTime>();
+                var triggered = 0;
+
+                StateMachine.StartTriggeredOscilloscope(mode, series[0], series[1], series[2], series[3], series[4], series[5],
+                    series[6], series[7], series[8], series[9], series[10], series[11], series[12], series[13], series[14], series[15],
+                    series[16], timestamps, () => triggered++, () => StateMachine.OscilloscopeTriggerReached = timestamps.Count >= 5);
+
+                Assert.True(SpinWait.SpinUntil(() => triggered > 0, 10000));
+                Thread.Sleep(500);
+                Facade.StopOscilloscope();
+
+                Assert.Equal(stops, timestamps.Count == 5);
+                Assert.Equal(stops, triggered == 1);
+            }
+        }
     }
 }
