@@ -169,6 +169,8 @@ namespace GalraVia.Tests.Facades
 
             Assert.Equal(new[] { "Allgemein" }, page.ParameterGroups.Select(x => x.Name));
             Assert.Equal(2, page.MenuModel.Count);
+            Assert.Equal("Rampen", StateMachine.GetParameterGroupName(ControlType.Ramps));
+            Assert.False(StateMachine.ParameterGroupExists(ControlType.MinMax));
         }
 
         [Fact]
