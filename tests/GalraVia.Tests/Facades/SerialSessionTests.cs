@@ -7,6 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using GalraVia.Business.Hardware.BusinessServices;
 using GalraVia.Business.Wpf.Implementation;
+using GalraVia.Business.Wpf.Interfaces;
 using GalraVia.Models.Wpf;
 using GalraVia.Models.Wpf.DataModels;
 using GalraVia.Models.Wpf.NewParameterFile;
@@ -82,6 +83,22 @@ namespace GalraVia.Tests.Facades
                 Facade.ReadAllParametersAsync().Wait();
                 Assert.True(SpinWait.SpinUntil(() => ValueOf("P3") == "100", 10000));
             }
+        }
+
+        [Fact]
+        public void DeviceParametersAreSavedAsAFileThatOpensOffline()
+        {
+            var path = Path.Combine(Folder, "device.pxdx");
+            using (var device = new SerialDevice("DFP02"))
+            {
+                Connect(device);
+                StateMachine.ParameterFile.Filename = new FileInfo(path);
+
+                Get<IDevicePageFacade>().SaveParameterFile(StateMachine.ParameterFile, true, StateMachine.ProgramMode, 0);
+            }
+
+            var saved = StateMachine.ReadParameterFileContents(path);
+            Assert.Equal(("DFP02", "2.1", "100", "U"), (saved.DeviceCode, saved.Firmware.Version.ToString(), saved.FileDataParameter["P3"], saved.FileDataParameter["E5"]));
         }
 
         [Fact]
