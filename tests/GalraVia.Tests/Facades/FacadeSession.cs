@@ -17,7 +17,6 @@ using GalraVia.Tests.Data;
 using GalraVia.Tests.Serial;
 using LanriRen.QUALARO.Shared;
 using LanriRen.QUALARO.Shared.Translation;
-using Ninject;
 using Xunit;
 
 namespace GalraVia.Tests.Facades

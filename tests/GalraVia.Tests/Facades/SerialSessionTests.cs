@@ -9,7 +9,6 @@ using GalraVia.Business.Hardware.BusinessServices;
 using GalraVia.Business.Wpf.Implementation;
 using GalraVia.Business.Wpf.Interfaces;
 using GalraVia.Models.Wpf;
-using GalraVia.Models.Wpf.DataModels;
 using GalraVia.Models.Wpf.NewParameterFile;
 using GalraVia.Models.Wpf.Oscilloscope;
 using GalraVia.Models.Wpf.Parameters;
