@@ -190,6 +190,7 @@ namespace GalraVia.Tests.Facades
                 Assert.True(received.Task.Wait(10000));
                 Assert.Equal(("35", "240"), (received.Task.Result.TemperatureCurrent, received.Task.Result.VoltageCurrent));
                 Assert.True(SpinWait.SpinUntil(() => StateMachine.ParameterFile.ErrorMessage == "4", 10000));
+                Assert.Contains(Get<IErrorReactionFacade>().GetAll(), x => x.ErrorCode == 4 && x.AutoAckApproved);
 
                 Facade.ErrorAcknowledgment();
 
