@@ -445,6 +445,14 @@ INSERT INTO "Parameter" ("Id", "ElectronicType_Id", "ParameterGroup_Id", "Name",
 (9,  1, 4, 'E10', NULL, 'Fehlermaske', 'Error mask', NULL, '3', '0_255', 1, 0, 7, 1,1,2,2, 0,0,1,0, 0,1,0,0,0,0,1),
 (10, 1, 4, 'S9',  NULL, 'Werkseinstellung laden', 'Load factory settings', NULL, NULL, '1', 1, 0, 0, 0,2,2,2, 0,1,1,0, 0,0,0,0,0,0,0),
 (11, 1, 4, 'X1',  NULL, 'Abgleichwert', 'Adjustment value', NULL, '0', '0_4095', 1, 0, 7, 0,0,0,2, 0,0,0,0, 0,0,1,0,0,1,0),
+-- The special rights of ParameterFacade.CheckParameterRights (A3 opens E17; J21/J25 restrict J18, J31), with the save flags of
+-- ParameterFileDataModelProfile.GetRelevantParameters (E17 customer area files, J25 ident, J18 production, J31 none).
+(12, 1, 4, 'A3',  NULL, 'Ventiltyp', 'Valve type', NULL, '18', '0;18;20', 1, 0, 0, 1,2,2,2, 0,0,1,0, 0,1,0,0,0,0,1),
+(13, 1, 1, 'E17', NULL, 'Sollwertquelle', 'Setpoint source', NULL, '0', '0_10', 1, 0, 7, 0,1,2,2, 0,0,1,0, 0,0,0,0,1,0,1),
+(14, 1, 4, 'J21', NULL, 'Regler 1', 'Controller 1', NULL, '1', '-1;0;1', 1, 0, 0, 2,2,2,2, 0,0,1,0, 0,0,0,0,1,0,1),
+(15, 1, 4, 'J25', NULL, 'Regler 2', 'Controller 2', NULL, '1', '-1;0;1', 1, 0, 0, 2,2,2,2, 0,0,1,0, 0,0,0,0,0,1,1),
+(16, 1, 4, 'J18', NULL, 'Verstärkung 1', 'Gain 1', NULL, '10', '0_100', 1, 0, 7, 2,2,2,2, 0,0,1,0, 0,0,1,0,0,0,1),
+(17, 1, 4, 'J31', NULL, 'Verstärkung 2', 'Gain 2', NULL, '10', '0_100', 1, 0, 7, 2,2,2,2, 0,0,1,0, 0,0,0,0,0,0,1),
 -- PCD00 1.4 (serial)
 (21, 2, 1, 'N1',  NULL, 'Gerätename', 'Device name', NULL, NULL, NULL, 1, 0, 0, 1,2,2,2, 0,0,1,0, 0,1,0,0,0,1,1),
 (22, 2, 1, 'P1',  NULL, 'Sollwert', 'Setpoint', '%', '0', '0_100', 1, 0, 7, 2,2,2,2, 0,0,1,0, 0,1,0,1,0,0,1),
@@ -467,7 +475,10 @@ INSERT INTO "ParameterValidValue" ("Id", "ParameterId", "Value", "TranslationDE"
 (5, 23, 1, 'Ein', 'On', 2,2,2,2),
 (6, 23, 2, 'Automatik', 'Automatic', 1,2,2,2),
 (7, 41, 0, 'Normal', 'Normal', 2,2,2,2),
-(8, 41, 1, 'Kick', 'Kick', 2,2,2,2);
+(8, 41, 1, 'Kick', 'Kick', 2,2,2,2),
+(9, 12, 0, 'Keiner', 'None', 2,2,2,2), (10, 12, 18, 'Typ 18', 'Type 18', 2,2,2,2), (11, 12, 20, 'Typ 20', 'Type 20', 2,2,2,2),
+(12, 14, -1, 'Invertiert', 'Inverted', 2,2,2,2), (13, 14, 0, 'Aus', 'Off', 2,2,2,2), (14, 14, 1, 'Ein', 'On', 2,2,2,2),
+(15, 15, -1, 'Invertiert', 'Inverted', 2,2,2,2), (16, 15, 0, 'Aus', 'Off', 2,2,2,2), (17, 15, 1, 'Ein', 'On', 2,2,2,2);
 
 INSERT INTO "ParameterValidStringValue" ("Id", "ParameterId", "Value", "TranslationDE", "TranslationEN", "AdditionalTextDE", "AdditionalTextEN",
   "ChangeMessageTranslationDE", "ChangeMessageTranslationEN", "GalraViaUser", "GalraViaExpert", "GalraViaService", "GalraViaDeveloper") VALUES
@@ -498,6 +509,8 @@ INSERT INTO "ParameterStatement" ("ParameterId", "Order", "Parameter", "Value", 
 (4, 0, 'E5', NULL, 1, NULL, 1, NULL), (5, 0, 'P3', NULL, 1, NULL, 1, NULL), (6, 0, 'P5', NULL, 1, NULL, 1, NULL),
 (7, 0, 'D1', NULL, 1, NULL, 1, NULL), (8, 0, 'D2', NULL, 1, NULL, 1, NULL), (9, 0, 'E10', NULL, 1, NULL, 1, NULL),
 (10, 0, 'S9', NULL, 1, NULL, 1, 200), (11, 0, 'X1', NULL, 1, NULL, 1, NULL),
+(12, 0, 'A3', NULL, 1, NULL, 1, NULL), (13, 0, 'E17', NULL, 1, NULL, 1, NULL), (14, 0, 'J21', NULL, 1, NULL, 1, NULL),
+(15, 0, 'J25', NULL, 1, NULL, 1, NULL), (16, 0, 'J18', NULL, 1, NULL, 1, NULL), (17, 0, 'J31', NULL, 1, NULL, 1, NULL),
 (21, 0, 'N1', NULL, 1, NULL, 1, NULL), (22, 0, 'P1', NULL, 1, NULL, 1, NULL), (23, 0, 'P2', NULL, 1, NULL, 1, NULL),
 (24, 0, 'P3', NULL, 1, NULL, 1, NULL),
 (41, 0, '64', NULL, 1, NULL, 1, NULL), (42, 0, '65', NULL, 1, NULL, 1, NULL), (43, 0, '66', NULL, 1, NULL, 1, NULL),
@@ -615,7 +628,8 @@ INSERT INTO "CustomerArea" ("Id", "Name", "Password", "TranslationDE", "Translat
 
 INSERT INTO "ParameterCustomerArea" ("Id", "ParameterId", "CustomerAreaId") VALUES
 (1, 2, 1),
-(2, 42, 1);
+(2, 42, 1),
+(3, 13, 1);
 
 INSERT INTO "DeviceIdGroup" ("Id", "Name") VALUES (1, 'D1FP');
 INSERT INTO "DeviceID" ("Id", "DeviceId", "DeviceIdGroupId") VALUES (1, 17767, 1), (2, 17768, 1);

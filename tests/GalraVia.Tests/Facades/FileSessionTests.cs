@@ -173,6 +173,31 @@ namespace GalraVia.Tests.Facades
             Assert.False(StateMachine.ParameterGroupExists(ControlType.MinMax));
         }
 
+        /// <summary>
+        /// A saved .pxdx keeps the parameters marked for files; in customer area mode also those
+        /// for production files of that customer area, in diagnose mode those for ident and
+        /// production files.
+        /// </summary>
+        [Fact]
+        public void SavedFileKeepsTheParametersOfTheProgramModeAndCustomerArea()
+        {
+            var file = NewDfp02File("valve.pxdx");
+            var path = Path.Combine(Folder, "valve.pxdx");
+            Func<ProgramMode, long, IEnumerable<string>> savedNames = (mode, customerAreaId) =>
+            {
+                Get<IDevicePageFacade>().SaveParameterFile(file, false, mode, customerAreaId);
+                return StateMachine.ReadParameterFileContents(path).FileDataParameter.Keys.OrderBy(x => x).ToList();
+            };
+
+            var user = savedNames(ProgramMode.User, 0);
+
+            Assert.Contains("A3", user);
+            Assert.Empty(user.Intersect(new[] { "E17", "J18", "J21", "J25", "J31", "S9" }));
+            Assert.Equal(new[] { "E17" }, savedNames(ProgramMode.CustomerArea, 1).Except(user));
+            Assert.Empty(savedNames(ProgramMode.User, 1).Except(user));
+            Assert.Equal(new[] { "J18", "J25", "X1" }, savedNames(ProgramMode.Diagnose, 0).Except(user));
+        }
+
         [Fact]
         public void ExcelReportOfTheOpenFileIsWritten()
         {
