@@ -338,10 +338,9 @@ namespace GalraVia.Business.Wpf.Implementation
             ParameterModel eA3 = parameterModels.Where(x => x.Name == "A3").FirstOrDefault();
             if (eA3 != null)
             {
-                // The four listed A3 values open E17, E19, P11 and J16 to every role. Value is
-                // compared with Equals against boxed ints, so a value of another numeric type,
-                // such as 18L or 18.0, does not match and the rights stay unchanged.
-                if (eA3.Value.Equals(18) || eA3.Value.Equals(20) || eA3.Value.Equals(22) || eA3.Value.Equals(24))
+                // The four listed A3 values open E17, E19, P11 and J16 to every role. The device
+                // value is compared as the device writes it.
+                if (eA3.DataValue.Equals("18") || eA3.DataValue.Equals("20") || eA3.DataValue.Equals("22") || eA3.DataValue.Equals("24"))
                 {
                     ParameterModel eE17 = parameterModels.Where(x => x.Name == "E17").FirstOrDefault();
                     if (eE17 != null)
@@ -386,7 +385,7 @@ namespace GalraVia.Business.Wpf.Implementation
             {
                 // When both J21 and J25 equal 1, all nine J parameters become service-technician
                 // only. This covers both smaller sets handled below.
-                if (eJ21.Value.Equals(1) && eJ25.Value.Equals(1))
+                if (eJ21.DataValue.Equals("1") && eJ25.DataValue.Equals("1"))
                 {
                     ParameterModel eJ18 = parameterModels.Where(x => x.Name == "J18").FirstOrDefault();
                     ParameterModel eJ19 = parameterModels.Where(x => x.Name == "J19").FirstOrDefault();
@@ -464,8 +463,8 @@ namespace GalraVia.Business.Wpf.Implementation
 
                 // When one of J21 and J25 is 0 and the other is -1, only J18, J19 and J20 are
                 // restricted. The J31 to J38 group keeps whatever rights it already had.
-                if ((eJ21.Value.Equals(0) && eJ25.Value.Equals(-1)) ||
-                    (eJ21.Value.Equals(-1) && eJ25.Value.Equals(0)))
+                if ((eJ21.DataValue.Equals("0") && eJ25.DataValue.Equals("-1")) ||
+                    (eJ21.DataValue.Equals("-1") && eJ25.DataValue.Equals("0")))
                 {
                     ParameterModel eJ18 = parameterModels.Where(x => x.Name == "J18").FirstOrDefault();
                     ParameterModel eJ19 = parameterModels.Where(x => x.Name == "J19").FirstOrDefault();
@@ -495,8 +494,8 @@ namespace GalraVia.Business.Wpf.Implementation
 
                 // When one of J21 and J25 is 1 and the other is -1, only the J31 to J38 group is
                 // restricted. J18, J19 and J20 are left as they are.
-                if ((eJ21.Value.Equals(1) && eJ25.Value.Equals(-1)) ||
-                    (eJ21.Value.Equals(-1) && eJ25.Value.Equals(1)))
+                if ((eJ21.DataValue.Equals("1") && eJ25.DataValue.Equals("-1")) ||
+                    (eJ21.DataValue.Equals("-1") && eJ25.DataValue.Equals("1")))
                 {
                     ParameterModel eJ31 = parameterModels.Where(x => x.Name == "J31").FirstOrDefault();
                     ParameterModel eJ32 = parameterModels.Where(x => x.Name == "J32").FirstOrDefault();

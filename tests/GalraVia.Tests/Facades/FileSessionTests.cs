@@ -198,6 +198,27 @@ namespace GalraVia.Tests.Facades
             Assert.Equal(new[] { "J18", "J25", "X1" }, savedNames(ProgramMode.Diagnose, 0).Except(user));
         }
 
+        /// <summary>
+        /// A3 at 18 opens E17 to every role; J21 and J25 together restrict J18 and the J31 group
+        /// to the service technician, each combination its own set.
+        /// </summary>
+        [Fact]
+        public void SpecialRightsFollowA3AndTheJ21J25Combination()
+        {
+            var file = NewDfp02File("rights.pxdx");
+            Func<ParameterFile, string, GalraViaRightsEnum> user = (f, name) => f.Parameters.Single(x => x.Name == name).UserPermission;
+
+            Assert.Equal(GalraViaRightsEnum.AllowedByAllUsers, file.Parameters.Single(x => x.Name == "E17").ExpertPermission);
+            Assert.Equal((GalraViaRightsEnum.AllowedByServiceTechnician, GalraViaRightsEnum.AllowedByServiceTechnician), (user(file, "J18"), user(file, "J31")));
+
+            var path = Path.Combine(Folder, "rights.pxd");
+            File.WriteAllLines(path, new[] { "bez1=DFP02", "J21=0", "J25=-1" });
+            var candidate = StateMachine.ReadParameterFileContents(path);
+            StateMachine.FillParametersByDB(candidate, candidate.FileDataParameter, candidate.DeviceCode, Dfp02Firmware, false);
+
+            Assert.Equal((GalraViaRightsEnum.AllowedByServiceTechnician, GalraViaRightsEnum.AllowedByAllUsers), (user(candidate, "J18"), user(candidate, "J31")));
+        }
+
         [Fact]
         public void ExcelReportOfTheOpenFileIsWritten()
         {
