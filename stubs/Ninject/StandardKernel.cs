@@ -45,8 +45,6 @@ namespace Ninject
 
         IBindingToSyntax<T> Rebind<T>();
 
-        IBindingToSyntax<object> Rebind(Type service);
-
         T Get<T>();
 
         object Get(Type service);
@@ -108,12 +106,6 @@ namespace Ninject
         {
             Unbind(typeof(T));
             return Bind<T>();
-        }
-
-        public IBindingToSyntax<object> Rebind(Type service)
-        {
-            Unbind(service);
-            return Bind(service);
         }
 
         public T Get<T>()
@@ -201,7 +193,7 @@ namespace Ninject
                 try
                 {
                     instance = binding.Method != null
-                        ? binding.Method(new Context(this, service))
+                        ? binding.Method(new Context(this))
                         : Create(binding.Implementation ?? service, constructorArguments);
                 }
                 finally
@@ -311,15 +303,12 @@ namespace Ninject
 
         private class Context : IContext
         {
-            public Context(IKernel kernel, Type service)
+            public Context(IKernel kernel)
             {
                 Kernel = kernel;
-                Service = service;
             }
 
             public IKernel Kernel { get; private set; }
-
-            public Type Service { get; private set; }
         }
     }
 }

@@ -38,10 +38,5 @@ namespace Ninject.Modules
         {
             return Kernel.Rebind<T>();
         }
-
-        protected IBindingToSyntax<object> Rebind(Type service)
-        {
-            return Kernel.Rebind(service);
-        }
     }
 }

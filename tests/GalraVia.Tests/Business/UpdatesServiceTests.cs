@@ -13,7 +13,7 @@ namespace GalraVia.Tests.Business
     public class UpdatesServiceTests
     {
         [Fact]
-        public void ReportsTheOfferedVersionsAndDownloadsAFirmwareFile()
+        public void ReportsTheOfferedVersionsOrNoneAndDownloadsAFirmwareFile()
         {
             using (var server = new UpdateServer())
             {
@@ -31,11 +31,8 @@ namespace GalraVia.Tests.Business
                         updates.DownloadFirmwareFile(firmware));
                 }
             }
-        }
 
-        [Fact]
-        public void ReportsNoVersionWhenTheServiceOffersNone()
-        {
+            // A service that offers no version answers an empty list (not the unreachable service's null).
             string data = Path.Combine(Path.GetTempPath(), "GalraVia.UpdateData." + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(data);
             File.WriteAllText(Path.Combine(data, "program-versions.json"), "[]");

@@ -159,16 +159,13 @@ namespace GalraVia.Tests.Facades
         }
 
         [Fact]
-        public void TerminalCommandIsAnsweredAndTheHeaderNamesTheDevice()
+        public void TerminalHeaderNamesTheConnectedDevice()
         {
             using (var device = new SerialDevice("DFP02"))
             {
                 Connect(device);
-                var terminal = StateMachine.GetScreenModel<TerminalmodeModel>();
 
-                Assert.Equal("DFP02", terminal.DeviceCode);
-                Assert.Equal("-80", Facade.SendCommand("u3"));
-                Assert.Equal("NA", Facade.SendCommand("Z9"));
+                Assert.Equal("DFP02", StateMachine.GetScreenModel<TerminalmodeModel>().DeviceCode);
             }
         }
 

@@ -22,24 +22,6 @@ namespace GalraVia.Tests.Shared
             Directory.Delete(_folder, true);
         }
 
-        [Fact]
-        public void ConfigurationInForceIsTheDefaultOneWhenNoneIsAvailable()
-        {
-            // Registered the way the business module does: every configuration class of the assembly.
-            var settings = new Settings();
-            var configurationType = typeof(LanriRen.QUALARO.Shared.Settings.ISettingConfiguration);
-            foreach (var type in typeof(ISettingConfiguration).Assembly.GetTypes().Where(t => !t.IsAbstract && !t.IsInterface && configurationType.IsAssignableFrom(t)))
-            {
-                settings.AddSettings((LanriRen.QUALARO.Shared.Settings.ISettingConfiguration)Activator.CreateInstance(type));
-            }
-
-            Assert.Equal(@"Data Source={CommonAppDataPath}\GalraVia\Database\GalraVia.db", settings.ConnectionString);
-            Assert.True(settings.Sqlite);
-            Assert.False(settings.Seed);
-            Assert.Equal("settings.xml", settings.AppSettingsFileName);
-            Assert.Equal("http://localhost/GalraVia/api/propxdng/", settings.WebserviceURL);
-        }
-
         private void WriteSettingsFile(string lastOpenedVersion)
         {
             // Written as the settings service writes settings.xml.

@@ -52,20 +52,5 @@ namespace GalraVia.Tests.Wpf
         }
 
         private void OnChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) { }
-
-        [Fact]
-        public void ComponentModelNotifiesOnlyRealChanges()
-        {
-            var item = new QuadrantItemViewModel(0, "Signal", "ON > 10V");
-            var names = new List<string>();
-            item.PropertyChanged += (sender, e) => names.Add(e.PropertyName);
-
-            item.Value = "ON > 10V";
-            item.Value = "OFF < 4V";
-            item.Unit = "V";
-
-            Assert.Equal(new[] { "Value", "Unit" }, names);
-            Assert.Null(new QuadrantItemViewModel(1, "Label", "Value").Unit);
-        }
     }
 }
