@@ -112,6 +112,10 @@ namespace GalraVia.Tests.IOLink
             // The device's error event reaches the file with the next status poll.
             Assert.True(SpinWait.SpinUntil(() => _stateMachine.ParameterFile.ErrorMessage == "0x7710", 5000));
             Assert.True(_stateMachine.IsFaultButtonActive);
+            // The device page words the event in the session's language.
+            var page = _stateMachine.GetScreenModel<GalraVia.Models.Wpf.DevicePageModel>();
+            _stateMachine.RefreshScreenModel(page);
+            Assert.Equal("Kurzschluss (Magnetfehler)", page.CommunicationMessage);
 
             _stateMachine.InputData = new clsTMGIOLUSBIF20.ClsPortProcessData { Data = new byte[] { 0x04, 0x00, 0x04, 0x00 }, Length = 4 };
             _facade.ErrorAcknowledgment();
