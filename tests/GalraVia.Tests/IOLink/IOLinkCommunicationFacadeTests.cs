@@ -9,6 +9,7 @@ using GalraVia.Business.Hardware.BusinessServices;
 using GalraVia.Business.Wpf;
 using GalraVia.Business.Wpf.Implementation;
 using GalraVia.Models.Wpf.ChooseConnectedDevices;
+using GalraVia.Models.Wpf.Parameters;
 using GalraVia.Shared.Enums;
 using GalraVia.Tests.Facades;
 using JALVARIO;
@@ -90,6 +91,19 @@ namespace GalraVia.Tests.IOLink
             Assert.False(rampUp.HasDifferentValues);
             Assert.Equal("NA", _facade.SendCommand("70=00 01"));
             Assert.Equal("NA", _facade.SendCommand("999"));
+        }
+
+        [Fact]
+        public void BooleanParameterIsChosenFromItsOffAndOnAndWritten()
+        {
+            Connect();
+            var local = (BooleanParameterModel)_stateMachine.ParameterFile.Parameters.Single(x => x.Name == "67");
+            local.Value = local.Range.Single(x => !x.Value);
+
+            _facade.SendParamterFilesToValve();
+
+            Assert.Equal("00", _facade.SendCommand("67"));
+            Assert.False(local.HasDifferentValues);
         }
 
         [Fact]
