@@ -453,6 +453,8 @@ INSERT INTO "Parameter" ("Id", "ElectronicType_Id", "ParameterGroup_Id", "Name",
 (15, 1, 4, 'J25', NULL, 'Regler 2', 'Controller 2', NULL, '1', '-1;0;1', 1, 0, 0, 2,2,2,2, 0,0,1,0, 0,0,0,0,0,1,1),
 (16, 1, 4, 'J18', NULL, 'Verstärkung 1', 'Gain 1', NULL, '10', '0_100', 1, 0, 7, 2,2,2,2, 0,0,1,0, 0,0,1,0,0,0,1),
 (17, 1, 4, 'J31', NULL, 'Verstärkung 2', 'Gain 2', NULL, '10', '0_100', 1, 0, 7, 2,2,2,2, 0,0,1,0, 0,0,0,0,0,0,1),
+-- The signal generator (ParameterGroupViewModel.IsSignalGeneratorEnabled: A10 a range parameter, loaded value 1, read_write in the mode).
+(18, 1, 1, 'A10', NULL, 'Signalgenerator', 'Signal generator', NULL, '0', '0;1', 1, 0, 0, 1,2,2,2, 0,0,1,0, 0,1,0,0,0,0,1),
 -- PCD00 1.4 (serial)
 (21, 2, 1, 'N1',  NULL, 'Gerätename', 'Device name', NULL, NULL, NULL, 1, 0, 0, 1,2,2,2, 0,0,1,0, 0,1,0,0,0,1,1),
 (22, 2, 1, 'P1',  NULL, 'Sollwert', 'Setpoint', '%', '0', '0_100', 1, 0, 7, 2,2,2,2, 0,0,1,0, 0,1,0,1,0,0,1),
@@ -478,7 +480,8 @@ INSERT INTO "ParameterValidValue" ("Id", "ParameterId", "Value", "TranslationDE"
 (8, 41, 1, 'Kick', 'Kick', 2,2,2,2),
 (9, 12, 0, 'Keiner', 'None', 2,2,2,2), (10, 12, 18, 'Typ 18', 'Type 18', 2,2,2,2), (11, 12, 20, 'Typ 20', 'Type 20', 2,2,2,2),
 (12, 14, -1, 'Invertiert', 'Inverted', 2,2,2,2), (13, 14, 0, 'Aus', 'Off', 2,2,2,2), (14, 14, 1, 'Ein', 'On', 2,2,2,2),
-(15, 15, -1, 'Invertiert', 'Inverted', 2,2,2,2), (16, 15, 0, 'Aus', 'Off', 2,2,2,2), (17, 15, 1, 'Ein', 'On', 2,2,2,2);
+(15, 15, -1, 'Invertiert', 'Inverted', 2,2,2,2), (16, 15, 0, 'Aus', 'Off', 2,2,2,2), (17, 15, 1, 'Ein', 'On', 2,2,2,2),
+(18, 18, 0, 'Aus', 'Off', 2,2,2,2), (19, 18, 1, 'Ein', 'On', 2,2,2,2);
 
 INSERT INTO "ParameterValidStringValue" ("Id", "ParameterId", "Value", "TranslationDE", "TranslationEN", "AdditionalTextDE", "AdditionalTextEN",
   "ChangeMessageTranslationDE", "ChangeMessageTranslationEN", "GalraViaUser", "GalraViaExpert", "GalraViaService", "GalraViaDeveloper") VALUES
@@ -511,6 +514,7 @@ INSERT INTO "ParameterStatement" ("ParameterId", "Order", "Parameter", "Value", 
 (10, 0, 'S9', NULL, 1, NULL, 1, 200), (11, 0, 'X1', NULL, 1, NULL, 1, NULL),
 (12, 0, 'A3', NULL, 1, NULL, 1, NULL), (13, 0, 'E17', NULL, 1, NULL, 1, NULL), (14, 0, 'J21', NULL, 1, NULL, 1, NULL),
 (15, 0, 'J25', NULL, 1, NULL, 1, NULL), (16, 0, 'J18', NULL, 1, NULL, 1, NULL), (17, 0, 'J31', NULL, 1, NULL, 1, NULL),
+(18, 0, 'A10', NULL, 1, NULL, 1, NULL),
 (21, 0, 'N1', NULL, 1, NULL, 1, NULL), (22, 0, 'P1', NULL, 1, NULL, 1, NULL), (23, 0, 'P2', NULL, 1, NULL, 1, NULL),
 (24, 0, 'P3', NULL, 1, NULL, 1, NULL),
 (41, 0, '64', NULL, 1, NULL, 1, NULL), (42, 0, '65', NULL, 1, NULL, 1, NULL), (43, 0, '66', NULL, 1, NULL, 1, NULL),
