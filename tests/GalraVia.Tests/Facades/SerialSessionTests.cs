@@ -199,6 +199,41 @@ namespace GalraVia.Tests.Facades
         }
 
         /// <summary>
+        /// The device page's signal generator button (ParameterGroupViewModel, a WPF view model) is
+        /// followed below it: enabled while A10 is loaded as on and writable in the mode, each press
+        /// hands the state machine's amplitude, offset and frequency to the active facade.
+        /// </summary>
+        [Fact]
+        public void SignalGeneratorSendsTheLevelsWhileA10IsOnAndStopsOnTheSecondPress()
+        {
+            using (var device = new SerialDevice("DFP02"))
+            {
+                Connect(device);
+                StateMachine.ProgramMode = ProgramMode.Expert;
+                var generator = (RangeParameterModel)Parameter("A10");
+                generator.Value = generator.Range.Single(x => x.Value == 1);
+                Facade.SendParamterFilesToValve();
+                Assert.Equal(("1", 1d, GalraViaRightsEnum.read_write), (Facade.SendCommand("A10"), generator.LoadedValue.Value, generator.ExpertPermission));
+
+                StateMachine.Amplitude = 4;
+                StateMachine.Offset = 1;
+                StateMachine.Frequency = 2;
+                Action press = () => CommunicationFacadeSwitcher.CommunicationFacade.SignalGenerator(StateMachine.Amplitude, StateMachine.Offset, StateMachine.Frequency, StateMachine.Invert);
+                press();
+
+                Assert.True(SpinWait.SpinUntil(() => Facade.SendCommand("U4") == "300", 10000));
+                Assert.True(SpinWait.SpinUntil(() => Facade.SendCommand("U4") == "-100", 10000));
+                Assert.True(SpinWait.SpinUntil(() => Facade.SendCommand("U4") == "300", 10000));
+                Assert.True(StateMachine.IsSignalGeneratorRunning);
+
+                press();
+
+                Assert.True(SpinWait.SpinUntil(() => !StateMachine.IsSignalGeneratorRunning, 10000));
+                Assert.Equal("0", Facade.SendCommand("U4"));
+            }
+        }
+
+        /// <summary>
         /// The channel setup (OscilloscopeSettingsFacade.InitModel) builds WPF digital channels and
         /// cannot run here: the recording goes into the series the screen hands over.
         /// </summary>
