@@ -365,7 +365,7 @@ namespace GalraVia.Business.Wpf
 
         public List<ParameterModel> GetParametersForStartPage()
         {
-            return ParameterFile.Parameters.Where(x => x.ShowInSettings).ToList();
+            return ParameterFile.Parameters?.Where(x => x.ShowInSettings).ToList() ?? new List<ParameterModel>();
         }
 
         public List<GalraVia.Entities.CustomerArea> GetCustomerAreas()

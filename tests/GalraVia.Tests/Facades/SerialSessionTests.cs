@@ -54,6 +54,33 @@ namespace GalraVia.Tests.Facades
             }
         }
 
+        /// <summary>
+        /// The start page's disconnect (MainScreenViewModel.DisconnectDevice and the refresh after
+        /// it); the start page is read again afterwards.
+        /// </summary>
+        [Fact]
+        public void DisconnectFromTheStartPageLeavesItWithoutDeviceAndParameters()
+        {
+            using (var device = new SerialDevice("DFP02"))
+            {
+                Connect(device);
+                var start = StateMachine.GetScreenModel<MainScreenModel>();
+                Assert.Equal(new[] { "P1" }, start.Parameters.Select(x => x.Name));
+
+                Facade.Disconnect();
+                StateMachine.ProgramMode = ProgramMode.Standard;
+                StateMachine.IsDeviceConnected = false;
+                StateMachine.ConnectedDevice_HW_ID_Key = null;
+                StateMachine.ParameterFile.IsConnected = false;
+                StateMachine.ParameterFile.Clear();
+                start.ConnectedDeviceId = null;
+                Get<IMainWindowFacade>().Refresh(start, StateMachine.ParameterFile, StateMachine.ProgramMode, StateMachine);
+
+                Assert.Empty(StateMachine.GetScreenModel<MainScreenModel>().Parameters);
+                Assert.Equal((false, null), (start.IsDeviceConnected, start.ConnectedDeviceName));
+            }
+        }
+
         [Fact]
         public void EditedValueGoesToTheDeviceIsStoredReadAgainAndResetToFactory()
         {
