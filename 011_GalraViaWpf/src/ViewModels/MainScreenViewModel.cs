@@ -659,7 +659,11 @@ namespace GalraVia.Wpf.ViewModels
             var candidateParameterFile = StateMachine.ReadParameterFileContents(filename);
 
             // Temporary Fix for NP0003368 ( Add the Firmware Version)
-            if (candidateParameterFile.Firmware == null)
+            if (candidateParameterFile == null)
+            {
+                OpenFilePathDoesNotExistDialog(filename);
+            }
+            else if (candidateParameterFile.Firmware == null)
             {
                 if (StateMachine.IsDeviceConnected && !candidateParameterFile.IsIOLinkDevice)
                 {

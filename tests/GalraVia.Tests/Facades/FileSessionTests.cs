@@ -86,6 +86,27 @@ namespace GalraVia.Tests.Facades
             Assert.Empty(StateMachine.GetScreenModel<MainScreenModel>().RecentParameterFiles);
         }
 
+        /// <summary>
+        /// MainScreenViewModel.OpenSelectedParameterFile: a file that cannot be read goes to
+        /// OpenFilePathDoesNotExistDialog, which drops the entry and refreshes the start page.
+        /// </summary>
+        [Fact]
+        public void RecentEntryWhoseFileIsGoneIsRemovedWhenOpened()
+        {
+            var path = Path.Combine(Folder, "moved.pxdx");
+            Get<IDevicePageFacade>().SaveParameterFile(NewDfp02File("moved.pxdx"), false, StateMachine.ProgramMode, 0);
+            var start = StateMachine.GetScreenModel<MainScreenModel>();
+            Assert.Equal(path, start.RecentParameterFiles.Single().FileLocation);
+            File.Delete(path);
+
+            Assert.Null(StateMachine.ReadParameterFileContents(path));
+            var mainWindow = Get<IMainWindowFacade>();
+            mainWindow.RemoveFileFromRecentParameterFiles(start.RecentParameterFiles.ToList(), path);
+            mainWindow.Refresh(start, StateMachine.ParameterFile, StateMachine.ProgramMode, StateMachine);
+
+            Assert.Empty(start.RecentParameterFiles);
+        }
+
         [Fact]
         public void SaveAsUnderAnotherExtensionWritesPxdxAndDropsTheChosenFile()
         {
