@@ -469,11 +469,16 @@ namespace GalraVia.Business.Wpf
             RefreshScreenModels();
         }
 
+        /// <summary>
+        /// Reads a .linx file with its parameters filled from the catalogue; null when it cannot be read.
+        /// </summary>
         public ParameterFile LoadLinearizationFile(string fileName, bool isOnline)
         {
             try
             {
-                return _newParameterFileFacade.LoadLinearizationFile(fileName);
+                var linearizationFile = _newParameterFileFacade.LoadLinearizationFile(fileName);
+                FillParametersByDB(linearizationFile, linearizationFile.FileDataParameter, linearizationFile.DeviceCode, linearizationFile.Firmware, isOnline);
+                return linearizationFile;
             }
             catch (Exception)
             {

@@ -165,16 +165,24 @@ namespace GalraVia.Tests.Facades
         }
 
         [Fact]
-        public void LinearizationFileKeepsOnlyTheSupportPointsAndLoadsBack()
+        public void LinearizationFileKeepsOnlyTheSupportPointsAndLoadsBackIntoTheOpenFile()
         {
             var file = NewDfp02File("curve.linx");
-            file.Parameters.Single(x => x.Name == "D2").Value = "80";
+            var supportPoint = file.Parameters.Single(x => x.Name == "D2");
+            supportPoint.Value = "80";
 
             Get<IDevicePageFacade>().SaveLinearizationFile(file, false);
-            var loaded = StateMachine.LoadLinearizationFile(Path.Combine(Folder, "curve.linx"), false);
+            supportPoint.Value = "30";
+            var loaded = StateMachine.LoadLinearizationFile(Path.Combine(Folder, "curve.linx"), true);
 
             Assert.Equal(new Dictionary<string, string> { ["D1"] = "0", ["D2"] = "80" }, loaded.FileDataParameter);
             Assert.Equal(ModuleType.DFP02, loaded.Module.ModuleType);
+            // ParameterGroupViewModel.LoadLinearizationData
+            foreach (var parameter in loaded.Parameters.Where(x => x.Name.StartsWith("D")))
+            {
+                file.Parameters.Single(x => x.Name == parameter.Name).Value = parameter.Value;
+            }
+            Assert.Equal("80", ValueOf(file, "D2"));
         }
 
         [Fact]
