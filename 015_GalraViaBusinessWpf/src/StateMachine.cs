@@ -867,6 +867,9 @@ namespace GalraVia.Business.Wpf
             });
         }
 
+        /// <summary>
+        /// Sets up the recording only; the screen starts the device once the measurement points are sent.
+        /// </summary>
         private void StartRecording(OscilloscopeRecording recording)
         {
             lock (_oscilloscopeLock)
@@ -874,7 +877,6 @@ namespace GalraVia.Business.Wpf
                 _recording = recording;
                 _oscilloscopeBuffer.Clear();
             }
-            CommunicationFacadeSwitcher.CommunicationFacade.StartOscilloscope();
         }
 
         /// <summary>

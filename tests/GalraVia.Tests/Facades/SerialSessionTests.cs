@@ -227,7 +227,8 @@ namespace GalraVia.Tests.Facades
 
         /// <summary>
         /// The channel setup (OscilloscopeSettingsFacade.InitModel) builds WPF digital channels and
-        /// cannot run here: the recording goes into the series the screen hands over.
+        /// cannot run here: the recording goes into the series the screen hands over. As in
+        /// OscilloscopeSettings.StartOscilloscope, the device is started after the recording is set up.
         /// </summary>
         [Fact]
         public void OscilloscopeRecordsTheStreamUntilStopAndExportsCsv()
@@ -251,6 +252,7 @@ namespace GalraVia.Tests.Facades
                 StateMachine.StartAutoOscilloscope(OscilloscopeModes.Auto, series[0], series[1], series[2], series[3], series[4], series[5],
                     series[6], series[7], series[8], series[9], series[10], series[11], series[12], series[13], series[14], series[15],
                     series[16], model.TimestampData);
+                Facade.StartOscilloscope();
 
                 Assert.True(SpinWait.SpinUntil(() => model.TimestampData.Count >= 10, 10000));
                 Facade.StopOscilloscope();
@@ -278,6 +280,7 @@ namespace GalraVia.Tests.Facades
                 StateMachine.StartTimedOscilloscope(OscilloscopeModes.Normal, series[0], series[1], series[2], series[3], series[4], series[5],
                     series[6], series[7], series[8], series[9], series[10], series[11], series[12], series[13], series[14], series[15],
                     series[16], timestamps, () => timeIsUp++, 1);
+                Facade.StartOscilloscope();
 
                 Assert.True(SpinWait.SpinUntil(() => timeIsUp > 0, 10000));
                 var recorded = timestamps.Count;
@@ -304,6 +307,7 @@ namespace GalraVia.Tests.Facades
                 StateMachine.StartTriggeredOscilloscope(mode, series[0], series[1], series[2], series[3], series[4], series[5],
                     series[6], series[7], series[8], series[9], series[10], series[11], series[12], series[13], series[14], series[15],
                     series[16], timestamps, () => triggered++, () => StateMachine.OscilloscopeTriggerReached = timestamps.Count >= 5);
+                Facade.StartOscilloscope();
 
                 Assert.True(SpinWait.SpinUntil(() => triggered > 0, 10000));
                 Thread.Sleep(500);
