@@ -365,7 +365,7 @@ namespace GalraVia.Business.Wpf
 
         public List<ParameterModel> GetParametersForStartPage()
         {
-            return ParameterFile.Parameters.Where(x => x.ShowInSettings).ToList();
+            return ParameterFile.Parameters?.Where(x => x.ShowInSettings).ToList() ?? new List<ParameterModel>();
         }
 
         public List<GalraVia.Entities.CustomerArea> GetCustomerAreas()
@@ -469,11 +469,16 @@ namespace GalraVia.Business.Wpf
             RefreshScreenModels();
         }
 
+        /// <summary>
+        /// Reads a .linx file with its parameters filled from the catalogue; null when it cannot be read.
+        /// </summary>
         public ParameterFile LoadLinearizationFile(string fileName, bool isOnline)
         {
             try
             {
-                return _newParameterFileFacade.LoadLinearizationFile(fileName);
+                var linearizationFile = _newParameterFileFacade.LoadLinearizationFile(fileName);
+                FillParametersByDB(linearizationFile, linearizationFile.FileDataParameter, linearizationFile.DeviceCode, linearizationFile.Firmware, isOnline);
+                return linearizationFile;
             }
             catch (Exception)
             {
@@ -862,6 +867,9 @@ namespace GalraVia.Business.Wpf
             });
         }
 
+        /// <summary>
+        /// Sets up the recording only; the screen starts the device once the measurement points are sent.
+        /// </summary>
         private void StartRecording(OscilloscopeRecording recording)
         {
             lock (_oscilloscopeLock)
@@ -869,7 +877,6 @@ namespace GalraVia.Business.Wpf
                 _recording = recording;
                 _oscilloscopeBuffer.Clear();
             }
-            CommunicationFacadeSwitcher.CommunicationFacade.StartOscilloscope();
         }
 
         /// <summary>

@@ -54,6 +54,33 @@ namespace GalraVia.Tests.Facades
             }
         }
 
+        /// <summary>
+        /// The start page's disconnect (MainScreenViewModel.DisconnectDevice and the refresh after
+        /// it); the start page is read again afterwards.
+        /// </summary>
+        [Fact]
+        public void DisconnectFromTheStartPageLeavesItWithoutDeviceAndParameters()
+        {
+            using (var device = new SerialDevice("DFP02"))
+            {
+                Connect(device);
+                var start = StateMachine.GetScreenModel<MainScreenModel>();
+                Assert.Equal(new[] { "P1" }, start.Parameters.Select(x => x.Name));
+
+                Facade.Disconnect();
+                StateMachine.ProgramMode = ProgramMode.Standard;
+                StateMachine.IsDeviceConnected = false;
+                StateMachine.ConnectedDevice_HW_ID_Key = null;
+                StateMachine.ParameterFile.IsConnected = false;
+                StateMachine.ParameterFile.Clear();
+                start.ConnectedDeviceId = null;
+                Get<IMainWindowFacade>().Refresh(start, StateMachine.ParameterFile, StateMachine.ProgramMode, StateMachine);
+
+                Assert.Empty(StateMachine.GetScreenModel<MainScreenModel>().Parameters);
+                Assert.Equal((false, null), (start.IsDeviceConnected, start.ConnectedDeviceName));
+            }
+        }
+
         [Fact]
         public void EditedValueGoesToTheDeviceIsStoredReadAgainAndResetToFactory()
         {
@@ -232,7 +259,8 @@ namespace GalraVia.Tests.Facades
 
         /// <summary>
         /// The channel setup (OscilloscopeSettingsFacade.InitModel) builds WPF digital channels and
-        /// cannot run here: the recording goes into the series the screen hands over.
+        /// cannot run here: the recording goes into the series the screen hands over. As in
+        /// OscilloscopeSettings.StartOscilloscope, the device is started after the recording is set up.
         /// </summary>
         [Fact]
         public void OscilloscopeRecordsTheStreamUntilStopAndExportsCsv()
@@ -256,6 +284,7 @@ namespace GalraVia.Tests.Facades
                 StateMachine.StartAutoOscilloscope(OscilloscopeModes.Auto, series[0], series[1], series[2], series[3], series[4], series[5],
                     series[6], series[7], series[8], series[9], series[10], series[11], series[12], series[13], series[14], series[15],
                     series[16], model.TimestampData);
+                Facade.StartOscilloscope();
 
                 Assert.True(SpinWait.SpinUntil(() => model.TimestampData.Count >= 10, 10000));
                 Facade.StopOscilloscope();
@@ -283,6 +312,7 @@ namespace GalraVia.Tests.Facades
                 StateMachine.StartTimedOscilloscope(OscilloscopeModes.Normal, series[0], series[1], series[2], series[3], series[4], series[5],
                     series[6], series[7], series[8], series[9], series[10], series[11], series[12], series[13], series[14], series[15],
                     series[16], timestamps, () => timeIsUp++, 1);
+                Facade.StartOscilloscope();
 
                 Assert.True(SpinWait.SpinUntil(() => timeIsUp > 0, 10000));
                 var recorded = timestamps.Count;
@@ -309,6 +339,7 @@ namespace GalraVia.Tests.Facades
                 StateMachine.StartTriggeredOscilloscope(mode, series[0], series[1], series[2], series[3], series[4], series[5],
                     series[6], series[7], series[8], series[9], series[10], series[11], series[12], series[13], series[14], series[15],
                     series[16], timestamps, () => triggered++, () => StateMachine.OscilloscopeTriggerReached = timestamps.Count >= 5);
+                Facade.StartOscilloscope();
 
                 Assert.True(SpinWait.SpinUntil(() => triggered > 0, 10000));
                 Thread.Sleep(500);
