@@ -235,7 +235,7 @@ namespace GalraVia.Business.Wpf.Implementation
         {
             var parameter = e.ParameterModel as ParameterModel;
 
-            if (parameter != null)
+            if (parameter != null && CommunicationFacadeSwitcher.CommunicationFacade == this)
             {
                 SendEditedParameter(parameter, GetParameterValue(parameter));
             }
@@ -414,7 +414,7 @@ namespace GalraVia.Business.Wpf.Implementation
 
         private void OnControlDataChanged(object sender, EventArgs e)
         {
-            if (_stateMachine.InputData?.Data != null)
+            if (_stateMachine.InputData?.Data != null && CommunicationFacadeSwitcher.CommunicationFacade == this)
             {
                 _ioLinkCommunicationService.WriteOutputData(_stateMachine.InputData.Data);
             }

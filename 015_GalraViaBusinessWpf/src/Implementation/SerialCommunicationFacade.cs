@@ -116,7 +116,7 @@ namespace GalraVia.Business.Wpf.Implementation
         {
             var parameter = e.ParameterModel as ParameterModel;
 
-            if (parameter != null)
+            if (parameter != null && CommunicationFacadeSwitcher.CommunicationFacade == this)
             {
                 var measuringValue = new GalraVia.Hardware.Models.ParameterModel();
                 measuringValue.Id = parameter.ID;

@@ -119,6 +119,17 @@ namespace GalraVia.Tests.IOLink
         }
 
         [Fact]
+        public void AfterSwitchingToSerialAndBackADynamicEditKeepsTheDeviceConnected()
+        {
+            // The session's serial facade, left behind by the switch back, stays subscribed.
+            Connect();
+            _stateMachine.SwitchDynamicParameterUpdate();
+            _stateMachine.ParameterFile.Parameters.Single(x => x.Name == "70").Value = 1d;
+
+            Assert.False(SpinWait.SpinUntil(() => !_stateMachine.IsDeviceConnected, 3000));
+        }
+
+        [Fact]
         public void PasswordsAreCheckedOnTheDevice()
         {
             Connect();
