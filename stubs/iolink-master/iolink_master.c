@@ -98,7 +98,7 @@ static Isdu isdu[] = {
 #define ISDU_COUNT (sizeof(isdu) / sizeof(isdu[0]))
 
 static const char *production_password = "valve-prod";
-static const char *customer_password = "customer";
+static const char *customer_password = "Kunde2026";          /* the catalogue's customer area */
 static const char *firmware_password = "firmware";
 
 static Isdu *find(uint16_t index, uint8_t sub, int *indexKnown)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using GalraVia.Business.Hardware.BusinessServices;
@@ -135,9 +136,12 @@ namespace GalraVia.Tests.IOLink
             Connect();
             Assert.True(_facade.CheckProductionPasswordOK(Encoding.ASCII.GetBytes("valve-prod")));
             Assert.False(_facade.CheckProductionPasswordOK(Encoding.ASCII.GetBytes("Kunde2026")));
-            Assert.True(_facade.CheckCustomerAreaPassword(Encoding.ASCII.GetBytes("customer")));
+            // PasswordRequester's two checks of the customer area: the catalogue's hash, then the device.
+            var area = Encoding.ASCII.GetBytes("Kunde2026");
+            Assert.Contains(_stateMachine.GetCustomerAreas(), x => x.Password == BitConverter.ToString(SHA1.HashData(area)));
+            Assert.True(_facade.CheckCustomerAreaPassword(area));
             Assert.False(_facade.CheckCustomerAreaPassword(Encoding.ASCII.GetBytes("valve-prod")));
-            Assert.False(_facade.CheckFirmwarePasswordOK(Encoding.ASCII.GetBytes("customer")));
+            Assert.False(_facade.CheckFirmwarePasswordOK(area));
         }
 
         [Fact]
