@@ -389,7 +389,7 @@ CREATE INDEX "IX_ParameterValidValue_ParameterId" ON "ParameterValidValue" ("Par
 -- Rows for the device types that the stand-ins simulate (stubs/serial-device, stubs/iolink-master).
 -- Enum columns hold the numbers of GalraVia.Shared.Enums (018):
 --   ModuleType          DFP02 = 31, PCD00 = 35, D1FP = 30
---   ControlType         None = 0, Ramps = 103, Linear = 78, HardwareMonitoring = 67
+--   ControlType         None = 0, Ramps = 103, Linear = 78, HardwareMonitoring = 67, ProzesswerteOszilloskop = 98
 --   GalraViaRightsEnum  none = 0, read_only = 1, read_write = 2
 --   IOLinkDataTypeEnum  UIntegerT = 0, UInteger16T = 1, Integer16T = 2, BooleanT = 7, UTF8String = 8
 --   IOLinkDisplayFormatsEnum  Default = 0, Decimal = 7, Decimal_1 = 8
@@ -417,12 +417,13 @@ INSERT INTO "ParameterGroup" ("Id", "ControlType", "IsDeviceModelGroup", "Transl
 (2, 103, 0, 'Rampen', 'Ramps'),
 (3, 78, 0, 'Linearisierung', 'Linearization'),
 (4, 67, 0, 'Diagnose', 'Diagnostics'),
-(5, 0, 1, 'Gerät', 'Device');
+(5, 0, 1, 'Gerät', 'Device'),
+(6, 98, 0, 'Fehlerdetails', 'Error details');
 
 INSERT INTO "ElectronicTypeParameterGroup" ("ElectronicType_Id", "ParameterGroup_Id") VALUES
 (1, 1), (1, 2), (1, 3), (1, 4),
 (2, 1), (2, 2),
-(3, 2), (3, 5);
+(3, 2), (3, 5), (3, 6);
 
 -- Editor kinds (015 ParameterProfile): NULL valid values = text; "min_max" (comma decimals) with a
 -- display format other than Default = number, with Default in a Linear group = linear; "a;b" =
@@ -465,7 +466,7 @@ INSERT INTO "Parameter" ("Id", "ElectronicType_Id", "ParameterGroup_Id", "Name",
 (44, 3, 5, '67',  'V_Device_Local', 'Gerät lokal', 'Device local', NULL, '1', NULL, 1, 7, 0, 1,2,2,2, 0,0,1,0, 0,1,0,0,0,0,1),
 (45, 3, 5, '68',  'V_Offset_Adjustment', 'Offsetabgleich', 'Offset adjustment', '%', '0', '-1000_1000', 10, 2, 8, 1,2,2,2, 0,0,1,0, 0,1,0,0,0,0,1),
 (46, 3, 5, '24',  'V_ApplicationSpecificTag', 'Anlagenkennzeichen', 'Application specific tag', NULL, NULL, NULL, 1, 8, 0, 2,2,2,2, 0,0,1,0, 0,1,0,0,0,1,1),
-(47, 3, 5, '70',  'V_Error_Mask', 'Fehlermaske', 'Error mask', NULL, '0', '0_65535', 1, 1, 7, 1,1,2,2, 1,0,1,0, 0,0,0,1,0,0,1);
+(47, 3, 6, '70',  'V_Error_Mask', 'Fehlermaske', 'Error mask', NULL, '0', '0_65535', 1, 1, 7, 1,1,2,2, 1,0,1,0, 0,0,0,1,0,0,1);
 
 INSERT INTO "ParameterValidValue" ("Id", "ParameterId", "Value", "TranslationDE", "TranslationEN", "GalraViaUser", "GalraViaExpert", "GalraViaService", "GalraViaDeveloper") VALUES
 (1, 3, 0, 'Aus', 'Off', 2,2,2,2),

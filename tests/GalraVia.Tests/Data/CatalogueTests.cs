@@ -128,7 +128,7 @@ namespace GalraVia.Tests.Data
                 var groups = new ParameterGroupRepository(uow);
                 Assert.Equal(new[] { "General", "Ramps" }, groups.GetParameterGroupsByModuleType(ModuleType.PCD00).Select(g => g.TranslationEN).OrderBy(n => n));
                 var ioLink = new ElectronicTypeRepository(uow).GetByTypeAndVersion("17767", "291");
-                Assert.Equal(new[] { "Device", "Ramps" }, groups.GetParameterGroupsByElectronicId(ioLink.Id).Select(g => g.TranslationEN).OrderBy(n => n));
+                Assert.Equal(new[] { "Device", "Error details", "Ramps" }, groups.GetParameterGroupsByElectronicId(ioLink.Id).Select(g => g.TranslationEN).OrderBy(n => n));
 
                 var types = new ElectronicTypeRepository(uow);
                 Assert.Equal("DFP02", types.GetByModuleType(ModuleType.DFP02).Single().Code);

@@ -131,6 +131,16 @@ namespace GalraVia.Tests.IOLink
         }
 
         [Fact]
+        public void ErrorDetailsGroupHoldsTheErrorMask()
+        {
+            Connect();
+
+            // DevicePage.OpenDetails opens this group for an IO-Link device.
+            Assert.Equal(new[] { "70" }, _stateMachine.ParameterFile.Parameters
+                .Where(x => x.ParameterGroup?.ControlType == ControlType.ProzesswerteOszilloskop).Select(x => x.Name));
+        }
+
+        [Fact]
         public void PasswordsAreCheckedOnTheDevice()
         {
             Connect();
