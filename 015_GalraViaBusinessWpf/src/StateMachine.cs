@@ -86,6 +86,7 @@ namespace GalraVia.Business.Wpf
         public event EventHandler StatusValueChanged = delegate { };
         public event EventHandler<ProcessValuesEventArgs> ProcessValueReceived = delegate { };
         public event EventHandler<SaveParameterEventArgs> SaveParameter = delegate { };
+        public event EventHandler FirmwarePasswordRequested = delegate { };
 
         #endregion
 
@@ -708,7 +709,8 @@ namespace GalraVia.Business.Wpf
 
         /// <summary>
         /// Progress of an IO-Link firmware update, shown in the update overlay. A finished update
-        /// offers OK, a failed one retry and cancel.
+        /// offers OK, a failed one retry and cancel; the password step asks for the firmware
+        /// password and offers retry and cancel too.
         /// </summary>
         public void OnFWUpdateStatusUpdated(object sender, FWUpdateStatusUpdatedEventArgs e)
         {
@@ -739,12 +741,16 @@ namespace GalraVia.Business.Wpf
             model.ErrorHasOccured = failed;
             model.ErrorMessage = failed ? updateStatus.UnifiedReturnValue : string.Empty;
             model.ErrorStep = failed ? updateStatus.ExecutedState : string.Empty;
-            model.RetryButtonVisible = failed;
-            model.CancelButtonVisible = failed;
+            model.RetryButtonVisible = failed || e.RequestPassword;
+            model.CancelButtonVisible = failed || e.RequestPassword;
             model.OkButtonVisible = finished;
             if (finished)
             {
                 FirmwareUpdateStatus = FirmwareStatus.UpToDate;
+            }
+            if (e.RequestPassword)
+            {
+                FirmwarePasswordRequested(this, EventArgs.Empty);
             }
         }
 

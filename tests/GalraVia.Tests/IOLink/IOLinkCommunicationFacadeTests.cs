@@ -161,15 +161,23 @@ namespace GalraVia.Tests.IOLink
             var overlay = _stateMachine.GetScreenModel<FirmwareupdateOverlayModel>();
             string file = FirmwareFile("1.5.0");
 
-            // Without the firmware password the update stops at the password step.
+            // Without the firmware password the update stops at the password step, asks for it (the
+            // overlay's PasswordRequester.ShowFirmwarePassword) and offers retry and cancel.
+            var asked = new ManualResetEventSlim();
+            _stateMachine.FirmwarePasswordRequested += (s, e) => asked.Set();
             _facade.StartFirmwareUpdate(file);
-            Assert.True(SpinWait.SpinUntil(() => overlay.UpdateStatusses.Any(x => x.ExecutedStateValue == clsTMGIOLUSBIF20.eFwUpdateState.FWUPDATE_STATE_IDENTIFICATION), 5000));
-            Assert.False(overlay.OkButtonVisible);
+            Assert.True(asked.Wait(5000));
+            Assert.True(overlay.RetryButtonVisible && overlay.CancelButtonVisible && !overlay.OkButtonVisible);
 
+            // A wrong password leaves them; with the right one the update runs again to the end.
+            Assert.False(_facade.CheckFirmwarePasswordOK(Encoding.ASCII.GetBytes("Kunde2026")));
+            Assert.True(overlay.RetryButtonVisible && overlay.CancelButtonVisible);
             Assert.True(_facade.CheckFirmwarePasswordOK(Encoding.ASCII.GetBytes("firmware")));
             _facade.RetryFirmwareUpdate();
             Assert.True(SpinWait.SpinUntil(() => overlay.OkButtonVisible, 5000));
             Assert.Equal(100, overlay.CurrentPercentageNumber);
+
+            // The device reports 1.5.0 now: 1.4.0 is a downgrade.
 
             Assert.Equal(FirmwareCompatibility.Compatible, _facade.StartFirmwareUpdate(FirmwareFile("1.6.0"), true));
             Assert.Equal(FirmwareCompatibility.FirmwareDowngrade, _facade.StartFirmwareUpdate(FirmwareFile("1.4.0"), true));

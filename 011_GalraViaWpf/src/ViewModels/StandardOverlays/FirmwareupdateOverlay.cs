@@ -45,6 +45,30 @@ namespace GalraVia.Wpf.ViewModels.StandardOverlays
             Model.ErrorHasOccured = false;
             Model.ErrorMessage = "";
             Model.ErrorStep = "";
+            // Initialize runs again on every retry: the handler is attached once.
+            StateMachine.FirmwarePasswordRequested -= OnFirmwarePasswordRequested;
+            StateMachine.FirmwarePasswordRequested += OnFirmwarePasswordRequested;
+        }
+
+        /// <summary>
+        /// At the update's password step: a firmware password the device accepts runs the update
+        /// again with it; otherwise retry and cancel stay.
+        /// </summary>
+        private void OnFirmwarePasswordRequested(object sender, EventArgs e)
+        {
+            Commands.BusyIndicator.InvokeOnMainDispatcher(() =>
+            {
+                if (PasswordRequester.ShowFirmwarePassword().PasswordRequesterResult == PasswordRequester.PasswordRequesterResult.OK)
+                {
+                    OnRetryRequested();
+                }
+            });
+        }
+
+        protected override void Dispose(bool isDisposing)
+        {
+            base.Dispose(isDisposing);
+            StateMachine.FirmwarePasswordRequested -= OnFirmwarePasswordRequested;
         }
 
         public void OnRetryRequested()
