@@ -2,9 +2,10 @@
  * Stand-in for TMGIOLUSBIF20_271.DLL, the Windows driver library of the IO-Link USB master
  * (product code "USB20020F") that 005_JALVARIO wraps through P/Invoke.
  *
- * It exports the 29 entry points that 005 imports, with the packed (Pack = 1) layouts of
- * clsTMGIOLUSBIF20_DLL, and simulates one USB master with two ports; port 0 carries one IO-Link
- * valve electronic (the IO-Link type of the shipped device catalogue): Direct Parameter Page 1
+ * It exports the 18 of the entry points 005 imports that the program calls (through the 005
+ * methods it uses), with the packed (Pack = 1) layouts of clsTMGIOLUSBIF20_DLL, and simulates
+ * one USB master with two ports; port 0 carries one IO-Link valve electronic (the IO-Link type
+ * of the shipped device catalogue): Direct Parameter Page 1
  * with vendor and device id, an ISDU store by index and subindex (written values are read back,
  * unknown indexes answer ISDU error 0x8011), system commands, device passwords, process data
  * (4 bytes out: control word and setpoint, 8 bytes in: status word, actual value and two monitor
@@ -46,11 +47,8 @@ typedef struct { uint8_t PortModeDetails, TargetMode, CRID, DSConfigure, Synchro
                  uint8_t InputLength, OutputLength; } TPortConfiguration;
 typedef struct { uint8_t COM[10]; uint8_t DirectParameterPage[16]; uint8_t ActualMode, DeviceStatus, CurrentBaudrate; } TInfoEx;
 typedef struct { char Version[13]; uint8_t Major, Minor, Build, MajorStack, MinorStack, BuildStack; } TMasterInfo;
-typedef struct { char Build[20271]; char Datum[20271]; char Version[20271]; } TDllInfo;
 typedef struct { uint8_t Result[256]; uint16_t Index; uint8_t SubIndex, Length, ErrorCode, AdditionalCode; } TParameter;
 typedef struct { uint16_t Number, Port, EventCode; uint8_t Instance, Mode, Type, PDValid, LocalGenerated; } TEvent;
-typedef struct { uint32_t InfoVersion, PowerSource, PowerLevel; } THardwareInfo;
-typedef struct { uint32_t v[11]; uint8_t StartPattern[16]; uint8_t ReturnPattern[32]; } TTransparentParameter;
 typedef struct { uint16_t vendorID; uint8_t fwPasswordRequired; char hwKey[65]; uint32_t pFirmware, fwLength; } TFwUpdateInfo;
 typedef struct { uint8_t executedState, errorCode, additionalCode; int32_t dllReturnValue; uint32_t Position;
                  uint8_t PercentComplete, nextState; } TBLOBStatus;
@@ -200,7 +198,6 @@ static int port_mode[2];           /* target mode per port, 0 = NC */
 static uint8_t pd_out[2][32];      /* outputs written by the master (control word, setpoint) */
 static uint8_t pd_in[PD_IN_LEN];   /* inputs read from the device */
 static int pd_out_valid;
-static uint8_t customer_data[16];
 
 static int logging_port = -1;
 static uint32_t logging_sample_us;
@@ -296,7 +293,6 @@ EXPORT int IOL_Create(const char *device)
     memset(port_mode, 0, sizeof(port_mode));
     memset(pd_out, 0, sizeof(pd_out));
     memset(pd_in, 0, sizeof(pd_in));
-    memset(customer_data, 0xFF, sizeof(customer_data));
     pd_out_valid = 0;
     events = 0;
     fault = 0;
@@ -322,25 +318,6 @@ EXPORT int IOL_GetMasterInfo(int h, TMasterInfo *info)
     strcpy(info->Version, "V2.71");
     info->Major = 2; info->Minor = 7; info->Build = 1;
     info->MajorStack = 1; info->MinorStack = 1; info->BuildStack = 2;
-    return RET_OK;
-}
-
-EXPORT int IOL_GetDLLInfo(TDllInfo *info)
-{
-    memset(info, 0, sizeof(*info));
-    strcpy(info->Build, "271");
-    strcpy(info->Datum, "2026-01-01");
-    strcpy(info->Version, "2.71 (stand-in)");
-    return RET_OK;
-}
-
-EXPORT int IOL_GetHWInfo(int h, THardwareInfo *info)
-{
-    if (check(h) != RET_OK)
-        return RET_UNKNOWN_HANDLE;
-    info->InfoVersion = 1;
-    info->PowerSource = 1;
-    info->PowerLevel = 240;
     return RET_OK;
 }
 
@@ -407,84 +384,20 @@ EXPORT int IOL_DS_Command(int h, uint32_t port, uint32_t cmd)
     return cmd >= 1 && cmd <= 3 ? RET_OK : -11;
 }
 
-/* Port 255 reads all ports: per port a length byte (data + state), the data, the state byte. */
-EXPORT int IOL_ReadInputs(int h, uint32_t port, uint8_t *data, uint32_t *len, uint32_t *status)
-{
-    if (check(h) != RET_OK)
-        return RET_UNKNOWN_HANDLE;
-    if (port == 255)
-    {
-        uint32_t n = 0;
-        for (uint32_t p = 0; p < 2; p++)
-        {
-            int l = operating(p) ? PD_IN_LEN : 0;
-            if (operating(p))
-                device_cycle();
-            if (n + l + 2 > *len)
-                return RET_WRONG_PARAMETER;
-            data[n++] = (uint8_t)(l + 1);
-            memcpy(data + n, pd_in, l);
-            n += l;
-            data[n++] = (uint8_t)state_byte(p);
-        }
-        *len = n;
-        *status = 0;
-        return RET_OK;
-    }
-    if (!operating(port))
-        return RET_STATE_CONFLICT;
-    if (*len < PD_IN_LEN)
-        return RET_WRONG_PARAMETER;
-    device_cycle();
-    memcpy(data, pd_in, PD_IN_LEN);
-    *len = PD_IN_LEN;
-    *status = state_byte(port);
-    return RET_OK;
-}
-
-EXPORT int IOL_ReadOutputs(int h, uint32_t port, uint8_t *data, uint32_t *len, uint32_t *status)
-{
-    if (check(h) != RET_OK)
-        return RET_UNKNOWN_HANDLE;
-    if (port > 1)
-        return RET_WRONG_PARAMETER;
-    if (!operating(port))
-        return RET_STATE_CONFLICT;
-    memcpy(data, pd_out[port], PD_OUT_LEN);
-    *len = PD_OUT_LEN;
-    *status = state_byte(port);
-    return RET_OK;
-}
-
-/* Port 255 writes all ports: per port a length byte and that many output bytes. Bytes beyond the
-   device's output length are ignored. */
-EXPORT int IOL_WriteOutputs(int h, uint32_t port, uint8_t *data, uint32_t len)
-{
-    if (check(h) != RET_OK)
-        return RET_UNKNOWN_HANDLE;
-    if (port == 255)
-    {
-        uint32_t n = 0;
-        for (uint32_t p = 0; p < 2 && n < len; p++)
-        {
-            uint8_t l = data[n++];
-            memcpy(pd_out[p], data + n, l < PD_OUT_LEN ? l : PD_OUT_LEN);
-            n += l;
-        }
-        return RET_OK;
-    }
-    if (!operating(port))
-        return RET_STATE_CONFLICT;
-    memcpy(pd_out[port], data, len < PD_OUT_LEN ? len : PD_OUT_LEN);
-    return RET_OK;
-}
-
 EXPORT int IOL_TransferProcessData(int h, uint32_t port, uint8_t *out, uint32_t lenOut, uint8_t *in, uint32_t *lenIn, uint32_t *status)
 {
-    int r = IOL_WriteOutputs(h, port, out, lenOut);
-    if (r != RET_OK)
-        return r;
-    return IOL_ReadInputs(h, port, in, lenIn, status);
+    if (check(h) != RET_OK)
+        return RET_UNKNOWN_HANDLE;
+    if (!operating(port))
+        return RET_STATE_CONFLICT;
+    if (*lenIn < PD_IN_LEN)
+        return RET_WRONG_PARAMETER;
+    memcpy(pd_out[port], out, lenOut < PD_OUT_LEN ? lenOut : PD_OUT_LEN);   /* bytes beyond the device's output length are ignored */
+    device_cycle();
+    memcpy(in, pd_in, PD_IN_LEN);
+    *lenIn = PD_IN_LEN;
+    *status = state_byte(port);
+    return RET_OK;
 }
 
 /* ---- ISDU ---- */
@@ -609,11 +522,6 @@ EXPORT int IOL_StartDataLoggingInBuffer(int h, uint32_t port, uint32_t bufferSiz
     return RET_OK;
 }
 
-EXPORT int IOL_StartDataLogging(int h, uint32_t port, const char *file, uint32_t *sampleMs)
-{
-    return RET_WRONG_PARAMETER;                         /* file logging is not offered by the stand-in */
-}
-
 EXPORT int IOL_ReadLoggingBuffer(int h, uint32_t *size, uint8_t *data, uint32_t *status)
 {
     if (check(h) != RET_OK)
@@ -657,36 +565,6 @@ EXPORT int IOL_StopDataLogging(int h)
     return RET_OK;
 }
 
-EXPORT int IOL_SetTransparentMode(int h, TTransparentParameter *p)
-{
-    return check(h) != RET_OK ? RET_UNKNOWN_HANDLE : -13;  /* FUNCTION_NOT_IMPLEMENTED */
-}
-
-EXPORT int IOL_SetTransparentModeExt(int h, uint32_t port, TTransparentParameter *p)
-{
-    return IOL_SetTransparentMode(h, p);
-}
-
-EXPORT int IOL_SetCustomerData(int h, uint8_t *data)
-{
-    if (check(h) != RET_OK)
-        return RET_UNKNOWN_HANDLE;
-    uint8_t sum = 0;
-    for (int i = 0; i < 15; i++)
-        sum += data[i];
-    memcpy(customer_data, data, 15);
-    customer_data[15] = sum;                            /* the master keeps its own checksum */
-    return RET_OK;
-}
-
-EXPORT int IOL_GetCustomerData(int h, uint8_t *data)
-{
-    if (check(h) != RET_OK)
-        return RET_UNKNOWN_HANDLE;
-    memcpy(data, customer_data, 16);
-    return RET_OK;
-}
-
 /* ---- firmware update ---- */
 static void fw_report(TFWUpdateState *s, int executed, int next, int blobRet)
 {
@@ -715,11 +593,6 @@ static int attribute(const char *text, const char *name, char *out, size_t size)
     memcpy(out, p, n);
     out[n] = 0;
     return 1;
-}
-
-EXPORT int IOL_FwUpdateStart(int h, uint32_t port, TFwUpdateInfo *info)
-{
-    return check(h) != RET_OK ? RET_UNKNOWN_HANDLE : FW_BLOB_ERROR;  /* only metafiles are offered */
 }
 
 EXPORT int IOL_FwUpdateStartByMetafile(int h, uint32_t port, const char *file, TFwUpdateInfo *info, TFWUpdateState *s)

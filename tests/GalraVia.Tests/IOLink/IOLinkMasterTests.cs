@@ -38,7 +38,7 @@ namespace GalraVia.Tests.IOLink
             // An active control word makes the first input byte (status word) 0x1C.
             _port.IOL_SetCommand(clsTMGIOLUSBIF20.eCommand.PD_OUT_VALID);
             _port.Outputs.Data[0] = 0x04;
-            _port.IOL_WriteOutputs();
+            _port.IOL_TransferProcessData();
             uint sampleTime = 1000;
             Assert.Equal(clsTMGIOLUSBIF20.eError.OK, _master.DataLogging.IOL_StartDataLoggingInBuffer(0, 0, ref sampleTime));
             Thread.Sleep(20);
