@@ -178,7 +178,6 @@ namespace GalraVia.Tests.IOLink
             Assert.Equal(100, overlay.CurrentPercentageNumber);
 
             // The device reports 1.5.0 now: 1.4.0 is a downgrade.
-
             Assert.Equal(FirmwareCompatibility.Compatible, _facade.StartFirmwareUpdate(FirmwareFile("1.6.0"), true));
             Assert.Equal(FirmwareCompatibility.FirmwareDowngrade, _facade.StartFirmwareUpdate(FirmwareFile("1.4.0"), true));
             Assert.Equal(FirmwareCompatibility.IncompatibleVersion, _facade.StartFirmwareUpdate(FirmwareFile("2.0.0"), true));
