@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using GalraVia.Business.Hardware.BusinessServices;
@@ -137,14 +138,38 @@ namespace GalraVia.Tests.IOLink
         }
 
         [Fact]
+        public void AfterSwitchingToSerialAndBackADynamicEditKeepsTheDeviceConnected()
+        {
+            // The session's serial facade, left behind by the switch back, stays subscribed.
+            Connect();
+            _stateMachine.SwitchDynamicParameterUpdate();
+            _stateMachine.ParameterFile.Parameters.Single(x => x.Name == "70").Value = 1d;
+
+            Assert.False(SpinWait.SpinUntil(() => !_stateMachine.IsDeviceConnected, 3000));
+        }
+
+        [Fact]
+        public void ErrorDetailsGroupHoldsTheErrorMask()
+        {
+            Connect();
+
+            // DevicePage.OpenDetails opens this group for an IO-Link device.
+            Assert.Equal(new[] { "70" }, _stateMachine.ParameterFile.Parameters
+                .Where(x => x.ParameterGroup?.ControlType == ControlType.ProzesswerteOszilloskop).Select(x => x.Name));
+        }
+
+        [Fact]
         public void PasswordsAreCheckedOnTheDevice()
         {
             Connect();
             Assert.True(_facade.CheckProductionPasswordOK(Encoding.ASCII.GetBytes("valve-prod")));
             Assert.False(_facade.CheckProductionPasswordOK(Encoding.ASCII.GetBytes("Kunde2026")));
-            Assert.True(_facade.CheckCustomerAreaPassword(Encoding.ASCII.GetBytes("customer")));
+            // PasswordRequester's two checks of the customer area: the catalogue's hash, then the device.
+            var area = Encoding.ASCII.GetBytes("Kunde2026");
+            Assert.Contains(_stateMachine.GetCustomerAreas(), x => x.Password == BitConverter.ToString(SHA1.HashData(area)));
+            Assert.True(_facade.CheckCustomerAreaPassword(area));
             Assert.False(_facade.CheckCustomerAreaPassword(Encoding.ASCII.GetBytes("valve-prod")));
-            Assert.False(_facade.CheckFirmwarePasswordOK(Encoding.ASCII.GetBytes("customer")));
+            Assert.False(_facade.CheckFirmwarePasswordOK(area));
         }
 
         [Fact]
@@ -154,16 +179,23 @@ namespace GalraVia.Tests.IOLink
             var overlay = _stateMachine.GetScreenModel<FirmwareupdateOverlayModel>();
             string file = FirmwareFile("1.5.0");
 
-            // Without the firmware password the update stops at the password step.
+            // Without the firmware password the update stops at the password step, asks for it (the
+            // overlay's PasswordRequester.ShowFirmwarePassword) and offers retry and cancel.
+            var asked = new ManualResetEventSlim();
+            _stateMachine.FirmwarePasswordRequested += (s, e) => asked.Set();
             _facade.StartFirmwareUpdate(file);
-            Assert.True(SpinWait.SpinUntil(() => overlay.UpdateStatusses.Any(x => x.ExecutedStateValue == clsTMGIOLUSBIF20.eFwUpdateState.FWUPDATE_STATE_IDENTIFICATION), 5000));
-            Assert.False(overlay.OkButtonVisible);
+            Assert.True(asked.Wait(5000));
+            Assert.True(overlay.RetryButtonVisible && overlay.CancelButtonVisible && !overlay.OkButtonVisible);
 
+            // A wrong password leaves them; with the right one the update runs again to the end.
+            Assert.False(_facade.CheckFirmwarePasswordOK(Encoding.ASCII.GetBytes("Kunde2026")));
+            Assert.True(overlay.RetryButtonVisible && overlay.CancelButtonVisible);
             Assert.True(_facade.CheckFirmwarePasswordOK(Encoding.ASCII.GetBytes("firmware")));
             _facade.RetryFirmwareUpdate();
             Assert.True(SpinWait.SpinUntil(() => overlay.OkButtonVisible, 5000));
             Assert.Equal(100, overlay.CurrentPercentageNumber);
 
+            // The device reports 1.5.0 now: 1.4.0 is a downgrade.
             Assert.Equal(FirmwareCompatibility.Compatible, _facade.StartFirmwareUpdate(FirmwareFile("1.6.0"), true));
             Assert.Equal(FirmwareCompatibility.FirmwareDowngrade, _facade.StartFirmwareUpdate(FirmwareFile("1.4.0"), true));
             Assert.Equal(FirmwareCompatibility.IncompatibleVersion, _facade.StartFirmwareUpdate(FirmwareFile("2.0.0"), true));
