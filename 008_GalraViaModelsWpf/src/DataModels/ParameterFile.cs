@@ -121,7 +121,7 @@ namespace GalraVia.Models.Wpf.DataModels
             }
 
             var parameters = Parameters.Where(x => x.SaveToFile);
-            if (programMode == global::GalraVia.Shared.Enums.ProgramMode.Production)
+            if (programMode == global::GalraVia.Shared.Enums.ProgramMode.CustomerArea)
             {
                 parameters = parameters.Concat(Parameters.Where(x => x.GalraViaSaveProdCustomFile && x.CustomerAreaIds != null && x.CustomerAreaIds.Contains(CustomerAreaId ?? -1)));
             }

@@ -228,6 +228,24 @@ namespace GalraVia.Tests.Facades
         }
 
         /// <summary>
+        /// Closing the device page offers to save a loaded file that IsDirty finds changed among
+        /// the parameters a save in the mode writes: in customer area mode also E17.
+        /// </summary>
+        [Fact]
+        public void CustomerAreaParameterEditedInCustomerAreaModeMakesTheFileDirty()
+        {
+            var file = NewDfp02File("valve.pxdx");
+            Get<IDevicePageFacade>().SaveParameterFile(file, false, ProgramMode.CustomerArea, 1);
+            var saved = StateMachine.ReadParameterFileContents(file.Filename.FullName);
+            StateMachine.FillParametersByDB(saved, saved.FileDataParameter, saved.DeviceCode, Dfp02Firmware, false);
+            Assert.False(saved.IsDirty(ProgramMode.CustomerArea));
+
+            saved.Parameters.Single(x => x.Name == "E17").Value = 5d;
+
+            Assert.True(saved.IsDirty(ProgramMode.CustomerArea));
+        }
+
+        /// <summary>
         /// A3 at 18 opens E17 to every role; J21 and J25 together restrict J18 and the J31 group
         /// to the service technician, each combination its own set.
         /// </summary>
