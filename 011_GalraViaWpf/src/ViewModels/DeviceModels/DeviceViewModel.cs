@@ -83,7 +83,7 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 foreach (var listControlType in controlTypes)
                 {
                     // Each mode filters by a different rule: user rights in PreView, expert rights
-                    // in CalculateGainOffset, customer area in Production, developer rights in
+                    // in CalculateGainOffset, customer area in CustomerArea, developer rights in
                     // Maintenance. In any other mode the list stays empty and the button is
                     // disabled.
                     if (StateMachine.ProgramMode == ProgramMode.PreView)
@@ -98,7 +98,7 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                         parameters = parameters.Concat(StateMachine.ParameterFile.Parameters.Where(x => x.ParameterGroup?.ControlType.Equals(listControlType) == true && x.ExpertPermission > GalraViaRightsEnum.none)
                             .ToList()).ToList();
                     }
-                    else if (StateMachine.ProgramMode == ProgramMode.Production)
+                    else if (StateMachine.ProgramMode == ProgramMode.CustomerArea)
                     {
                         parameters = parameters.Concat(StateMachine.ParameterFile.Parameters.Where(x => x.ParameterGroup?.ControlType.Equals(listControlType) == true && x.ShouldDisplayInCustomerArea(StateMachine.CustomerAreaId))
                             .ToList()).ToList();
@@ -120,7 +120,7 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 parameters = StateMachine.ParameterFile.Parameters.Where(x => x.ParameterGroup?.ControlType.Equals(controlType) == true && x.ExpertPermission > GalraViaRightsEnum.none)
                     .ToList();
             }
-            else if(StateMachine.ProgramMode == ProgramMode.Production)
+            else if(StateMachine.ProgramMode == ProgramMode.CustomerArea)
             {
                 parameters = StateMachine.ParameterFile.Parameters.Where(x => x.ParameterGroup?.ControlType.Equals(controlType) == true && x.ShouldDisplayInCustomerArea(StateMachine.CustomerAreaId))
                     .ToList();
