@@ -1061,6 +1061,9 @@ namespace GalraVia.Wpf.ViewModels
                     return;
                 }
 
+                // As on the start page, the read file gets its parameters from the catalogue.
+                StateMachine.FillParametersByDB(candidateParameterFile, candidateParameterFile.FileDataParameter, candidateParameterFile.DeviceCode, candidateParameterFile.Firmware, StateMachine.IsDeviceConnected);
+
                 if (StateMachine.ParameterFile?.IsConnected != true)
                 {
                     OpenParamaterFileDialog(candidateParameterFile, fileInfo);
