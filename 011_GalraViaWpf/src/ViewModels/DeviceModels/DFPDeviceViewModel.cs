@@ -122,7 +122,7 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                                 Model.DeviceButtonSecondControlInput.Text);
                 analogQTvm.Items.Add(new QuadrantItemViewModel(0,
                                     t.TranslateString("SignalType"), "ON > 10V / OFF < 4V"));
-                logicQTvm.IsEnabled = false;
+                analogQTvm.IsEnabled = false;
                 Model.Inputs.Add(analogQTvm);
 
                 OverrideParameterGroup(ControlType.Setpoint, true);
