@@ -689,6 +689,16 @@ namespace GalraVia.Wpf.ViewModels.DevicePages
 				OnControlLoopTwoChanged(sender as ParameterModel);
 				UpdateLinearizationGraphPoints();
 
+				// The page shows clones: an edit is applied to the file's own parameter, which the
+				// send, the traffic light and the dynamic update read. The dynamic refresh copies
+				// the other way and is not an edit.
+				var edited = sender as ParameterModel;
+				var fileParameter = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.ID == edited?.ID);
+				if (!_isUpdatingDynamicParameters && fileParameter != null && fileParameter != edited)
+				{
+					fileParameter.Value = edited.Value;
+				}
+
 				// The change is reported to the state machine after the local properties are
 				// refreshed.
 				StateMachine.TriggerParameterChanged(null, null);
