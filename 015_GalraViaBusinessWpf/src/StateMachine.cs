@@ -371,7 +371,7 @@ namespace GalraVia.Business.Wpf
 
         public List<GalraVia.Entities.CustomerArea> GetCustomerAreas()
         {
-            return _customerAreaFacade.GetCustomerAreas(ParameterFile.Parameters.Select(x => x.ID).ToList());
+            return _customerAreaFacade.GetCustomerAreas(ParameterFile.Parameters?.Select(x => x.ID).ToList() ?? new List<long>());
         }
 
         public IOLinkFirmwareVersion GetNewestVersion()

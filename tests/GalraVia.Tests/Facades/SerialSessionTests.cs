@@ -78,6 +78,9 @@ namespace GalraVia.Tests.Facades
 
                 Assert.Empty(StateMachine.GetScreenModel<MainScreenModel>().Parameters);
                 Assert.Equal((false, null), (start.IsDeviceConnected, start.ConnectedDeviceName));
+                // A mode switch of the window then asks for the password with the open file's
+                // customer areas (MainViewModel.OnExpertModeRequester).
+                Assert.Empty(StateMachine.GetCustomerAreas());
             }
         }
 
