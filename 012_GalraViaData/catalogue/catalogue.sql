@@ -468,7 +468,10 @@ INSERT INTO "Parameter" ("Id", "ElectronicType_Id", "ParameterGroup_Id", "Name",
 (44, 3, 5, '67',  'V_Device_Local', 'Gerät lokal', 'Device local', NULL, '1', NULL, 1, 7, 0, 1,2,2,2, 0,0,1,0, 0,1,0,0,0,0,1),
 (45, 3, 5, '68',  'V_Offset_Adjustment', 'Offsetabgleich', 'Offset adjustment', '%', '0', '-1000_1000', 10, 2, 8, 1,2,2,2, 0,0,1,0, 0,1,0,0,0,0,1),
 (46, 3, 5, '24',  'V_ApplicationSpecificTag', 'Anlagenkennzeichen', 'Application specific tag', NULL, NULL, NULL, 1, 8, 0, 2,2,2,2, 0,0,1,0, 0,1,0,0,0,1,1),
-(47, 3, 6, '70',  'V_Error_Mask', 'Fehlermaske', 'Error mask', NULL, '0', '0_65535', 1, 1, 7, 1,1,2,2, 1,0,1,0, 0,0,0,1,0,0,1);
+(47, 3, 6, '70',  'V_Error_Mask', 'Fehlermaske', 'Error mask', NULL, '0', '0_65535', 1, 1, 7, 1,1,2,2, 1,0,1,0, 0,0,0,1,0,0,1),
+-- Product name and firmware revision: the start page's device name and firmware (MainWindowFacade.Refresh).
+(48, 3, 5, '18',  'V_ProductName', 'Produktname', 'Product name', NULL, NULL, NULL, 1, 8, 0, 1,1,1,1, 1,0,1,0, 0,0,0,0,0,0,1),
+(49, 3, 5, '23',  'V_FirmwareRevision', 'Firmwarestand', 'Firmware revision', NULL, NULL, NULL, 1, 8, 0, 1,1,1,1, 1,0,1,0, 0,0,0,0,0,0,1);
 
 INSERT INTO "ParameterValidValue" ("Id", "ParameterId", "Value", "TranslationDE", "TranslationEN", "GalraViaUser", "GalraViaExpert", "GalraViaService", "GalraViaDeveloper") VALUES
 (1, 3, 0, 'Aus', 'Off', 2,2,2,2),
@@ -621,7 +624,7 @@ INSERT INTO "CommandStatement" ("CommandId", "Order", "Parameter", "Value", "Has
 -- IO-Link: "Parameter" = ISDU index (decimal), "Value" = data byte of an ISDU write.
 (301, 0, '64', NULL, 1, NULL, 0, NULL), (301, 1, '65', NULL, 1, NULL, 0, NULL), (301, 2, '66', NULL, 1, NULL, 0, NULL),
 (301, 3, '67', NULL, 1, NULL, 0, NULL), (301, 4, '68', NULL, 1, NULL, 0, NULL), (301, 5, '24', NULL, 1, NULL, 0, NULL),
-(301, 6, '70', NULL, 1, NULL, 0, NULL),
+(301, 6, '70', NULL, 1, NULL, 0, NULL), (301, 7, '18', NULL, 1, NULL, 0, NULL), (301, 8, '23', NULL, 1, NULL, 0, NULL),
 (302, 0, '18', NULL, 1, NULL, 0, NULL),
 (303, 0, '21', NULL, 1, NULL, 0, NULL),
 (304, 0, '36', NULL, 1, NULL, 0, NULL),

@@ -87,7 +87,7 @@ namespace GalraVia.Tests.Data
 
                 var parameters = new ParameterRepository(uow).GetByDeviceId(type.Id);
                 Assert.Equal(IOLinkDataTypeEnum.BooleanT, parameters.Single(p => p.IOLinkId == "V_Device_Local").IOLinkDataType);
-                Assert.Equal(new[] { "24", "64", "65", "66", "67", "68", "70" }, parameters.Select(p => p.Name).OrderBy(n => n));
+                Assert.Equal(new[] { "18", "23", "24", "64", "65", "66", "67", "68", "70" }, parameters.Select(p => p.Name).OrderBy(n => n));
             }
         }
 

@@ -77,6 +77,10 @@ namespace GalraVia.Tests.IOLink
             Assert.True(_stateMachine.ParameterFile.IsIOLinkDevice);
             Assert.Equal(17767, _stateMachine.ParameterFile.DeviceId);
             Assert.Equal(100d, Convert.ToDouble(ValueOf("65")));
+            // The start page names the device and its firmware by the ISDU objects 18 and 23.
+            var start = _stateMachine.GetScreenModel<GalraVia.Models.Wpf.MainScreenModel>();
+            Assert.Equal(("IOL-DFP-01", "1.2.0"), (start.ConnectedDeviceName, start.ConnectedDeviceFirmware));
+            Assert.Equal(new Version(1, 2, 0), _stateMachine.ParameterFile.Firmware.Version);
         }
 
         [Fact]
