@@ -40,9 +40,12 @@ namespace GalraVia.Business.Wpf.Implementation
                 using (IUnitOfWork unitOfWork = _unitOfWorkFactory.Create(IsolationLevel.ReadCommitted))
                 {
                     // The report reads its definitions through the GalraVia-specific query by device
-                    // code and firmware version, not by device ID.
-                    parameters = _parameterService.GetParametersByDeviceCodeAndFirmwareForGalraVia(unitOfWork,
-                        parameterFile.DeviceCode, parameterFile.Firmware.Version.ToString());
+                    // code and firmware version, not by device ID; for an IO-Link file by its device
+                    // id and vendor id, the catalogue's code and version of IO-Link types.
+                    parameters = parameterFile.IsIOLinkDevice
+                        ? _parameterService.GetParametersByDeviceCodeAndFirmwareForGalraVia(unitOfWork, parameterFile.DeviceId.ToString(), parameterFile.VendorId.ToString())
+                        : _parameterService.GetParametersByDeviceCodeAndFirmwareForGalraVia(unitOfWork,
+                            parameterFile.DeviceCode, parameterFile.Firmware.Version.ToString());
                     parameterDictionary = new Dictionary<string, object>();
                     foreach (var parameter in parameterFile.Parameters)
                     {
@@ -60,7 +63,8 @@ namespace GalraVia.Business.Wpf.Implementation
 
         /// <summary>
         /// This overload tolerates a null firmware or version. In that case null is passed as the
-        /// firmware string to the service.
+        /// firmware string to the service. An IO-Link file's type is found by its device id and
+        /// vendor id instead, as its module type is when the file is read.
         /// </summary>
         public void FillParametersByDB(ParameterFile parameterFile, IDictionary<string, string> parameters,
             string deviceCode, Firmware firmware, StateMachine stateMachine, List<LoadParameterFileSettings> dataToLoad,
@@ -68,8 +72,9 @@ namespace GalraVia.Business.Wpf.Implementation
         {
             using (IUnitOfWork unitOfWork = _unitOfWorkFactory.Create(IsolationLevel.ReadCommitted))
             {
-                IList<Parameter> parameterDefinitions =
-                    _parameterService.GetParametersByDeviceCodeAndFirmware(unitOfWork, deviceCode,
+                IList<Parameter> parameterDefinitions = parameterFile.IsIOLinkDevice
+                    ? _parameterService.GetParametersByDeviceCodeAndFirmware(unitOfWork, parameterFile.DeviceId.ToString(), parameterFile.VendorId.ToString())
+                    : _parameterService.GetParametersByDeviceCodeAndFirmware(unitOfWork, deviceCode,
                         firmware?.Version?.ToString());
                 // All public fill overloads funnel into the shared private overload with the same
                 // unit of work. Definition lookup and filling therefore see one ReadCommitted

@@ -1,15 +1,19 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
+using ClosedXML.Excel;
 using GalraVia.Business.Hardware.BusinessServices;
 using GalraVia.Business.Wpf;
 using GalraVia.Business.Wpf.Implementation;
+using GalraVia.Business.Wpf.Interfaces;
 using GalraVia.Models.Wpf.ChooseConnectedDevices;
+using GalraVia.Models.Wpf.DataModels;
 using GalraVia.Models.Wpf.Parameters;
 using GalraVia.Shared.Enums;
 using GalraVia.Tests.Facades;
@@ -81,6 +85,35 @@ namespace GalraVia.Tests.IOLink
             var start = _stateMachine.GetScreenModel<GalraVia.Models.Wpf.MainScreenModel>();
             Assert.Equal(("IOL-DFP-01", "1.2.0"), (start.ConnectedDeviceName, start.ConnectedDeviceFirmware));
             Assert.Equal(new Version(1, 2, 0), _stateMachine.ParameterFile.Firmware.Version);
+            // The start page's report (MainScreenViewModel) lists the device's parameters.
+            var report = new FileInfo(Path.Combine(SessionFolder, "report.xlsx"));
+            _stateMachine.CreateXlsxReport(_stateMachine.ParameterFile, new Language { Culture = new CultureInfo("en-US") }, report);
+            using (var workbook = new XLWorkbook(report.FullName))
+            {
+                Assert.Contains(workbook.Worksheet(1).CellsUsed(), x => x.GetString() == "IOL-DFP-01");
+            }
+        }
+
+        /// <summary>
+        /// MainScreenViewModel.OpenSelectedParameterFileInternal with no device connected.
+        /// </summary>
+        [Fact]
+        public void FileSavedWhileConnectedOpensOfflineWithItsParameters()
+        {
+            Connect();
+            var path = Path.Combine(SessionFolder, "iolink.pxdx");
+            _stateMachine.ParameterFile.Parameters.Single(x => x.Name == "65").Value = 500d;
+            _stateMachine.ParameterFile.Filename = new FileInfo(path);
+            // The start page, always open in the program, gives the file the device's firmware, which
+            // the catalogue's IO-Link type does not name.
+            _stateMachine.GetScreenModel<GalraVia.Models.Wpf.MainScreenModel>();
+            Get<IDevicePageFacade>().SaveParameterFile(_stateMachine.ParameterFile, true, _stateMachine.ProgramMode, 0);
+            _facade.Disconnect();
+
+            var candidate = _stateMachine.ReadParameterFileContents(path);
+            _stateMachine.FillParametersByDB(candidate, candidate.FileDataParameter, candidate.DeviceCode, candidate.Firmware, false);
+
+            Assert.Equal(500d, Convert.ToDouble(candidate.Parameters.Single(x => x.Name == "65").Value));
         }
 
         [Fact]
