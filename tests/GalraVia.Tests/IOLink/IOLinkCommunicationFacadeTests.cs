@@ -83,8 +83,10 @@ namespace GalraVia.Tests.IOLink
             Assert.Equal(100d, Convert.ToDouble(ValueOf("65")));
             // The start page names the device and its firmware by the ISDU objects 18 and 23.
             var start = _stateMachine.GetScreenModel<GalraVia.Models.Wpf.MainScreenModel>();
-            Assert.Equal(("IOL-DFP-01", "1.2.0"), (start.ConnectedDeviceName, start.ConnectedDeviceFirmware));
-            Assert.Equal(new Version(1, 2, 0), _stateMachine.ParameterFile.Firmware.Version);
+            // The stand-in's revision is 1.2.0 until the firmware update test flashes it.
+            var revision = ValueOf("23").ToString();
+            Assert.Equal(("IOL-DFP-01", revision), (start.ConnectedDeviceName, start.ConnectedDeviceFirmware));
+            Assert.Equal(new Version(revision), _stateMachine.ParameterFile.Firmware.Version);
             // The start page's report (MainScreenViewModel) lists the device's parameters.
             var report = new FileInfo(Path.Combine(SessionFolder, "report.xlsx"));
             _stateMachine.CreateXlsxReport(_stateMachine.ParameterFile, new Language { Culture = new CultureInfo("en-US") }, report);
