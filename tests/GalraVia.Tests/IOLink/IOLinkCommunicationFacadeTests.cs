@@ -80,6 +80,8 @@ namespace GalraVia.Tests.IOLink
 
             Assert.True(_stateMachine.ParameterFile.IsIOLinkDevice);
             Assert.Equal(17767, _stateMachine.ParameterFile.DeviceId);
+            // The firmware offered for update is the connected device's (StateMachine.AvailableVersions).
+            Assert.True(SpinWait.SpinUntil(() => _stateMachine.ConnectedDevice_HW_ID_Key == "17767", 5000));
             Assert.Equal(100d, Convert.ToDouble(ValueOf("65")));
             // The start page names the device and its firmware by the ISDU objects 18 and 23.
             var start = _stateMachine.GetScreenModel<GalraVia.Models.Wpf.MainScreenModel>();

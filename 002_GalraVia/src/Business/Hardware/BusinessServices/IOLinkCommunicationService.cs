@@ -718,6 +718,8 @@ namespace GalraVia.Business.Hardware.BusinessServices
                 IsIOLinkDevice = true,
                 DeviceId = _deviceId,
                 VendorId = _vendorId,
+                // The update service offers IO-Link firmware per device id (StateMachine.AvailableVersions).
+                HW_ID_Key = _deviceId.ToString(),
                 ConnectedPortName = _master?.Name ?? string.Empty,
                 ElectronicName = _deviceId.ToString(),
                 ElectronicVersion = _vendorId.ToString(),
