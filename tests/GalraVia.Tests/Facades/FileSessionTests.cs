@@ -31,6 +31,22 @@ namespace GalraVia.Tests.Facades
             return StateMachine.CreateParameterFile("DFP02", Dfp02Firmware, new FileInfo(Path.Combine(Folder, name)));
         }
 
+        /// <summary>
+        /// MainScreenViewModel's licence: read at every start, saved on accept or decline.
+        /// </summary>
+        [Fact]
+        public void LicenceIsNotAcceptedUntilTheUserAcceptsAndStaysAsChosen()
+        {
+            var facade = Get<IMainWindowFacade>();
+            Assert.False(facade.GetIsLicenseAgreementAccept());
+
+            facade.SetIsLicenseAgreementAccept(true);
+            Assert.True(Get<IMainWindowFacade>().GetIsLicenseAgreementAccept());
+
+            facade.SetIsLicenseAgreementAccept(false);
+            Assert.False(Get<IMainWindowFacade>().GetIsLicenseAgreementAccept());
+        }
+
         [Fact]
         public void NewFileForAChosenDeviceCodeAndFirmwareHoldsTheCatalogueDefaults()
         {
