@@ -215,7 +215,10 @@ namespace GalraVia.Tests.Facades
                 CommunicationFacadeSwitcher.CommunicationFacade.RefreshProcessValues();
 
                 Assert.True(received.Task.Wait(10000));
-                Assert.Equal(("35", "240"), (received.Task.Result.TemperatureCurrent, received.Task.Result.VoltageCurrent));
+                var values = received.Task.Result;
+                Assert.Equal(("35", "240"), (values.TemperatureCurrent, values.VoltageCurrent));
+                // In the forms ProcessValueFacade splits: max_min, max_errorcount, code_days_minutes;...
+                Assert.Equal(("61_12", "26_2", "4_12_30;2_3_5"), (values.TemperatureMax_Min, values.VoltageMax_ErrorCount, values.ErrorCodes));
                 Assert.True(SpinWait.SpinUntil(() => StateMachine.ParameterFile.ErrorMessage == "4", 10000));
                 Assert.Contains(Get<IErrorReactionFacade>().GetAll(), x => x.ErrorCode == 4 && x.AutoAckApproved);
 
