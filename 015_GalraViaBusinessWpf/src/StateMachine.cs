@@ -909,7 +909,7 @@ namespace GalraVia.Business.Wpf
                     {
                         var data = new IOLinkOscilloscopeDataModel(frame);
                         AddFrame(new double?[] { data.TargetValue, data.ActualValue, data.Ch1, data.Ch2 },
-                            new[] { data.CWResetFault, data.CWActive, data.CWHold, data.CWDisable, data.SWDisable, data.SWHold, data.SWHActive,
+                            new[] { data.CWDisable, data.CWHold, data.CWActive, data.CWResetFault, data.SWDisable, data.SWHold, data.SWHActive,
                                 data.SWHReady, data.SWControl, data.SWRamping, data.SWHWEnable, data.SWUBHBridge, data.SWPosOK });
                     }
                     else

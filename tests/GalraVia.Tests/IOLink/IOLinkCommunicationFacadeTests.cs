@@ -272,6 +272,27 @@ namespace GalraVia.Tests.IOLink
             lock (timestamps) Assert.Equal(recorded, timestamps.Count);
         }
 
+        /// <summary>
+        /// The screen names digital channel 1 to 4 after the control word bits D, H, M and R
+        /// (OscilloscopeSettingsFacade.SetDigitalChannels); the D button sets bit 0 (DevicePage).
+        /// </summary>
+        [Fact]
+        public void OscilloscopeRecordsTheControlWordBitsInTheirChannels()
+        {
+            Connect();
+            _stateMachine.InputData = new clsTMGIOLUSBIF20.ClsPortProcessData { Data = new byte[] { 0x01, 0, 0, 0 }, Length = 4 };
+            var series = Enumerable.Range(0, 17).Select(x => new List<double?>()).ToArray();
+            var timestamps = new List<DateTime>();
+            _stateMachine.StartAutoOscilloscope(OscilloscopeModes.Auto, series[0], series[1], series[2], series[3], series[4], series[5], series[6],
+                series[7], series[8], series[9], series[10], series[11], series[12], series[13], series[14], series[15], series[16], timestamps);
+
+            _facade.StartOscilloscope();
+            Assert.True(SpinWait.SpinUntil(() => { lock (timestamps) return timestamps.Count > 5; }, 5000));
+            _facade.StopOscilloscope();
+
+            Assert.Equal((1d, 0d), (series[4].Last(), series[7].Last()));
+        }
+
         [Fact]
         public void DisconnectReleasesTheDevice()
         {
