@@ -273,6 +273,19 @@ namespace GalraVia.Tests.IOLink
         }
 
         /// <summary>
+        /// The oscilloscope screen's settings (OscilloscopeSettingsFacade.InitModel) are built before
+        /// any recording, from the speed the state machine reports; at 0 they get no time scale,
+        /// channels or series.
+        /// </summary>
+        [Fact]
+        public void OscilloscopeSpeedIsKnownBeforeTheFirstRecording()
+        {
+            Connect();
+
+            Assert.Equal(1, _stateMachine.GetDeviceOscilloscopeSpeed());
+        }
+
+        /// <summary>
         /// The screen names digital channel 1 to 4 after the control word bits D, H, M and R
         /// (OscilloscopeSettingsFacade.SetDigitalChannels); the D button sets bit 0 (DevicePage).
         /// </summary>

@@ -40,7 +40,7 @@ namespace GalraVia.Business.Hardware.BusinessServices
         private StatusValuesChangedEventArgs _previousStatus = new StatusValuesChangedEventArgs();
         private string _firmwareFile;
         private int _firmwareRun;
-        private uint _sampleTimeUs;
+        private uint _sampleTimeUs = 1000;
 
         #endregion
 
