@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using GalraVia.Business.Hardware;
 using GalraVia.Business.Hardware.BusinessServices;
 using GalraVia.Business.Hardware.BusinessServices.ServiceEvents;
@@ -927,10 +928,12 @@ namespace GalraVia.Business.Wpf
             var recording = _recording;
             recording.Add(analog, digital);
 
+            // The calls that end a recording run off the receiving thread: the screen stops the
+            // device from within them, which waits for the line this thread holds.
             if (recording.TimeIsUp != null && DateTime.Now >= recording.EndTime)
             {
                 _recording = null;
-                recording.TimeIsUp();
+                Task.Run(recording.TimeIsUp);
             }
             else if (recording.CheckTrigger != null)
             {
@@ -940,8 +943,12 @@ namespace GalraVia.Business.Wpf
                     if (recording.Mode != OscilloscopeModes.Normal)
                     {
                         _recording = null;
+                        Task.Run(recording.TriggerReached);
                     }
-                    recording.TriggerReached();
+                    else
+                    {
+                        recording.TriggerReached();
+                    }
                 }
             }
         }

@@ -327,6 +327,29 @@ namespace GalraVia.Tests.Facades
             }
         }
 
+        /// <summary>
+        /// The screen stops the device from within its time-is-up call (OscilloscopeSettings.TimeIsUp,
+        /// as TriggerReached does after a single sequence); the line then answers text again.
+        /// </summary>
+        [Fact]
+        public void TheTimeIsUpCallCanStopTheDevice()
+        {
+            using (var device = new SerialDevice("DFP02"))
+            {
+                Connect(device);
+                var series = Enumerable.Range(0, 17).Select(x => new List<double?>()).ToArray();
+
+                StateMachine.StartTimedOscilloscope(OscilloscopeModes.MeasureOverTime, series[0], series[1], series[2], series[3], series[4], series[5],
+                    series[6], series[7], series[8], series[9], series[10], series[11], series[12], series[13], series[14], series[15],
+                    series[16], new List<DateTime>(), () => Facade.StopOscilloscope(), 1);
+                Facade.StartOscilloscope();
+
+                Assert.True(SpinWait.SpinUntil(() => series[0].Count > 0, 10000));
+                Assert.True(SpinWait.SpinUntil(() => !Facade.IsOscilloscopeActive(), 10000));
+                Assert.Equal("100", Facade.SendCommand("P3"));
+            }
+        }
+
         [Theory]
         [InlineData(OscilloscopeModes.Single, true)]
         [InlineData(OscilloscopeModes.Normal, false)]
