@@ -4,6 +4,7 @@ using GalraVia.Models.Wpf.DataModels;
 using GalraVia.Models.Wpf.NewParameterFile;
 using GalraVia.Models.Wpf.Parameters;
 using GalraVia.Shared.Enums;
+using GalraVia.Shared.Event;
 using GalraVia.Shared.ValueConverterSets;
 using LanriRen.QUALARO.Data;
 
@@ -33,6 +34,8 @@ namespace GalraVia.Business.Wpf.Implementation
                 {
                     _mappingEngine.Map(definition, model, typeof(Parameter), model.GetType());
                 }
+                // A parameter with no value follows the current mode as well (its range and default by the mode).
+                model.OnProgrammModeChanged(this, new ProgrammModeChangedEventArgs(programMode));
                 model.SetDefaultValue(definition.DefaultValue, parameterValueConverterSet);
                 if (values.ContainsKey(model.Name))
                 {

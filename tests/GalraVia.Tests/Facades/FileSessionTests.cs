@@ -63,6 +63,19 @@ namespace GalraVia.Tests.Facades
             Assert.Equal(("1", "50"), (ValueOf(file, "P2"), ValueOf(file, "P3")));
         }
 
+        /// <summary>
+        /// A range parameter with no value in the file offers the entries of the current mode:
+        /// in expert mode PCD00's P2 offers 2, which only the user column keeps read-only.
+        /// </summary>
+        [Fact]
+        public void NewFileInExpertModeOffersTheExpertEntriesOfARange()
+        {
+            StateMachine.ProgramMode = ProgramMode.Expert;
+            var file = StateMachine.CreateParameterFile("PCD00", new Firmware { Version = new Version(1, 4) }, new FileInfo(Path.Combine(Folder, "new.pxdx")));
+
+            Assert.Contains(((RangeParameterModel)file.Parameters.Single(x => x.Name == "P2")).Range, x => x.Value == 2);
+        }
+
         [Fact]
         public void ChosenSignalTypeSetsItsDependentDefaultAndSkipsOneTheFileLacks()
         {
