@@ -111,9 +111,9 @@ namespace GalraVia.Models.Wpf.DataModels
 
         /// <summary>
         /// True when a parameter that a file saved in the given mode holds has no value in the file
-        /// or a value other than its current one.
+        /// or a value other than its current one; a customer area mode save is of the given area.
         /// </summary>
-        public bool IsDirty(ProgramMode programMode)
+        public bool IsDirty(ProgramMode programMode, long customerAreaId)
         {
             if (Parameters == null)
             {
@@ -123,7 +123,7 @@ namespace GalraVia.Models.Wpf.DataModels
             var parameters = Parameters.Where(x => x.SaveToFile);
             if (programMode == global::GalraVia.Shared.Enums.ProgramMode.CustomerArea)
             {
-                parameters = parameters.Concat(Parameters.Where(x => x.GalraViaSaveProdCustomFile && x.CustomerAreaIds != null && x.CustomerAreaIds.Contains(CustomerAreaId ?? -1)));
+                parameters = parameters.Concat(Parameters.Where(x => x.GalraViaSaveProdCustomFile && x.CustomerAreaIds != null && x.CustomerAreaIds.Contains(customerAreaId)));
             }
             if (programMode == global::GalraVia.Shared.Enums.ProgramMode.Diagnose)
             {

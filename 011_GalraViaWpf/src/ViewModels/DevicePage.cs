@@ -1697,7 +1697,7 @@ namespace GalraVia.Wpf.ViewModels
         private void SaveCheckParameterFile()
         {
             ITranslationEngine translator = LanriRen.QUALARO.Shared.Translation.Translation.Engine;
-            if (StateMachine.ParameterFile.IsLoaded && StateMachine.ParameterFile.IsDirty(StateMachine.ProgramMode))
+            if (StateMachine.ParameterFile.IsLoaded && StateMachine.ParameterFile.IsDirty(StateMachine.ProgramMode, StateMachine.CustomerAreaId.GetValueOrDefault()))
             {
                 Request<ConfirmationYesNoOverlay>(new Action(SaveParameterFile),
                                               _isClosing ? new Action(SaveParameter) : null,

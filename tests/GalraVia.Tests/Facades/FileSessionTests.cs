@@ -99,10 +99,10 @@ namespace GalraVia.Tests.Facades
             Assert.Empty(start.RecentParameterFiles);
             var file = NewDfp02File("valve.pxdx");
             file.Parameters.Single(x => x.Name == "P3").Value = 300d;
-            Assert.True(file.IsDirty(StateMachine.ProgramMode));
+            Assert.True(file.IsDirty(StateMachine.ProgramMode, 0));
 
             Get<IDevicePageFacade>().SaveParameterFile(file, false, StateMachine.ProgramMode, 0);
-            Assert.False(file.IsDirty(StateMachine.ProgramMode));
+            Assert.False(file.IsDirty(StateMachine.ProgramMode, 0));
             NewDfp02File("other.pxdx");
 
             var candidate = StateMachine.ReadParameterFileContents(path);
@@ -267,11 +267,27 @@ namespace GalraVia.Tests.Facades
             Get<IDevicePageFacade>().SaveParameterFile(file, false, ProgramMode.CustomerArea, 1);
             var saved = StateMachine.ReadParameterFileContents(file.Filename.FullName);
             StateMachine.FillParametersByDB(saved, saved.FileDataParameter, saved.DeviceCode, Dfp02Firmware, false);
-            Assert.False(saved.IsDirty(ProgramMode.CustomerArea));
+            Assert.False(saved.IsDirty(ProgramMode.CustomerArea, 1));
 
             saved.Parameters.Single(x => x.Name == "E17").Value = 5d;
 
-            Assert.True(saved.IsDirty(ProgramMode.CustomerArea));
+            Assert.True(saved.IsDirty(ProgramMode.CustomerArea, 1));
+        }
+
+        /// <summary>
+        /// Closing asks with the session's customer area, the one the save writes: a file saved in
+        /// user mode is dirty after an E17 edit in customer area 1.
+        /// </summary>
+        [Fact]
+        public void CustomerAreaParameterEditedInTheSessionsCustomerAreaMakesAUserFileDirty()
+        {
+            var file = NewDfp02File("valve.pxdx");
+            Get<IDevicePageFacade>().SaveParameterFile(file, false, ProgramMode.User, 0);
+            StateMachine.CustomerAreaId = 1;
+
+            file.Parameters.Single(x => x.Name == "E17").Value = 5d;
+
+            Assert.True(file.IsDirty(ProgramMode.CustomerArea, StateMachine.CustomerAreaId.GetValueOrDefault()));
         }
 
         /// <summary>
