@@ -257,6 +257,23 @@ namespace GalraVia.Tests.Facades
         }
 
         /// <summary>
+        /// The error reactions a file was opened with are written again when it is saved.
+        /// </summary>
+        [Fact]
+        public void ErrorReactionsOfAnOpenedFileAreKeptWhenItIsSaved()
+        {
+            var file = NewDfp02File("valve.pxdx");
+            file.FileErrorReactions.Add(new GalraVia.SharedModels.ErrorReactionData { ErrorId = 4, Reaction = 2, AutoAck = 1 });
+            file.FileProductionErrorReactions.Add(new GalraVia.SharedModels.ErrorReactionData { ErrorId = 5, Reaction = 3 });
+
+            Get<IDevicePageFacade>().SaveParameterFile(file, false, ProgramMode.User, 0);
+            var saved = StateMachine.ReadParameterFileContents(file.Filename.FullName);
+
+            Assert.Equal((4, 2, 1), saved.FileErrorReactions.Select(x => (x.ErrorId, x.Reaction, x.AutoAck)).Single());
+            Assert.Equal(5, saved.FileProductionErrorReactions.Single().ErrorId);
+        }
+
+        /// <summary>
         /// Closing the device page offers to save a loaded file that IsDirty finds changed among
         /// the parameters a save in the mode writes: in customer area mode also E17.
         /// </summary>
