@@ -447,8 +447,9 @@ namespace GalraVia.Business.Wpf
 
         /// <summary>
         /// Loads the chosen sections of a read file. With a device connected the values go into the
-        /// device's file as edits, to be sent to the device; otherwise the read file becomes the
-        /// open file. The file is added to the recent files when asked.
+        /// device's file as edits, to be sent to the device, and the chosen error reactions with
+        /// them; otherwise the read file becomes the open file. The file is added to the recent
+        /// files when asked.
         /// </summary>
         public void LoadParameterFile(List<LoadParameterFileSettings> dataToLoad, ParameterFile candidate, bool addToRecentFiles, FileInfo fileInfo)
         {
@@ -456,6 +457,14 @@ namespace GalraVia.Business.Wpf
             {
                 _parameterFacade.FillParametersOnline(candidate.FileDataParameter, ParameterFile,
                     CommunicationFacadeSwitcher.ParameterValueConverterSet, ProgramMode, dataToLoad);
+                if (dataToLoad == null || dataToLoad.Any(x => x.ParameterFileData == ParameterFileDataEnum.Errorreactions && x.IsSelected))
+                {
+                    ParameterFile.FileErrorReactions = candidate.FileErrorReactions;
+                }
+                if (dataToLoad == null || dataToLoad.Any(x => x.ParameterFileData == ParameterFileDataEnum.ProductionErrorReactions && x.IsSelected))
+                {
+                    ParameterFile.FileProductionErrorReactions = candidate.FileProductionErrorReactions;
+                }
             }
             else
             {

@@ -170,6 +170,34 @@ namespace GalraVia.Tests.Facades
             }
         }
 
+        /// <summary>
+        /// The overlay offers the error reactions of a file opened on the connected device; when
+        /// chosen they go into the device's file, the production error reactions left out stay out.
+        /// </summary>
+        [Fact]
+        public void ErrorReactionsOfAFileOpenedOnTheConnectedDeviceAreTakenWhenChosen()
+        {
+            using (var device = new SerialDevice("DFP02"))
+            {
+                Connect(device);
+                var path = Path.Combine(Folder, "reactions.pxd");
+                File.WriteAllLines(path, new[] { "bez1=DFP02", "P3=900" });
+                var candidate = StateMachine.ReadParameterFileContents(path);
+                StateMachine.FillParametersByDB(candidate, candidate.FileDataParameter, candidate.DeviceCode, StateMachine.ParameterFile.Firmware, true);
+                candidate.FileErrorReactions.Add(new GalraVia.SharedModels.ErrorReactionData { ErrorId = 4, Reaction = 2 });
+                candidate.FileProductionErrorReactions.Add(new GalraVia.SharedModels.ErrorReactionData { ErrorId = 5 });
+
+                StateMachine.LoadParameterFile(new List<LoadParameterFileSettings>
+                {
+                    new LoadParameterFileSettings(ParameterFileDataEnum.Errorreactions, "Reactions"),
+                    new LoadParameterFileSettings(ParameterFileDataEnum.ProductionErrorReactions, "Production") { IsSelected = false }
+                }, candidate, false, new FileInfo(path));
+
+                Assert.Equal(4, StateMachine.ParameterFile.FileErrorReactions.Single().ErrorId);
+                Assert.Empty(StateMachine.ParameterFile.FileProductionErrorReactions);
+            }
+        }
+
         [Fact]
         public void DynamicParameterGoesToTheDeviceAtOnceWhileDynamicUpdateIsOn()
         {
