@@ -314,5 +314,25 @@ namespace GalraVia.Tests.IOLink
 
             Assert.Equal("NA", _facade.SendCommand("65"));
         }
+
+        /// <summary>
+        /// MainScreenViewModel.DisconnectDevice, then a new connection to the same device: its
+        /// status reaches the new file and names the device's firmware key again.
+        /// </summary>
+        [Fact]
+        public void ReconnectedDeviceReportsItsStatusAgain()
+        {
+            Connect();
+            Assert.True(SpinWait.SpinUntil(() => _stateMachine.ConnectedDevice_HW_ID_Key == "17767", 5000));
+            _facade.Disconnect();
+            _stateMachine.IsDeviceConnected = false;
+            _stateMachine.ConnectedDevice_HW_ID_Key = null;
+            _stateMachine.ParameterFile.IsConnected = false;
+            _stateMachine.ParameterFile.Clear();
+
+            Connect();
+
+            Assert.True(SpinWait.SpinUntil(() => _stateMachine.ConnectedDevice_HW_ID_Key == "17767", 5000));
+        }
     }
 }

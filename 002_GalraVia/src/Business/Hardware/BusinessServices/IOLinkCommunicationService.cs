@@ -245,6 +245,7 @@ namespace GalraVia.Business.Hardware.BusinessServices
                 _port = null;
                 _electronicType = null;
                 _inputData = new byte[0];
+                _previousStatus = new StatusValuesChangedEventArgs();
             }
         }
 
