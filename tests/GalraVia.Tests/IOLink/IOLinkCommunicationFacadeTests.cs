@@ -178,6 +178,23 @@ namespace GalraVia.Tests.IOLink
             Assert.True(_stateMachine.IsActiveButtonActive);
         }
 
+        /// <summary>
+        /// With Device local (V_Device_Local, a boolean) off, the device page takes the control word
+        /// via the bus.
+        /// </summary>
+        [Fact]
+        public void DeviceLocalOffMeansControlWordViaBus()
+        {
+            Connect();
+            var local = (BooleanParameterModel)_stateMachine.ParameterFile.Parameters.Single(x => x.IOLinkId == "V_Device_Local");
+            local.Value = local.Range.Single(x => !x.Value);
+
+            var page = _stateMachine.GetScreenModel<GalraVia.Models.Wpf.DevicePageModel>();
+            _stateMachine.RefreshScreenModel(page);
+
+            Assert.True(page.IsControlWordViaBus);
+        }
+
         [Fact]
         public void AfterSwitchingToSerialAndBackADynamicEditKeepsTheDeviceConnected()
         {
