@@ -178,6 +178,23 @@ namespace GalraVia.Tests.IOLink
             Assert.True(_stateMachine.IsActiveButtonActive);
         }
 
+        /// <summary>
+        /// With Device local (V_Device_Local, a boolean) off, the device page takes the control word
+        /// via the bus.
+        /// </summary>
+        [Fact]
+        public void DeviceLocalOffMeansControlWordViaBus()
+        {
+            Connect();
+            var local = (BooleanParameterModel)_stateMachine.ParameterFile.Parameters.Single(x => x.IOLinkId == "V_Device_Local");
+            local.Value = local.Range.Single(x => !x.Value);
+
+            var page = _stateMachine.GetScreenModel<GalraVia.Models.Wpf.DevicePageModel>();
+            _stateMachine.RefreshScreenModel(page);
+
+            Assert.True(page.IsControlWordViaBus);
+        }
+
         [Fact]
         public void AfterSwitchingToSerialAndBackADynamicEditKeepsTheDeviceConnected()
         {
@@ -313,6 +330,26 @@ namespace GalraVia.Tests.IOLink
             _facade.Disconnect();
 
             Assert.Equal("NA", _facade.SendCommand("65"));
+        }
+
+        /// <summary>
+        /// MainScreenViewModel.DisconnectDevice, then a new connection to the same device: its
+        /// status reaches the new file and names the device's firmware key again.
+        /// </summary>
+        [Fact]
+        public void ReconnectedDeviceReportsItsStatusAgain()
+        {
+            Connect();
+            Assert.True(SpinWait.SpinUntil(() => _stateMachine.ConnectedDevice_HW_ID_Key == "17767", 5000));
+            _facade.Disconnect();
+            _stateMachine.IsDeviceConnected = false;
+            _stateMachine.ConnectedDevice_HW_ID_Key = null;
+            _stateMachine.ParameterFile.IsConnected = false;
+            _stateMachine.ParameterFile.Clear();
+
+            Connect();
+
+            Assert.True(SpinWait.SpinUntil(() => _stateMachine.ConnectedDevice_HW_ID_Key == "17767", 5000));
         }
     }
 }
