@@ -465,7 +465,7 @@ INSERT INTO "Parameter" ("Id", "ElectronicType_Id", "ParameterGroup_Id", "Name",
 (41, 3, 2, '64',  'V_Ramp_Type', 'Rampentyp', 'Ramp type', NULL, '0', '0;1', 1, 0, 0, 1,2,2,2, 0,0,1,0, 0,1,0,0,0,0,1),
 (42, 3, 2, '65',  'V_Ramp_Up_Time_Quadrant_I', 'Rampe auf Quadrant I', 'Ramp up quadrant I', 'ms', '100', '0_10000', 1, 1, 7, 2,2,2,2, 0,0,1,0, 0,1,0,0,1,0,1),
 (43, 3, 2, '66',  'V_Ramp_Down_Time_Quadrant_I', 'Rampe ab Quadrant I', 'Ramp down quadrant I', 'ms', '100', '0_10000', 1, 1, 7, 2,2,2,2, 0,0,1,0, 0,1,0,0,0,0,1),
-(44, 3, 5, '67',  'V_Device_Local', 'Gerät lokal', 'Device local', NULL, '1', NULL, 1, 7, 0, 1,2,2,2, 0,0,1,0, 0,1,0,0,0,0,1),
+(44, 3, 5, '67',  'V_Device_Local', 'Gerät lokal', 'Device local', NULL, '1', '0;1', 1, 7, 0, 1,2,2,2, 0,0,1,0, 0,1,0,0,0,0,1),
 (45, 3, 5, '68',  'V_Offset_Adjustment', 'Offsetabgleich', 'Offset adjustment', '%', '0', '-1000_1000', 10, 2, 8, 1,2,2,2, 0,0,1,0, 0,1,0,0,0,0,1),
 (46, 3, 5, '24',  'V_ApplicationSpecificTag', 'Anlagenkennzeichen', 'Application specific tag', NULL, NULL, NULL, 1, 8, 0, 2,2,2,2, 0,0,1,0, 0,1,0,0,0,1,1),
 (47, 3, 6, '70',  'V_Error_Mask', 'Fehlermaske', 'Error mask', NULL, '0', '0_65535', 1, 1, 7, 1,1,2,2, 1,0,1,0, 0,0,0,1,0,0,1),
@@ -485,7 +485,8 @@ INSERT INTO "ParameterValidValue" ("Id", "ParameterId", "Value", "TranslationDE"
 (9, 12, 0, 'Keiner', 'None', 2,2,2,2), (10, 12, 18, 'Typ 18', 'Type 18', 2,2,2,2), (11, 12, 20, 'Typ 20', 'Type 20', 2,2,2,2),
 (12, 14, -1, 'Invertiert', 'Inverted', 2,2,2,2), (13, 14, 0, 'Aus', 'Off', 2,2,2,2), (14, 14, 1, 'Ein', 'On', 2,2,2,2),
 (15, 15, -1, 'Invertiert', 'Inverted', 2,2,2,2), (16, 15, 0, 'Aus', 'Off', 2,2,2,2), (17, 15, 1, 'Ein', 'On', 2,2,2,2),
-(18, 18, 0, 'Aus', 'Off', 2,2,2,2), (19, 18, 1, 'Ein', 'On', 2,2,2,2);
+(18, 18, 0, 'Aus', 'Off', 2,2,2,2), (19, 18, 1, 'Ein', 'On', 2,2,2,2),
+(20, 44, 0, 'Aus', 'Off', 2,2,2,2), (21, 44, 1, 'Ein', 'On', 2,2,2,2);
 
 INSERT INTO "ParameterValidStringValue" ("Id", "ParameterId", "Value", "TranslationDE", "TranslationEN", "AdditionalTextDE", "AdditionalTextEN",
   "ChangeMessageTranslationDE", "ChangeMessageTranslationEN", "GalraViaUser", "GalraViaExpert", "GalraViaService", "GalraViaDeveloper") VALUES

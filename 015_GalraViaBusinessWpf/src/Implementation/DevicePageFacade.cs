@@ -268,9 +268,9 @@ namespace GalraVia.Business.Wpf.Implementation
                 model.IsSaveParameterVisible = (parameterFile.IsConnected && stateMachine.ElectronicType != null) ? stateMachine.ElectronicType.HasSaveParameter : false;
                 model.IsNotSerialCommunication = parameterFile.IsIOLinkDevice;
                 model.CurrentProgramMode = stateMachine.ProgramMode;
-                // The control word counts as via bus only when V_Device_Local (a boolean) is present
-                // and off; a missing or null value means it is not.
-                model.IsControlWordViaBus = parameterFile.Parameters.Any(x => x.IOLinkId == "V_Device_Local" && (x.Value as NamedValue<bool>)?.Value == false);
+                // The control word counts as via bus only when V_Device_Local is present with
+                // value 0; a missing or null value means it is not.
+                model.IsControlWordViaBus = parameterFile.Parameters.Any(x => x.IOLinkId == "V_Device_Local" && (x.Value as NamedValue<double>)?.Value == 0);
                 if (model.IsConnected == true) { model.ConnectionText = Translation.Engine.TranslateString("Online"); }
                 if (model.IsConnected == false) { model.ConnectionText = Translation.Engine.TranslateString("Offline"); }
                 // The key is "Disabled " with a trailing space, and the translation lookup uses it

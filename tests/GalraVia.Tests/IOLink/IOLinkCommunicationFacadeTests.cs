@@ -135,17 +135,24 @@ namespace GalraVia.Tests.IOLink
             Assert.Equal("NA", _facade.SendCommand("999"));
         }
 
+        /// <summary>
+        /// Device local (67), a BooleanT object chosen from its off/on range: written as one byte, and
+        /// off means the control word comes over the bus (DevicePageFacade).
+        /// </summary>
         [Fact]
-        public void BooleanParameterIsChosenFromItsOffAndOnAndWritten()
+        public void DeviceLocalChosenOffIsWrittenAndMeansControlWordViaBus()
         {
             Connect();
-            var local = (BooleanParameterModel)_stateMachine.ParameterFile.Parameters.Single(x => x.Name == "67");
-            local.Value = local.Range.Single(x => !x.Value);
+            var local = (RangeParameterModel)_stateMachine.ParameterFile.Parameters.Single(x => x.IOLinkId == "V_Device_Local");
+            local.Value = local.Range.Single(x => x.Value == 0);
 
             _facade.SendParamterFilesToValve();
 
             Assert.Equal("00", _facade.SendCommand("67"));
             Assert.False(local.HasDifferentValues);
+            var page = _stateMachine.GetScreenModel<GalraVia.Models.Wpf.DevicePageModel>();
+            _stateMachine.RefreshScreenModel(page);
+            Assert.True(page.IsControlWordViaBus);
         }
 
         [Fact]
@@ -176,23 +183,6 @@ namespace GalraVia.Tests.IOLink
             _stateMachine.InputData = new clsTMGIOLUSBIF20.ClsPortProcessData { Data = new byte[] { 0x04, 0x00, 0x04, 0x00 }, Length = 4 };
             _facade.ErrorAcknowledgment();
             Assert.True(_stateMachine.IsActiveButtonActive);
-        }
-
-        /// <summary>
-        /// With Device local (V_Device_Local, a boolean) off, the device page takes the control word
-        /// via the bus.
-        /// </summary>
-        [Fact]
-        public void DeviceLocalOffMeansControlWordViaBus()
-        {
-            Connect();
-            var local = (BooleanParameterModel)_stateMachine.ParameterFile.Parameters.Single(x => x.IOLinkId == "V_Device_Local");
-            local.Value = local.Range.Single(x => !x.Value);
-
-            var page = _stateMachine.GetScreenModel<GalraVia.Models.Wpf.DevicePageModel>();
-            _stateMachine.RefreshScreenModel(page);
-
-            Assert.True(page.IsControlWordViaBus);
         }
 
         [Fact]
