@@ -457,11 +457,13 @@ namespace GalraVia.Business.Wpf
             {
                 _parameterFacade.FillParametersOnline(candidate.FileDataParameter, ParameterFile,
                     CommunicationFacadeSwitcher.ParameterValueConverterSet, ProgramMode, dataToLoad);
-                if (dataToLoad == null || dataToLoad.Any(x => x.ParameterFileData == ParameterFileDataEnum.Errorreactions && x.IsSelected))
+                // No choice means everything, as in the facade's FilterParameters.
+                bool IsChosen(ParameterFileDataEnum section) => dataToLoad == null || dataToLoad.Any(x => x.ParameterFileData == section && x.IsSelected);
+                if (IsChosen(ParameterFileDataEnum.Errorreactions))
                 {
                     ParameterFile.FileErrorReactions = candidate.FileErrorReactions;
                 }
-                if (dataToLoad == null || dataToLoad.Any(x => x.ParameterFileData == ParameterFileDataEnum.ProductionErrorReactions && x.IsSelected))
+                if (IsChosen(ParameterFileDataEnum.ProductionErrorReactions))
                 {
                     ParameterFile.FileProductionErrorReactions = candidate.FileProductionErrorReactions;
                 }
