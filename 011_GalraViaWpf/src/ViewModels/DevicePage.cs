@@ -1778,7 +1778,7 @@ namespace GalraVia.Wpf.ViewModels
                 }
                 else
                 {
-                    deviceIdParam = StateMachine.ParameterFile.Parameters
+                    deviceIdParam = StateMachine.ParameterFile.Parameters?
                         .Where(x => x.Name == "M1").FirstOrDefault();
 
                     if (deviceIdParam != null)
@@ -2199,8 +2199,7 @@ namespace GalraVia.Wpf.ViewModels
         {
             get
             {
-                // Module is dereferenced without null checks here, unlike in DetailsExists.
-                switch (StateMachine.ParameterFile.Module.ModuleType)
+                switch (StateMachine.ParameterFile?.Module?.ModuleType)
                 {
 
                     case Shared.Enums.ModuleType.DW00:
