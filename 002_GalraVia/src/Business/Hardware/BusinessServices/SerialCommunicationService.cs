@@ -88,12 +88,12 @@ namespace GalraVia.Business.Hardware.BusinessServices
             CommandModel command = null;
             if (hexCodeCommand.StartsWith("0x"))
             {
+                StatementModel statement = new StatementModel(hexCodeCommand, true, null);
+
                 command = new CommandModel()
                 {
-                    Statements = new List<IStatement>()
+                    Statements = new List<IStatement>() { statement }
                 };
-
-                StatementModel statement = new StatementModel(hexCodeCommand, true, null);
             }
 
             return command;
@@ -1132,12 +1132,12 @@ namespace GalraVia.Business.Hardware.BusinessServices
         {
             SerialPort port = null;
 
-            if (_portList.Count > _selectedPortIndex)
+            if (_selectedPortIndex >= 0 && _portList.Count > _selectedPortIndex)
             {
                 port = _portList[_selectedPortIndex];
             }
 
-            if (setBaudRate && port != null && port.BaudRate != _configBaudRates[_selectedBaudRateIndex])
+            if (setBaudRate && port != null && _selectedBaudRateIndex >= 0 && port.BaudRate != _configBaudRates[_selectedBaudRateIndex])
             {
                 port.BaudRate = _configBaudRates[_selectedBaudRateIndex];
             }
@@ -1520,13 +1520,24 @@ namespace GalraVia.Business.Hardware.BusinessServices
 
         /// <summary>
         /// ReStart(false, false) refreshes the ports, which resets the port and baud indices only
-        /// through SetNextPortOrBaudRate. The search then resumes at the current indices.
+        /// through SetNextPortOrBaudRate. The search then resumes at the current indices, or at
+        /// 0/0 when they no longer fit the lists.
         /// </summary>
         public void ReStartAndFindDevice()
         {
             ReStart(false, false);
             if (_portList.Count > 0)
             {
+                if (_selectedPortIndex < 0 || _selectedPortIndex >= _portList.Count)
+                {
+                    _selectedPortIndex = 0;
+                    _selectedBaudRateIndex = 0;
+                }
+
+                if (_selectedBaudRateIndex < 0 || _selectedBaudRateIndex >= _configBaudRates.Count)
+                {
+                    _selectedBaudRateIndex = 0;
+                }
                 FindDevice(_portList[_selectedPortIndex].PortName, _configBaudRates[_selectedBaudRateIndex]);
             }
         }
