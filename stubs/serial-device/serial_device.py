@@ -130,8 +130,7 @@ class Device:
     def frame(self):
         """20 bytes as OscilloscopeDataModel reads them: [2] bit 0 enabled, bit 1 fault;
         CMD1, CMD2, MonA, MonB as 16-bit values split in high/low nibbles over 4 bytes each,
-        negative ones in one's complement (the reader negates the inverted bits); [19] bit 0
-        fault."""
+        negative ones in two's complement; [19] bit 0 fault."""
         data = bytearray(20)
         data[0] = 0x55
         faulty = self.fault != "0"
@@ -142,7 +141,7 @@ class Device:
             except ValueError:
                 number = 0
             number = max(-32767, min(32767, number))
-            number = ~(-number) & 0xFFFF if number < 0 else number
+            number &= 0xFFFF
             high, low = number >> 8, number & 0xFF
             data[index:index + 4] = bytes((high & 0xF0, high & 0x0F, low & 0xF0, low & 0x0F))
         data[19] = 1 if faulty else 0

@@ -76,7 +76,7 @@ namespace GalraVia.Hardware.Models
 
         /// <summary>
         /// Treats the pair as a signed 16-bit two's complement value. Example: 0xFF 0xFE inverts to
-        /// 0x0001, then negates to -1.
+        /// 0x0001, then complements to -2.
         /// </summary>
         private int GetValueByBytes(byte byteHigh, byte byteLow)
         {
@@ -91,7 +91,7 @@ namespace GalraVia.Hardware.Models
             // Without the sign handling this would give 0 to 65535 and never a negative value.
             var value = (byteHigh << 8) | byteLow;
             if (signed)
-                value = (~value) + 1;
+                value = ~value;
 
             return value;
         }
