@@ -73,7 +73,7 @@ namespace LanriRen.QUALARO.Components
             {
                 string leftMiddle = 0.ToString() + "," + (TriangleSize / 2d).ToString();
                 string leftRight = TriangleSize.ToString() + "," + TriangleSize.ToString();
-                string leftUp = 0.ToString() + "," + TriangleSize.ToString();
+                string leftUp = TriangleSize.ToString() + "," + 0.ToString();
                 TrianglePoints = String.Join(" ", leftMiddle, leftRight, leftUp);
             }
             else if (TriangleDirection == Direction.Right)
