@@ -47,7 +47,7 @@ namespace LanriRen.QUALARO.Components
 
         static DeviceModel()
         {
-            // The change callbacks upper-case the new value, so setting any title to null throws.
+            // The change callbacks upper-case the new value, so setting a side title to null throws.
             // The side titles wrap at a fixed 205 units.
             TitleProperty =
                 DependencyProperty
@@ -56,7 +56,7 @@ namespace LanriRen.QUALARO.Components
                                         new FrameworkPropertyMetadata(
                                                                         "",
                                                                         FrameworkPropertyMetadataOptions.AffectsArrange | FrameworkPropertyMetadataOptions.AffectsRender,
-                                                                        (d, e) => ((DeviceModel)d)._titleCenter = ((DeviceModel)d).CreateTitleText(((string)e.NewValue).ToUpper())
+                                                                        (d, e) => ((DeviceModel)d)._titleCenter = ((DeviceModel)d).CreateTitleText(((string)e.NewValue ?? "").ToUpper())
                                                                      )
                                      );
             TitleLeftProperty =
@@ -105,8 +105,8 @@ namespace LanriRen.QUALARO.Components
                 // All titles are drawn 25 units below the top edge.
                 double margenArripa = 25;
 
-                // This branch reads both _titleLeft and _titleRight, so TitleLeft and TitleRight
-                // are expected to be set together before a redraw.
+                // This branch runs when either side title is set. A side title that is not set
+                // is not drawn.
                 if ((_titleRight != null || _titleLeft != null))
                 {
                     double paddingLeft = 0;
@@ -147,20 +147,21 @@ namespace LanriRen.QUALARO.Components
                     // Example: width 800 and widest blocks of 100 and 80 give panels of 120 and
                     // 100. The centre title then gets max(580, 205) = 580, where 205 is the fixed
                     // side-title width.
-                    _titleCenter.MaxTextWidth = Math.Max(finalSize.Width - paddingLeft - paddingRight, _titleLeft.MaxTextWidth);
+                    _titleCenter.MaxTextWidth = Math.Max(finalSize.Width - paddingLeft - paddingRight, (_titleLeft ?? _titleRight).MaxTextWidth);
                     // The background is drawn first so the panels and titles paint over it.
                     drawingContext.DrawGeometry(Background, null, new RectangleGeometry(new Rect(new Point(0, 0), finalSize)));
                     drawingContext.DrawGeometry(SidesBackground, null, new RectangleGeometry(new Rect(0, 0, paddingLeft, finalSize.Height)));
                     drawingContext.DrawGeometry(SidesBackground, null, new RectangleGeometry(new Rect(finalSize.Width - paddingRight, 0, paddingRight, finalSize.Height)));
                     // The 205-wide box is centred on the panel midpoint. A 120 panel gives x = 60
                     // - 102.5 = -42.5, and centred alignment puts the text's centre at 60.
-                    drawingContext.DrawText(_titleLeft, new Point((paddingLeft / 2) - (_titleLeft.MaxTextWidth / 2), margenArripa));
+                    if (_titleLeft != null)
+                        drawingContext.DrawText(_titleLeft, new Point((paddingLeft / 2) - (_titleLeft.MaxTextWidth / 2), margenArripa));
                     // The box centre lands on the right panel's midpoint. Width 800 with a 100
                     // panel gives x = 800 - (102.5 + 50) = 647.5, so the centre is at 750.
-                    drawingContext.DrawText(_titleRight, new Point(finalSize.Width - ((_titleRight.MaxTextWidth / 2) + (paddingRight / 2)), margenArripa));
-                    // The centre title starts at x = 205, the side-title width, not at the left
-                    // panel's edge.
-                    drawingContext.DrawText(_titleCenter, new Point(_titleLeft.MaxTextWidth, margenArripa));
+                    if (_titleRight != null)
+                        drawingContext.DrawText(_titleRight, new Point(finalSize.Width - ((_titleRight.MaxTextWidth / 2) + (paddingRight / 2)), margenArripa));
+                    // The centre title starts at the left panel's edge.
+                    drawingContext.DrawText(_titleCenter, new Point(paddingLeft, margenArripa));
                 }
                 else
                 {
