@@ -43,7 +43,7 @@ namespace LanriRen.QUALARO.Components
         /// <summary>
         /// Specifies the maximum value boundary to be represented
         /// </summary>
-        public static DependencyProperty MaximumProperty = DependencyProperty.Register("Maximum", typeof(double), typeof(DraggableShape));
+        public static DependencyProperty MaximumProperty = DependencyProperty.Register("Maximum", typeof(double), typeof(DraggableShape), new PropertyMetadata(0.0, (d, e) => ((DraggableShape)d).RefreshActualValue()));
 
         /// <summary>
         /// Specifies the step the value is rounded to while dragging
@@ -53,7 +53,7 @@ namespace LanriRen.QUALARO.Components
         /// <summary>
         /// Specifies the minimum value boundary to be represented
         /// </summary>
-        public static DependencyProperty MinimumProperty = DependencyProperty.Register("Minimum", typeof(double), typeof(DraggableShape));
+        public static DependencyProperty MinimumProperty = DependencyProperty.Register("Minimum", typeof(double), typeof(DraggableShape), new PropertyMetadata(0.0, (d, e) => ((DraggableShape)d).RefreshActualValue()));
 
         /// <summary>
         /// Specifies the triangle color
@@ -279,8 +279,8 @@ namespace LanriRen.QUALARO.Components
 
         private void OnShapeMouseDown(object sender, MouseButtonEventArgs e)
         {
-            // A double click runs the command and does not start a drag. Only a RoutedCommand is
-            // run, with the clicked element as its target.
+            // A double click runs the command and does not start a drag. A RoutedCommand is
+            // run with the clicked element as its target.
             if (e.ClickCount == 2)
             {
                 FrameworkElement element = (FrameworkElement)sender;
@@ -288,6 +288,10 @@ namespace LanriRen.QUALARO.Components
                 if (DoubleClickCommand is RoutedCommand routedCommand && routedCommand.CanExecute(CommandParameter, element))
                 {
                     routedCommand.Execute(CommandParameter, element);
+                }
+                else if (!(DoubleClickCommand is RoutedCommand) && DoubleClickCommand != null && DoubleClickCommand.CanExecute(CommandParameter))
+                {
+                    DoubleClickCommand.Execute(CommandParameter);
                 }
             }
             else if (Shape.IsMouseOver)
@@ -320,11 +324,11 @@ namespace LanriRen.QUALARO.Components
         /// </summary>
         protected Point GetRelativePositionFromPoint(Point point)
         {
-            // Only the left and top margins are taken off the size. Y is inverted so the bottom
+            // ActualWidth and ActualHeight already exclude the margins. Y is inverted so the bottom
             // maps to 0 and the top to 1, and vertical mode inverts X as well. Results are clamped
             // to [0, 1], so dragging past an edge pins at the limit. Example: height 200, no
             // margin and Y 50 give 0.75.
-            Point actualSize = new Point(ActualWidth - Margin.Left, ActualHeight - Margin.Top);
+            Point actualSize = new Point(ActualWidth, ActualHeight);
             double relativeX = 0.0;
             double relativeY = 0.0;
             if (Orientation == Orientation.Vertical)
