@@ -106,8 +106,8 @@ namespace LanriRen.QUALARO.Components
         
         public double IsValueEnabled
         {
-            get { return (double)GetValue(IsValueEnabledProperty); }
-            set { SetValue(IsValueEnabledProperty, value); }
+            get { return (bool)GetValue(IsValueEnabledProperty) ? 1.0 : 0.0; }
+            set { SetValue(IsValueEnabledProperty, value != 0.0); }
         }
 
         public double Angle
