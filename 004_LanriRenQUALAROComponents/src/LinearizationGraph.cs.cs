@@ -406,7 +406,7 @@ namespace LanriRen.QUALARO.Components
                 // A leading run of (0,0) entries is replaced by a single origin point.
                 if (firstValidIndex > 0)
                 {
-                    valuePoints.Add(new Point(0, 0));
+                    valuePoints.Add(new Point(xAndYOffset, xAndYOffset));
                 }
 
                 if (firstValidIndex != -1)
@@ -678,8 +678,8 @@ namespace LanriRen.QUALARO.Components
         {
             base.OnPropertyChanged(e);
 
-            // Data, brush and enabled changes redraw only the curve, and grid-related changes
-            // redraw only the grid.
+            // Data, brush and enabled changes redraw only the curve. The helper line count redraws
+            // only the grid, and the layout flags redraw both.
             if(e.Property == GraphPointsProperty || e.Property == GraphBrushProperty || e.Property == IsEnabledProperty || e.Property == InvalidGraphBrushProperty)
             {
                 LoadGraph();
@@ -690,6 +690,10 @@ namespace LanriRen.QUALARO.Components
                 if (_helperLineCanvas != null)
                 {
                     LoadHelperLines();
+                }
+                if (e.Property != HelperLineCountProperty)
+                {
+                    LoadGraph();
                 }
             }
         }
