@@ -219,6 +219,10 @@ namespace LanriRen.QUALARO.Components
             // uses it to decide whether a linked element still needs placing before something can
             // be positioned against it.
             _arrangedChildren.Clear();
+            _minX = 0;
+            _minY = 0;
+            _maxX = 0;
+            _maxY = 0;
 
             foreach (UIElement element in Children)
             {
@@ -239,9 +243,12 @@ namespace LanriRen.QUALARO.Components
                     if (element.Visibility == Visibility.Visible)
                     {
                         // TransformToAncestor gives the child's current position in panel space,
-                        // offset here by (0, -_minY). The anchors are then recomputed from that
-                        // shifted point so the lines follow the moved children.
-                        Point translated = element.TransformToAncestor(this).Transform(new Point(0, -_minY));
+                        // which includes its Margin, so the point is taken at (-Margin.Left,
+                        // -Margin.Top - _minY) to get the pre-margin position shifted down. The
+                        // anchors are then recomputed from that shifted point so the lines follow
+                        // the moved children.
+                        Thickness margin = (Thickness) element.GetValue(MarginProperty);
+                        Point translated = element.TransformToAncestor(this).Transform(new Point(-margin.Left, -margin.Top - _minY));
                         SetAnchors(element, translated);
                         element.Arrange(new Rect(translated, element.DesiredSize));
                     }
