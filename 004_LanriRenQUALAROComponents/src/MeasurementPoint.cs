@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -65,6 +66,8 @@ namespace LanriRen.QUALARO.Components
         protected override void OnRedraw(Size finalSize, DrawingContext drawingContext)
         {
             base.OnRedraw(finalSize, drawingContext);
+            _formattedText = new FormattedText(Text ?? string.Empty, CultureInfo.CurrentUICulture, FlowDirection,
+                new Typeface(FontFamily, FontStyle, FontWeight, FontStretch), FontSize, Foreground);
             drawingContext.DrawText(_formattedText, new Point(finalSize.Width / 2, -15));
         }
 
