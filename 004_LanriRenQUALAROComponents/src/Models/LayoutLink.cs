@@ -185,11 +185,11 @@ namespace LanriRen.QUALARO.Components.Models {
                 return ElementName + " " +
                     Length.ToString() + " " +
                     Brush.ToString() + " " +
-                    Thickness.Value.ToString();
+                    Thickness.Value.ToString(CultureInfo.InvariantCulture);
             }
             return ElementName + " " +
                 Length.ToString() +
-                " " + Brush.ToString();
+                (Brush != null ? " " + Brush.ToString() : "");
         }
 
         /// <summary>
