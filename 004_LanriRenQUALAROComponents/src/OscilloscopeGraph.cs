@@ -1038,7 +1038,7 @@ public double MinimumOffset
 	private void CalculateGridWidth()
 	{
 		var width = (double)1;
-		if (MaxValueCount() > 0)
+		if (MaxValueCount() > 0 && ValuesPerDiv != 0)
 			width = (double)MaxValueCount() / ValuesPerDiv / 10;
 		if (width < 1)
 			width = 1;
@@ -1251,6 +1251,7 @@ public double MinimumOffset
 			{
 				// Only channels already in DigitalValues when the template is applied are
 				// subscribed here.
+				valueSource.PropertyChanged -= OnDigitalValuesPropertyChanged;
 				valueSource.PropertyChanged += OnDigitalValuesPropertyChanged;
 			}
 		}
@@ -1280,6 +1281,20 @@ public double MinimumOffset
 
 	private void OnValueSourceCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
 	{
+		this.InvalidateVisual();
+	}
+
+	private void OnDigitalValuesCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+	{
+		if (e.OldItems != null)
+			foreach (QUALARO.Components.Controls.Elements.DigitalChannel c in e.OldItems)
+				c.PropertyChanged -= OnDigitalValuesPropertyChanged;
+		if (e.NewItems != null)
+			foreach (QUALARO.Components.Controls.Elements.DigitalChannel c in e.NewItems)
+			{
+				c.PropertyChanged -= OnDigitalValuesPropertyChanged;
+				c.PropertyChanged += OnDigitalValuesPropertyChanged;
+			}
 		this.InvalidateVisual();
 	}
 
@@ -1316,6 +1331,29 @@ public double MinimumOffset
 
 		if (e.Property == ValueCountProperty)
 		{
+			this.InvalidateVisual();
+		}
+
+		if (e.Property == DigitalValuesProperty)
+		{
+			var oldChannels = e.OldValue as System.Collections.ObjectModel.ObservableCollection<QUALARO.Components.Controls.Elements.DigitalChannel>;
+			if (oldChannels != null)
+			{
+				oldChannels.CollectionChanged -= OnDigitalValuesCollectionChanged;
+				foreach (var c in oldChannels)
+					c.PropertyChanged -= OnDigitalValuesPropertyChanged;
+			}
+			var newChannels = e.NewValue as System.Collections.ObjectModel.ObservableCollection<QUALARO.Components.Controls.Elements.DigitalChannel>;
+			if (newChannels != null)
+			{
+				newChannels.CollectionChanged -= OnDigitalValuesCollectionChanged;
+				newChannels.CollectionChanged += OnDigitalValuesCollectionChanged;
+				foreach (var c in newChannels)
+				{
+					c.PropertyChanged -= OnDigitalValuesPropertyChanged;
+					c.PropertyChanged += OnDigitalValuesPropertyChanged;
+				}
+			}
 			this.InvalidateVisual();
 		}
 
@@ -1472,17 +1510,16 @@ public double MinimumOffset
 
 		// An index past a channel's end gives null, which keeps that channel out of the visibility
 		// check for the info panel.
-		if (ValueSource1.Count > index)
+		if (ValueSource1 != null && ValueSource1.Count > index)
 		{
-			// ValueSource1 to ValueSource4 must all be set before the mouse moves; Count is read
-			// here without a null check.
+			// An unset channel gives null as well.
 			MouseInfoValueChannel1 = ValueSource1[index];
 		}
 		else
 		{
 			MouseInfoValueChannel1 = null;
 		}
-		if (ValueSource2.Count > index)
+		if (ValueSource2 != null && ValueSource2.Count > index)
 		{
 			MouseInfoValueChannel2 = ValueSource2[index];
 		}
@@ -1490,7 +1527,7 @@ public double MinimumOffset
 		{
 			MouseInfoValueChannel2 = null;
 		}
-		if (ValueSource3.Count > index)
+		if (ValueSource3 != null && ValueSource3.Count > index)
 		{
 			MouseInfoValueChannel3 = ValueSource3[index];
 		}
@@ -1498,7 +1535,7 @@ public double MinimumOffset
 		{
 			MouseInfoValueChannel3 = null;
 		}
-		if (ValueSource4.Count > index)
+		if (ValueSource4 != null && ValueSource4.Count > index)
 		{
 			MouseInfoValueChannel4 = ValueSource4[index];
 		}
