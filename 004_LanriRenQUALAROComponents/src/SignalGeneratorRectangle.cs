@@ -315,8 +315,8 @@ namespace LanriRen.QUALARO.Components
 					}
 					if (isLoop)
 					{
-						double newAmplitude = value2 + (value1 * -1);
-						double newOffset = (amplitude / 2) + value1;
+						double newAmplitude = value2 + value1;
+						double newOffset = (newAmplitude / 2) - value1;
 						// Set around the write-back so the resulting change callbacks do not
 						// re-enter this method.
 						IsCalculationOffsetAmplitudeRunning = true;
