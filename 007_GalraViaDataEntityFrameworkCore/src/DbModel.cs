@@ -18,9 +18,11 @@ namespace GalraVia.Data.EntityFrameworkCore
 
         protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
         {
-            // Parameter values show up in log messages and exceptions, so logged data includes
-            // stored contents.
+            // In debug builds, parameter values show up in log messages and exceptions, so logged
+            // data includes stored contents.
+#if DEBUG
             optionsBuilder.EnableSensitiveDataLogging(true);
+#endif
             // Navigation properties load on first access, which the repositories rely on when they
             // read related entities without Include.
             optionsBuilder.UseLazyLoadingProxies();
