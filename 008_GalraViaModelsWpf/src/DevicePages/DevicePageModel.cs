@@ -72,12 +72,21 @@ namespace GalraVia.Models.Wpf.DevicePages
 
         /// <summary>
         /// Call this after the contents or values of Parameters change in place. It raises a
-        /// notification for Parameters only. The ParameterValue properties get no notification of
-        /// their own, so bindings to them are not refreshed by this call.
+        /// notification for Parameters and for each ParameterValue property, so bindings to them
+        /// are refreshed by this call.
         /// </summary>
         public void ParametersRefreshed()
         {
             this.OnPropertyChanged(() => Parameters);
+            this.OnPropertyChanged(() => ParameterValueH1);
+            this.OnPropertyChanged(() => ParameterValueH2);
+            this.OnPropertyChanged(() => ParameterValueH18);
+            this.OnPropertyChanged(() => ParameterValueH17);
+            this.OnPropertyChanged(() => ParameterValueH19);
+            this.OnPropertyChanged(() => ParameterValueDT1);
+            this.OnPropertyChanged(() => ParameterValueH25);
+            this.OnPropertyChanged(() => ParameterValueH28);
+            this.OnPropertyChanged(() => ParameterValueH24);
         }
 
         private DeviceButtonViewModel _deviceButtonMinMax;
