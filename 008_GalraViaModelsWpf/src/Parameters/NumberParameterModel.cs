@@ -67,11 +67,11 @@ namespace GalraVia.Models.Wpf.Parameters
             get => Value / Multiplicator;
             set
             {
-                // With IO-Link formatting the typed value is stored as is; otherwise it is scaled
-                // and rounded to a whole device value.
+                // With IO-Link formatting the typed value is scaled but not rounded; otherwise it is
+                // scaled and rounded to a whole device value.
                 if (UseIOLinkFormat)
                 {
-                    Value = value == null ? (double?)null : value.Value;
+                    Value = value == null ? (double?)null : value.Value * Multiplicator;
                 }
                 else
                 {
@@ -110,7 +110,7 @@ namespace GalraVia.Models.Wpf.Parameters
                 var clsTMG = new clsTMGIOLUSBIF20();
 
                 //check whether to use IOLink formatting
-                if (UseIOLinkFormat && IOLinkDisplayFormat == IOLinkDisplayFormatsEnum.Default)
+                if (UseIOLinkFormat && IOLinkDisplayFormat == IOLinkDisplayFormatsEnum.Default && Value.HasValue)
                 {
                     //0=UIntegerT, 6=OctetStringT, 5=Float32T, 2=Integer16T, 1=UInteger16T, 4=Integer32T, 3=UInteger32T
                     if (IOLinkDataType == IOLinkDataTypeEnum.UIntegerT)
@@ -250,7 +250,7 @@ namespace GalraVia.Models.Wpf.Parameters
                 if (Maximum > 0 && Minimum < 0)
                     SetValue(0);
                 else
-                    SetValue(Minimum);
+                    SetValue(Minimum * Multiplicator);
 
             if (alsoSetLoadedValue)
                 SetLoadedValue(Value);
