@@ -28,9 +28,10 @@ namespace GalraVia.Business.DataExchange
                 _handler = new HttpClientHandler();
                 _handler.ServerCertificateCustomValidationCallback += CertificateValidationCallBack;
                 _handler.UseProxy = false;
+                _handler.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
                 _client = HttpClientFactory.Create(_handler);
                 _client.DefaultRequestHeaders.Add("Accept", "*/*");
-                _client.DefaultRequestHeaders.Add("Accept-Encoding", "gzip, deflate, br");
+                _client.DefaultRequestHeaders.Add("Accept-Encoding", "gzip, deflate");
                 _client.DefaultRequestHeaders.Add("Connection", "keep-alive");
             }
         }
@@ -79,8 +80,9 @@ namespace GalraVia.Business.DataExchange
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                LogManager.GetCurrentClassLogger().Error(ex, string.Format("Request failed, EndPoint:{0}", url));
             }
 
             return returnResult;
@@ -113,10 +115,6 @@ namespace GalraVia.Business.DataExchange
                 return true;
             }
 
-            // If Subject contains our organisation name return True
-            if (certificate.Subject.Contains("CN=lanriren.net"))
-                return true;
-
             // Else, if there are errors while checking the revocation list(Issuer not available).
             if ((sslPolicyErrors & System.Net.Security.SslPolicyErrors.RemoteCertificateChainErrors) != 0)
             {
@@ -127,8 +125,8 @@ namespace GalraVia.Business.DataExchange
                         if ((certificate.Subject == certificate.Issuer) &&
                            (status.Status == System.Security.Cryptography.X509Certificates.X509ChainStatusFlags.UntrustedRoot))
                         {
-                            // Self-signed certificates with an untrusted root are valid.
-                            continue;
+                            // Self-signed certificates with an untrusted root are invalid.
+                            return false;
                         }
                         else
                         {
@@ -142,9 +140,9 @@ namespace GalraVia.Business.DataExchange
                     }
                 }
 
-                // When processing reaches this line, the only errors in the certificate chain are
-                // untrusted root errors for self-signed certificates, so the certificate is accepted.
-                return true;
+                // When processing reaches this line, the chain reported errors without usable details,
+                // so the certificate is rejected.
+                return false;
             }
             // If there are any other errors, the certificate is invalid,
             // so the method returns false.
