@@ -389,7 +389,7 @@ namespace GalraVia.Business.Services
         public string GetDeviceCodeByModuleType(IUnitOfWork uow, ModuleType? moduleType)
         {
             var electronicTypeRepository = _repositoryFactory.Create<IElectronicTypeRepository>(uow);
-            return electronicTypeRepository.GetByModuleType(moduleType).FirstOrDefault().Code;
+            return electronicTypeRepository.GetByModuleType(moduleType).FirstOrDefault()?.Code;
         }
 
         public ModuleType? GetModuleTypeByDeviceCode(IUnitOfWork uow, string deviceCode)
