@@ -25,7 +25,9 @@ namespace GalraVia.Wpf.Behaviors
             if ((bool) e.NewValue)
             {
                 "User Defined".Translate();
-                var model = (sender as FrameworkElement).DataContext as ParameterModel;
+                var model = (sender as FrameworkElement)?.DataContext as ParameterModel;
+                if (model == null)
+                    return;
                 // The registration check keeps the handler from being added twice when the
                 // property is set on several elements sharing one model, which would show the
                 // warning once per subscription.
