@@ -91,7 +91,7 @@ namespace GalraVia.Wpf.Controls {
             );
 
         public static readonly DependencyProperty TextProperty =
-            DependencyProperty.Register("Text", typeof(string), typeof(NumericTextBox));
+            DependencyProperty.Register("Text", typeof(int), typeof(NumericTextBox));
 
         public static readonly DependencyProperty AccuracyProperty =
             DependencyProperty.Register("Accuracy", typeof(int), typeof(NumericTextBox),
@@ -227,6 +227,7 @@ namespace GalraVia.Wpf.Controls {
             var control = (NumericTextBox)sender;
             control.AdjustOutput();
             control.Validate();
+            control.OnValueChanged((decimal)e.NewValue);
         }
 
         /// <summary>
