@@ -96,8 +96,8 @@ namespace GalraVia.Wpf.Controls
             }
 
             // Example: natural heights 20 and 60 with 200 available give 50 and 150.
-            double proportion = originalHeights[element] / totalOriginalHeights;
-            finalHeights.Add(element, proportion * availableHeight);
+            double proportion = totalOriginalHeights > 0 ? originalHeights[element] / totalOriginalHeights : 1.0 / this.Children.Count;
+            finalHeights.Add(element, double.IsInfinity(availableHeight) ? availableHeight : proportion * availableHeight);
         }
 
 
@@ -115,6 +115,10 @@ namespace GalraVia.Wpf.Controls
                 // Heights come from the last measure pass, which must have run for the current
                 // children.
                 double height = finalHeights[element];
+                if (double.IsInfinity(height))
+                {
+                    height = element.DesiredSize.Height;
+                }
                 element.Arrange(new Rect(0, totalHeights, finalSize.Width, height));
                 totalHeights += height;
             }
