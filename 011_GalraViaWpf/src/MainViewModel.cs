@@ -879,9 +879,8 @@ namespace GalraVia.Wpf
         {
             IScreenViewModel content;
 
-            // Stack enumeration runs from top to bottom, so Last() here yields the oldest entry,
-            // not the most recent one.
-            if (_history.Count > 0 && _history.Last().GetType() == Content.GetType())
+            // Peek() yields the most recent entry, the top of the stack.
+            if (_history.Count > 0 && _history.Peek().GetType() == Content.GetType())
             {
                 var disposable = _history.Pop();
                 
@@ -894,11 +893,11 @@ namespace GalraVia.Wpf
         }
 
         /// <summary>
-        /// The current overlay is pushed as is, which is null when no overlay is showing.
+        /// The current overlay is pushed as is; nothing is pushed when no overlay is showing.
         /// </summary>
         private void OnOverlayRequested(object sender, ViewRequestedEventArgs e)
         {
-            _overlayHistory.Push(Overlay);
+            if (Overlay != null) _overlayHistory.Push(Overlay);
             IOverlayModelBase overlay = CreateOverlay(e.Type, e.Parameters);
 
             SetOverlayContent(overlay);
@@ -940,6 +939,12 @@ namespace GalraVia.Wpf
 
         private void OnOverlayHistoryRequested(Type type)
         {
+            if (_overlayHistory.Count == 0)
+            {
+                CloseOverlay();
+                return;
+            }
+
             IOverlayModelBase overlay = GetOverlayHistoryItem(type);
 
             if (Overlay is IDisposable)
