@@ -139,7 +139,7 @@ namespace GalraVia.Wpf.ViewModels.BaseOverlays
 				{
 					PropertyInfo valuePropertyInfo = sampleObject.GetType().GetProperty(valueProperty);
 					PropertyInfo displayPropertyInfo = sampleObject.GetType().GetProperty(displayProperty);
-					PropertyInfo isEnabledPropertyInfo = sampleObject.GetType().GetProperty(isEnabledProperty);
+					PropertyInfo isEnabledPropertyInfo = isEnabledProperty != null ? sampleObject.GetType().GetProperty(isEnabledProperty) : null;
 
 					PropertyInfo additionalInformationColumn1PropertyInfo = sampleObject.GetType().GetProperty(additionalInformation1Property);
 					PropertyInfo additionalInformationColumn2PropertyInfo = sampleObject.GetType().GetProperty(additionalInformation2Property);
