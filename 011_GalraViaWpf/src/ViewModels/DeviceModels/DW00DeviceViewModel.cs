@@ -84,13 +84,14 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 q2.Items.Add(new QuadrantItemViewModel(2, TE.TranslateString("InternalSetpoint3"), TE.TranslateEnum(ICPressed), null));
                 q2.Items.Add(new QuadrantItemViewModel(3, TE.TranslateString("InternalSetpoint4"), TE.TranslateEnum(IDPressed), null));
                 Model.Inputs.Add(q2);
-                // This panel is built and its enabled state set, but it is never added to Inputs,
-                // so the refresh for Id 0 finds no panel.
+                // This panel is built, its enabled state set, and it is added to Inputs so the
+                // refresh for Id 0 finds it.
                 QuadrantTextBlockViewModel q3 = new QuadrantTextBlockViewModel(0, TE.TranslateString(nameof(UIRes.SignalGenerator)));
                 if (A10 != null && A10.DisplayedValue != null)
                 {
                     q3.Items.Add(new QuadrantItemViewModel(0, A10.Description, (A10.DisplayedValue as GalraVia.Models.Wpf.Parameters.NamedValue<double>).GetReducedDisplayedValue(), null));
                 }
+                Model.Inputs.Add(q3);
 
                 // These take the button state as it is at this point; the analog button is only
                 // recomputed at the end of the method, and the panels are not updated when button
