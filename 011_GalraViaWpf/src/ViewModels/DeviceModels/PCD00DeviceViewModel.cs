@@ -206,6 +206,9 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 {
                     // Each item is updated only if it is present, so a block that was built with
                     // fewer items is skipped rather than causing an error.
+                    if (Model.Inputs.First(x => x.Id == 1).Items.Any(x => x.Id == 0))
+                        Model.Inputs.First(x => x.Id == 1).Items.First(x => x.Id == 0).Value = internalSetPoint;
+
                     if (Model.Inputs.First(x => x.Id == 1).Items.Any(x => x.Id == 1))
                         Model.Inputs.First(x => x.Id == 1).Items.First(x => x.Id == 1).Value = translator.TranslateEnum(levelPassword);
 
