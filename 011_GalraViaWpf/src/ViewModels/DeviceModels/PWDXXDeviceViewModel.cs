@@ -35,8 +35,9 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
         public override void Initialize()
         {
             // Subscribed before Model exists, so a status change that fires during base.Initialize
-            // would reach InternalInitialize with a null Model. The handler is never removed here,
-            // so each Initialize call adds another subscription.
+            // would reach InternalInitialize with a null Model. Any earlier subscription is removed
+            // first, so repeated Initialize calls keep a single subscription.
+            StateMachine.StatusValueChanged -= OnStatusValueChanged;
             StateMachine.StatusValueChanged += OnStatusValueChanged;
             base.Initialize();
 
