@@ -98,6 +98,7 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 // The panel copies the button's enabled state only at build time; later enable
                 // changes made below do not reach it.
                 quadrantTextBlockViewModelForDigitalRollerCoaster.IsEnabled = Model.DeviceButtonDigitalSetPoint.IsEnabled;
+                Model.Inputs.Add(quadrantTextBlockViewModelForDigitalRollerCoaster);
 
                 // AnalogRollerCoaster
                 Model.DeviceButtonInternalSetPoint = GetDeviceButton(ControlType.GroupInternalSetpointDifferential, @"/Resources/Images/DeviceModelImages/Interner_Sollwert.svg");
@@ -164,8 +165,7 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 #region DigitalRollerCoaster
 
                 // On refresh, panels are found by Id instead of by position in Inputs, because the
-                // analog panel (Id 2) is added only when E17 had a value at first build, and the
-                // digital panel (Id 0) is never added to Inputs.
+                // analog panel (Id 2) is added only when E17 had a value at first build.
                 if (Model.Inputs.Any(x => x.Id == 0))
                 {
                     // Only the Value of existing items is updated here; items missing at first
