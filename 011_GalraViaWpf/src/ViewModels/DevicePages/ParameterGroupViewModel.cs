@@ -80,9 +80,8 @@ namespace GalraVia.Wpf.ViewModels.DevicePages
 		}
 
 		/// <summary>
-		/// async void, because this is a timer event handler. Nothing awaits it, and an exception
-		/// after the await skips the reset of _isUpdatingDynamicParameters, which then blocks every
-		/// later refresh.
+		/// async void, because this is a timer event handler. Nothing awaits it, so a failed
+		/// refresh is caught here and _isUpdatingDynamicParameters is always reset.
 		/// </summary>
 		private async void OnDynamicParameterLifeCycleElapsed(object source, ElapsedEventArgs e)
         {
@@ -96,42 +95,51 @@ namespace GalraVia.Wpf.ViewModels.DevicePages
 					// does not start a second refresh.
 					_isUpdatingDynamicParameters = true;
 
-					await ((IOLinkCommunicationFacade)CommunicationFacadeSwitcher.CommunicationFacade).RefreshDynamicParameters();
-
-					// After the refresh the values are read back from the shared parameter file.
-					// They are then copied onto the instances shown on this page, matched by Name.
-					var dynamicParameters = StateMachine.ParameterFile.Parameters.Where(x => x.IsDynamic).ToList();
-
-					if (dynamicParameters.Count > 0)
+					try
 					{
-						foreach (var dynamicParameter in dynamicParameters)
+						await ((IOLinkCommunicationFacade)CommunicationFacadeSwitcher.CommunicationFacade).RefreshDynamicParameters();
+
+						// After the refresh the values are read back from the shared parameter file.
+						// They are then copied onto the instances shown on this page, matched by Name.
+						var dynamicParameters = StateMachine.ParameterFile.Parameters.Where(x => x.IsDynamic).ToList();
+
+						if (dynamicParameters.Count > 0)
 						{
-							var displayedParameter = _displayParameters.FirstOrDefault(x => x.Name == dynamicParameter.Name);
-
-							if (displayedParameter != null)
+							foreach (var dynamicParameter in dynamicParameters)
 							{
-								// Null values from the device do not overwrite what is shown, but
-								// Error is always copied, so a cleared error also clears on
-								// screen.
-								if (dynamicParameter.Value != null)
-								{
-									displayedParameter.Value = dynamicParameter.Value;
-								}
+								var displayedParameter = _displayParameters.FirstOrDefault(x => x.Name == dynamicParameter.Name);
 
-								if (dynamicParameter.LoadedValue != null)
+								if (displayedParameter != null)
 								{
-									displayedParameter.LoadedValue = dynamicParameter.LoadedValue;
-								}
+									// Null values from the device do not overwrite what is shown, but
+									// Error is always copied, so a cleared error also clears on
+									// screen.
+									if (dynamicParameter.Value != null)
+									{
+										displayedParameter.Value = dynamicParameter.Value;
+									}
 
-								displayedParameter.Error = dynamicParameter.Error;
+									if (dynamicParameter.LoadedValue != null)
+									{
+										displayedParameter.LoadedValue = dynamicParameter.LoadedValue;
+									}
+
+									displayedParameter.Error = dynamicParameter.Error;
+								}
 							}
+							// Raised only when the file has at least one dynamic parameter. It is
+							// raised even if none of them is shown on this page.
+							ParametersRefreshed();
 						}
-						// Raised only when the file has at least one dynamic parameter. It is
-						// raised even if none of them is shown on this page.
-						ParametersRefreshed();
 					}
-
-					_isUpdatingDynamicParameters = false;
+					catch (Exception)
+					{
+						// A failed refresh is skipped; the next tick tries again.
+					}
+					finally
+					{
+						_isUpdatingDynamicParameters = false;
+					}
 				}
 			}
 		}
@@ -372,9 +380,9 @@ namespace GalraVia.Wpf.ViewModels.DevicePages
 			saveFileDialog.Filter = "GalraVia Linearization|*.linx";
 			saveFileDialog.Title = translation.TranslateString("SaveFileDialogTitle");
 			saveFileDialog.InitialDirectory = DevicePageFacade.GetLinearizationSavePath().FullName;
-			// The leading backslash is kept in the default name. The dialog combines it with
+			// The default name has no leading backslash, so the dialog combines it with
 			// InitialDirectory.
-			saveFileDialog.FileName = @"\Neue Datei.linx";
+			saveFileDialog.FileName = @"Neue Datei.linx";
 
 			if (saveFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK && saveFileDialog.FileName != string.Empty)
 			{
@@ -524,8 +532,8 @@ namespace GalraVia.Wpf.ViewModels.DevicePages
 			foreach (var parameter in _displayParameters)
 			{
 				// The handler is attached on every Initialize. The parameter instances are kept
-				// across calls, so each re-initialization adds another subscription to the same
-				// object.
+				// across calls, so any earlier subscription is removed first.
+				parameter.PropertyChanged -= OnListPropertyChanged;
 				parameter.PropertyChanged += OnListPropertyChanged;
 
 				if (ShouldParameterBeDisplayed(parameter))
