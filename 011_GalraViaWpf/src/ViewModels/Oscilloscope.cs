@@ -265,14 +265,17 @@ namespace GalraVia.Wpf.ViewModels
             OnDeviceModel();
 
             // Points are matched by Text here but by Id in the change handlers.
-            foreach (var deviceMeasurementPoint in GetContentModel().MeasurementPoints.Where(x => x.Text == Model.ActualValueMeasurementPoint.Text))
+            if (GetContentModel() != null)
             {
-                deviceMeasurementPoint.SetSelectedChannels(GetSelectedChannels((MeasurementPointsEnum)Model.ActualValueMeasurementPoint.Id));
-            }
+                foreach (var deviceMeasurementPoint in GetContentModel().MeasurementPoints.Where(x => x.Text == Model.ActualValueMeasurementPoint.Text))
+                {
+                    deviceMeasurementPoint.SetSelectedChannels(GetSelectedChannels((MeasurementPointsEnum)Model.ActualValueMeasurementPoint.Id));
+                }
 
-            foreach (var deviceMeasurementPoint in GetContentModel().MeasurementPoints.Where(x => x.Text == Model.SetPointMeasurementPoint.Text))
-            {
-                deviceMeasurementPoint.SetSelectedChannels(GetSelectedChannels((MeasurementPointsEnum)Model.SetPointMeasurementPoint.Id));
+                foreach (var deviceMeasurementPoint in GetContentModel().MeasurementPoints.Where(x => x.Text == Model.SetPointMeasurementPoint.Text))
+                {
+                    deviceMeasurementPoint.SetSelectedChannels(GetSelectedChannels((MeasurementPointsEnum)Model.SetPointMeasurementPoint.Id));
+                }
             }
 
             // The current diagnose points are read back from the device so the view opens on what
@@ -296,7 +299,7 @@ namespace GalraVia.Wpf.ViewModels
         {
             base.OnModelPropertyChanged(property);
 
-            if (property.Equals(() => Model.SelectedMeasurementPointDiagnoseA) || property.Equals(() => Model.SelectedMeasurementPointDiagnoseB))
+            if (GetContentModel() != null && (property.Equals(() => Model.SelectedMeasurementPointDiagnoseA) || property.Equals(() => Model.SelectedMeasurementPointDiagnoseB)))
             {
                 // Clears channel marks left on points that are no longer chosen for A or B. Ids 0
                 // and 1 are excluded so the actual value and set point marks survive a diagnose
@@ -308,9 +311,9 @@ namespace GalraVia.Wpf.ViewModels
                 }
             }
 
-            // Choosing a diagnose point switches its channel on, which raises IsChannelAActive and
-            // so reaches the marking branch below; if the flag was already true no change event
-            // may follow, so marking then relies on the earlier steps.
+            // Choosing a diagnose point switches its channel on. The model raises IsChannelAActive
+            // on every write while a point is chosen, so the marking branch below runs for the new
+            // point.
             if (property.Equals(() => Model.SelectedMeasurementPointDiagnoseA))
             {
                 Model.IsChannelAActive = true;
@@ -319,6 +322,11 @@ namespace GalraVia.Wpf.ViewModels
             if (property.Equals(() => Model.SelectedMeasurementPointDiagnoseB))
             {
                 Model.IsChannelBActive = true;
+            }
+
+            if (GetContentModel() == null)
+            {
+                return;
             }
 
             // Marks only when a point is selected and the device page actually has a point with
