@@ -64,7 +64,7 @@ namespace GalraVia.Wpf.ViewModels
                 return returnValue;
             }
 
-            if (vm.Password == null && vm.Result == DialogResult.OK)
+            if (vm.Password == null)
             {
                 returnValue = new PasswordRequesterReturnValue()
                 {
@@ -221,7 +221,7 @@ namespace GalraVia.Wpf.ViewModels
                 return returnValue;
             }
 
-            if (vm.Password == null && vm.Result == DialogResult.OK)
+            if (vm.Password == null)
             {
                 returnValue = new PasswordRequesterReturnValue()
                 {
