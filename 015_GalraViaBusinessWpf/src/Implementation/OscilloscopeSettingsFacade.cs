@@ -678,7 +678,7 @@ namespace GalraVia.Business.Wpf.Implementation
                 }
                 // Names and displays are set again after every connected refresh. If the device
                 // kind has changed, the digital channel list is rebuilt at the new size.
-                SetNamesAndParameterDisplays(model, parameterFile.Module.ModuleType, parameterFile.IsIOLinkDevice);
+                SetNamesAndParameterDisplays(model, parameterFile.Module?.ModuleType, parameterFile.IsIOLinkDevice);
                 return model;
             }
 
