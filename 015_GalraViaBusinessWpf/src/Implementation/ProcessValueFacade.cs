@@ -127,9 +127,15 @@ namespace GalraVia.Business.Wpf.Implementation
 
         private static void GetVoltage(ProcessValuesEventArgs e, ProcessValues result)
         {
-            // Not guarded like the temperature: a null VoltageMax_ErrorCount throws here and stops
-            // the whole handler before listeners are called.
-            result.VoltageMax = string.Format("{0} V", e.VoltageMax_ErrorCount.Split('_')[0]);
+            // Guarded like the temperature: a null VoltageMax_ErrorCount falls to "?".
+            try
+            {
+                result.VoltageMax = string.Format("{0} V", e.VoltageMax_ErrorCount.Split('_')[0]);
+            }
+            catch
+            {
+                result.VoltageMax = "?";
+            }
 
             float voltageCurrent = 0.0f;
             float.TryParse(e.VoltageCurrent, out voltageCurrent);
