@@ -179,11 +179,11 @@ namespace GalraVia.Shared.ValueConverterSets
             }
             else if (bytes.Length == 2)
             {
-                result = Convert.ToDouble(BitConverter.ToInt16(bytes, 0));
+                result = ioLinkDataType == IOLinkDataTypeEnum.UInt16 ? Convert.ToDouble(BitConverter.ToUInt16(bytes, 0)) : Convert.ToDouble(BitConverter.ToInt16(bytes, 0));
             }
             else if (bytes.Length == 4)
             {
-                result = Convert.ToDouble(BitConverter.ToInt32(bytes, 0));
+                result = ioLinkDataType == IOLinkDataTypeEnum.Float32 ? Convert.ToDouble(BitConverter.ToSingle(bytes, 0)) : ioLinkDataType == IOLinkDataTypeEnum.UInt32 ? Convert.ToDouble(BitConverter.ToUInt32(bytes, 0)) : Convert.ToDouble(BitConverter.ToInt32(bytes, 0));
             }
             else if (bytes.Length == 8)
             {
@@ -310,7 +310,7 @@ namespace GalraVia.Shared.ValueConverterSets
 
         public string ReverseConvertRangeStringValue(object value, IOLinkDataTypeEnum? IOLinkDataType = null)
         {
-            return ReverseConvert(value);
+            return value?.ToString();
         }
 
         public string ReverseConvertRangeValue(object value, IOLinkDataTypeEnum? IOLinkDataType = null)
@@ -424,11 +424,11 @@ namespace GalraVia.Shared.ValueConverterSets
                 }
                 else if (IOLinkDataType == IOLinkDataTypeEnum.Double64)
                 {
-                    return Double.Parse(number.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
+                    return Double.Parse(Convert.ToString(number, System.Globalization.CultureInfo.InvariantCulture), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else if (IOLinkDataType == IOLinkDataTypeEnum.Float32)
                 {
-                    return Single.Parse(number.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
+                    return Single.Parse(Convert.ToString(number, System.Globalization.CultureInfo.InvariantCulture), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else if (IOLinkDataType == IOLinkDataTypeEnum.Int16)
                 {

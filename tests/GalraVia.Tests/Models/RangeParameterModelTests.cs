@@ -114,5 +114,16 @@ namespace GalraVia.Tests.Models
             Assert.Equal("XY", model.DataValue);
             Assert.True(model.HasDifferentValues);
         }
+
+        [Fact]
+        public void IOLinkRangeValueIsReadByItsDataTypeAndAStringIsWrittenAsRead()
+        {
+            var converter = new IOLinkParameterValueConverterSet(true);
+            var model = new RangeParameterModel() { Name = "V3", IOLinkDataType = IOLinkDataTypeEnum.UInt16, Range = new List<NamedValue<double>>() { Entry(40000d, "High") } };
+            model.Init(new KeyValuePair<string, string>("V3", "9C 40"), converter, true, ProgramMode.User);
+
+            Assert.Equal("High", model.Value.Name);
+            Assert.Equal("01 F4", converter.ReverseConvertRangeStringValue("01 F4"));
+        }
     }
 }
