@@ -57,7 +57,7 @@ namespace GalraVia.Shared.ValueConverterSets
 
         public double ConvertRangeValue(string value, IOLinkDataTypeEnum? IOLinkDataType = null)
         {
-            return Convert.ToDouble(value);
+            return Convert.ToDouble(value, new CultureInfo("en-US"));
         }
 
         public string ConvertTextValue(string value, IOLinkDataTypeEnum? IOLinkDataType = null)
@@ -75,8 +75,8 @@ namespace GalraVia.Shared.ValueConverterSets
             if (value == null || value.GetType() != typeof(List<double>) || ((List<double>)value).Count < 2)
                 return "";
 
-            string slope = ((Int16)(((List<double>)value)[0] * 100)).ToString("X4");
-            string intcp = ((Int16)(((List<double>)value)[1] * 100)).ToString("X4");
+            string slope = ((Int16)Math.Round(((List<double>)value)[0] * 100)).ToString("X4");
+            string intcp = ((Int16)Math.Round(((List<double>)value)[1] * 100)).ToString("X4");
 
             string strVal = new string((slope + intcp).Select(x => Convert.ToInt16(x.ToString(), 16)).Select(x => x + 48).Select(x => (char)x).ToArray());
             _logger.Info("Reverse Linear Conversion: " + ((List<double>)value)[0].ToString() + ", " + ((List<double>)value)[1].ToString()+ " => " + strVal);

@@ -84,6 +84,10 @@ namespace GalraVia.Tests.Models
             Assert.True(model.HasDifferentValues);
             Assert.True(model.XValueIsDifferent);
             Assert.False(model.YValueIsDifferent);
+
+            // 0.29 * 100 is 28.999... in floating point: the slope is written as 29, not 28.
+            model.ValueX = 0.29;
+            Assert.Equal("001=0032", model.Value);
         }
 
         [Fact]
