@@ -53,9 +53,8 @@ namespace LanriRen.QUALARO.Wpf.Commands
 
         private static void StartInternal()
         {
-            // Show runs only when called on the dispatcher's own thread; from any other thread,
-            // only the event is raised.
-            if (_dispatcher != null && _dispatcher.CheckAccess() && _dispatcher.Thread.ThreadState != ThreadState.Suspended)
+            // Show runs on the dispatcher's own thread, whichever thread calls this.
+            if (_dispatcher != null && _dispatcher.Thread.ThreadState != ThreadState.Suspended)
             {
                 _dispatcher.Invoke(Show, DispatcherPriority.Send);
             }
@@ -70,7 +69,7 @@ namespace LanriRen.QUALARO.Wpf.Commands
             // Stops a timer that has not fired yet, so a Stop within 100 ms of Start leaves the
             // cursor unchanged.
             _timer.Stop();
-            if (_dispatcher != null && _dispatcher.CheckAccess())
+            if (_dispatcher != null)
             {
                 // ApplicationIdle lets queued input and rendering finish before the cursor is
                 // cleared.
