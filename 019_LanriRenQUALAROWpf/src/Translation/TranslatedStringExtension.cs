@@ -38,6 +38,7 @@ namespace LanriRen.QUALARO.Wpf.Translation
             while (!(target is FrameworkElement))
             {
                 target = LogicalTreeHelper.GetParent(target);
+                if (target == null) return Key;
             }
 
             var targetElement = (FrameworkElement)target;
