@@ -116,12 +116,12 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
             // Measurment Points
             Model.MeasurementPoints = new ObservableCollection<MeasurementPointViewModel>();
             string group = translationEngine.TranslateString("Channel");
-            var test = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "U2");
+            var measurementPointFunction = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "U2");
             // A non-range U2, or none at all, leaves the list empty and every measurement-point
             // slot below null.
-            if (test is RangeParameterModel)
+            if (measurementPointFunction is RangeParameterModel)
             {
-                foreach (NamedValue<double> named in (test as RangeParameterModel).Range)
+                foreach (NamedValue<double> named in (measurementPointFunction as RangeParameterModel).Range)
                 {
                     // A point is dropped only when the rights column for the current program mode
                     // is No; each clause passes trivially for the other modes, so a mode outside

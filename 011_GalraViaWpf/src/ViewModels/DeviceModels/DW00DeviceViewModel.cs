@@ -43,26 +43,26 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
         /// </summary>
         public void InternalInitialize(bool isInit)
         {
-            ITranslationEngine TE = Translation.Engine;
+            ITranslationEngine translationEngine = Translation.Engine;
             var E17 = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "E17");
             var A10 = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "A10");
             var U15 = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "U15");
             // A missing U15 parameter, or a displayed value that is not a string, gives an empty
             // string here, and every character read below then falls back to NA.
-            string iaString = U15 == null ? string.Empty : U15.DisplayedValue as string;
+            string u15Text = U15 == null ? string.Empty : U15.DisplayedValue as string;
             // Each of the four switches is read from one character of the U15 text, at positions 5
             // to 8; a character that does not parse to OffOnNA also gives NA.
-            OffOnNA IBPressed = EnumTools.ExtractAndParseToEnum<OffOnNA>(iaString, 5, 1) ?? OffOnNA.NA;
-            OffOnNA IBeing = EnumTools.ExtractAndParseToEnum<OffOnNA>(iaString, 6, 1) ?? OffOnNA.NA;
-            OffOnNA ICPressed = EnumTools.ExtractAndParseToEnum<OffOnNA>(iaString, 7, 1) ?? OffOnNA.NA;
-            OffOnNA IDPressed = EnumTools.ExtractAndParseToEnum<OffOnNA>(iaString, 8, 1) ?? OffOnNA.NA;
+            OffOnNA internalSetpoint1 = EnumTools.ExtractAndParseToEnum<OffOnNA>(u15Text, 5, 1) ?? OffOnNA.NA;
+            OffOnNA internalSetpoint2 = EnumTools.ExtractAndParseToEnum<OffOnNA>(u15Text, 6, 1) ?? OffOnNA.NA;
+            OffOnNA internalSetpoint3 = EnumTools.ExtractAndParseToEnum<OffOnNA>(u15Text, 7, 1) ?? OffOnNA.NA;
+            OffOnNA internalSetpoint4 = EnumTools.ExtractAndParseToEnum<OffOnNA>(u15Text, 8, 1) ?? OffOnNA.NA;
             string ia = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "IA")?.DisplayedValue?.ToString() ?? string.Empty;
             string ib = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "IB")?.DisplayedValue?.ToString() ?? string.Empty;
             if (isInit)
             {
-                Model.Title = TE.TranslateString(nameof(UIRes.ParameterGroups));
-                Model.TitleLeft = TE.TranslateString(nameof(UIRes.Input));
-                Model.TitleRight = TE.TranslateString(nameof(UIRes.Output));
+                Model.Title = translationEngine.TranslateString(nameof(UIRes.ParameterGroups));
+                Model.TitleLeft = translationEngine.TranslateString(nameof(UIRes.Input));
+                Model.TitleRight = translationEngine.TranslateString(nameof(UIRes.Output));
                 Model.DeviceButtonInternalSetPoint = GetDeviceButton(ControlType.InternalSetPoint, "/Resources/Images/DeviceModelImages/Interner_Sollwert.svg");
                 Model.DeviceButtonInternalSetPoint.Text = StateMachine.GetParameterGroupName(ControlType.InternalSetPoint) ?? Model.DeviceButtonInternalSetPoint.Text;
                 Model.DeviceButtonAnalogSetPoint = GetDeviceButton(ControlType.AnalogSetPoint, "/Resources/Images/DeviceModelImages/Sollwert.svg");
@@ -70,37 +70,37 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
 
                 // Panel Ids tie creation to refresh: 2 is this input-type panel, 1 the internal
                 // set point panel, 0 the signal generator panel, and 3 both magnet output panels.
-                QuadrantTextBlockViewModel q1 = new QuadrantTextBlockViewModel(2, Model.DeviceButtonAnalogSetPoint.Text);
+                QuadrantTextBlockViewModel analogSetPointPanel = new QuadrantTextBlockViewModel(2, Model.DeviceButtonAnalogSetPoint.Text);
                 if (E17 != null && E17.DisplayedValue != null)
                 {
-                    q1.Items.Add(new QuadrantItemViewModel(0, TE.TranslateString(nameof(UIRes.InputType)), (E17.DisplayedValue as GalraVia.Models.Wpf.Parameters.NamedValue<double>).GetReducedDisplayedValue(), null));
+                    analogSetPointPanel.Items.Add(new QuadrantItemViewModel(0, translationEngine.TranslateString(nameof(UIRes.InputType)), (E17.DisplayedValue as GalraVia.Models.Wpf.Parameters.NamedValue<double>).GetReducedDisplayedValue(), null));
                     // This panel is only added when E17 has a value, so the refresh for Id 2 then
                     // finds nothing to update.
-                    Model.Inputs.Add(q1);
+                    Model.Inputs.Add(analogSetPointPanel);
                 }
-                QuadrantTextBlockViewModel q2 = new QuadrantTextBlockViewModel(1, Model.DeviceButtonInternalSetPoint.Text);
-                q2.Items.Add(new QuadrantItemViewModel(0, TE.TranslateString("InternalSetpoint1"), TE.TranslateEnum(IBPressed), null));
-                q2.Items.Add(new QuadrantItemViewModel(1, TE.TranslateString("InternalSetpoint2"), TE.TranslateEnum(IBeing), null));
-                q2.Items.Add(new QuadrantItemViewModel(2, TE.TranslateString("InternalSetpoint3"), TE.TranslateEnum(ICPressed), null));
-                q2.Items.Add(new QuadrantItemViewModel(3, TE.TranslateString("InternalSetpoint4"), TE.TranslateEnum(IDPressed), null));
-                Model.Inputs.Add(q2);
+                QuadrantTextBlockViewModel internalSetPointPanel = new QuadrantTextBlockViewModel(1, Model.DeviceButtonInternalSetPoint.Text);
+                internalSetPointPanel.Items.Add(new QuadrantItemViewModel(0, translationEngine.TranslateString("InternalSetpoint1"), translationEngine.TranslateEnum(internalSetpoint1), null));
+                internalSetPointPanel.Items.Add(new QuadrantItemViewModel(1, translationEngine.TranslateString("InternalSetpoint2"), translationEngine.TranslateEnum(internalSetpoint2), null));
+                internalSetPointPanel.Items.Add(new QuadrantItemViewModel(2, translationEngine.TranslateString("InternalSetpoint3"), translationEngine.TranslateEnum(internalSetpoint3), null));
+                internalSetPointPanel.Items.Add(new QuadrantItemViewModel(3, translationEngine.TranslateString("InternalSetpoint4"), translationEngine.TranslateEnum(internalSetpoint4), null));
+                Model.Inputs.Add(internalSetPointPanel);
                 // This panel is built, its enabled state set, and it is added to Inputs so the
                 // refresh for Id 0 finds it.
-                QuadrantTextBlockViewModel q3 = new QuadrantTextBlockViewModel(0, TE.TranslateString(nameof(UIRes.SignalGenerator)));
+                QuadrantTextBlockViewModel signalGeneratorPanel = new QuadrantTextBlockViewModel(0, translationEngine.TranslateString(nameof(UIRes.SignalGenerator)));
                 if (A10 != null && A10.DisplayedValue != null)
                 {
-                    q3.Items.Add(new QuadrantItemViewModel(0, A10.Description, (A10.DisplayedValue as GalraVia.Models.Wpf.Parameters.NamedValue<double>).GetReducedDisplayedValue(), null));
+                    signalGeneratorPanel.Items.Add(new QuadrantItemViewModel(0, A10.Description, (A10.DisplayedValue as GalraVia.Models.Wpf.Parameters.NamedValue<double>).GetReducedDisplayedValue(), null));
                 }
-                Model.Inputs.Add(q3);
+                Model.Inputs.Add(signalGeneratorPanel);
 
                 // These take the button state as it is at this point; the analog button is only
                 // recomputed at the end of the method, and the panels are not updated when button
                 // states change later.
-                q2.IsEnabled = Model.DeviceButtonInternalSetPoint.IsEnabled;
-                q1.IsEnabled = Model.DeviceButtonAnalogSetPoint.IsEnabled;
+                internalSetPointPanel.IsEnabled = Model.DeviceButtonInternalSetPoint.IsEnabled;
+                analogSetPointPanel.IsEnabled = Model.DeviceButtonAnalogSetPoint.IsEnabled;
                 Model.DeviceButtonDigitalSetPoint = GetDeviceButton(ControlType.DigitalSetPoint, "/Resources/Images/DeviceModelImages/Digitaler_Sollwert.svg");
                 Model.DeviceButtonDigitalSetPoint.Text = StateMachine.GetParameterGroupName(ControlType.DigitalSetPoint) ?? Model.DeviceButtonDigitalSetPoint.Text;
-                q3.IsEnabled = Model.DeviceButtonDigitalSetPoint.IsEnabled;
+                signalGeneratorPanel.IsEnabled = Model.DeviceButtonDigitalSetPoint.IsEnabled;
                 Model.DeviceButtonOffset = GetDeviceButton(ControlType.Offset, "/Resources/Images/DeviceModelImages/Offset.svg");
                 Model.DeviceButtonOffset.Text = StateMachine.GetParameterGroupName(ControlType.Offset) ?? Model.DeviceButtonOffset.Text;
                 Model.DeviceButtonRamps = GetDeviceButton(ControlType.Ramps, "/Resources/Images/DeviceModelImages/Rampen.svg");
@@ -121,71 +121,71 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 // Both magnet panels share Id 3 and are told apart by item Id: 0 carries IA on the
                 // A panel, 2 carries IB on the B panel. The refresh loop writes both Ids into
                 // every Id 3 panel, so these item Ids must stay distinct.
-                var q5 = new QuadrantTextBlockViewModel(3, Model.DeviceButtonMagnetA.Text);
-                q5.Items.Add(new QuadrantItemViewModel(0, TE.TranslateString("CurrentRange_Max"), ia, null));
+                var magnetAPanel = new QuadrantTextBlockViewModel(3, Model.DeviceButtonMagnetA.Text);
+                magnetAPanel.Items.Add(new QuadrantItemViewModel(0, translationEngine.TranslateString("CurrentRange_Max"), ia, null));
 
-                q5.IsEnabled = Model.DeviceButtonMagnetA.IsEnabled;
-                Model.Outputs.Add(q5);
-                var q6 = new QuadrantTextBlockViewModel(3, Model.DeviceButtonMagnetB.Text);
-                q6.Items.Add(new QuadrantItemViewModel(2, TE.TranslateString("CurrentRange_Max"), ib, null));
-                q6.IsEnabled = Model.DeviceButtonMagnetB.IsEnabled;
-                Model.Outputs.Add(q6);
+                magnetAPanel.IsEnabled = Model.DeviceButtonMagnetA.IsEnabled;
+                Model.Outputs.Add(magnetAPanel);
+                var magnetBPanel = new QuadrantTextBlockViewModel(3, Model.DeviceButtonMagnetB.Text);
+                magnetBPanel.Items.Add(new QuadrantItemViewModel(2, translationEngine.TranslateString("CurrentRange_Max"), ib, null));
+                magnetBPanel.IsEnabled = Model.DeviceButtonMagnetB.IsEnabled;
+                Model.Outputs.Add(magnetBPanel);
 
             }
             else
             {
                 if (Model.Inputs.Any(x => x.Id == 0))
                 {
-                    var q1 = Model.Inputs.First(x => x.Id == 0);
+                    var signalGeneratorPanel = Model.Inputs.First(x => x.Id == 0);
                     if (A10 != null && A10.DisplayedValue != null)
                     {
-                        if (q1.Items.Any(x => x.Id == 0))
+                        if (signalGeneratorPanel.Items.Any(x => x.Id == 0))
                         {
-                            q1.Items.First(x => x.Id == 0).Value = (A10.DisplayedValue as GalraVia.Models.Wpf.Parameters.NamedValue<double>).GetReducedDisplayedValue();
+                            signalGeneratorPanel.Items.First(x => x.Id == 0).Value = (A10.DisplayedValue as GalraVia.Models.Wpf.Parameters.NamedValue<double>).GetReducedDisplayedValue();
                         }
                     }
                 }
                 if (Model.Inputs.Any(x => x.Id == 1))
                 {
-                    var q2 = Model.Inputs.First(x => x.Id == 1);
-                    if (q2.Items.Any(x => x.Id == 0))
+                    var internalSetPointPanel = Model.Inputs.First(x => x.Id == 1);
+                    if (internalSetPointPanel.Items.Any(x => x.Id == 0))
                     {
-                        q2.Items.First(x => x.Id == 0).Value = TE.TranslateEnum(IBPressed);
+                        internalSetPointPanel.Items.First(x => x.Id == 0).Value = translationEngine.TranslateEnum(internalSetpoint1);
                     }
-                    if (q2.Items.Any(x => x.Id == 1))
+                    if (internalSetPointPanel.Items.Any(x => x.Id == 1))
                     {
-                        q2.Items.First(x => x.Id == 1).Value = TE.TranslateEnum(IBeing);
+                        internalSetPointPanel.Items.First(x => x.Id == 1).Value = translationEngine.TranslateEnum(internalSetpoint2);
                     }
-                    if (q2.Items.Any(x => x.Id == 2))
+                    if (internalSetPointPanel.Items.Any(x => x.Id == 2))
                     {
-                        q2.Items.First(x => x.Id == 2).Value = TE.TranslateEnum(ICPressed);
+                        internalSetPointPanel.Items.First(x => x.Id == 2).Value = translationEngine.TranslateEnum(internalSetpoint3);
                     }
-                    if (q2.Items.Any(x => x.Id == 3))
+                    if (internalSetPointPanel.Items.Any(x => x.Id == 3))
                     {
-                        q2.Items.First(x => x.Id == 3).Value = TE.TranslateEnum(IDPressed);
+                        internalSetPointPanel.Items.First(x => x.Id == 3).Value = translationEngine.TranslateEnum(internalSetpoint4);
                     }
                 }
                 if (Model.Inputs.Any(x => x.Id == 2))
                 {
-                    var q2 = Model.Inputs.First(x => x.Id == 2);
+                    var analogSetPointPanel = Model.Inputs.First(x => x.Id == 2);
                     if (E17 != null && E17.DisplayedValue != null)
                     {
-                        if (q2.Items.Any(x => x.Id == 0))
+                        if (analogSetPointPanel.Items.Any(x => x.Id == 0))
                         {
-                            q2.Items.First(x => x.Id == 0).Value = (E17.DisplayedValue as GalraVia.Models.Wpf.Parameters.NamedValue<double>).GetReducedDisplayedValue();
+                            analogSetPointPanel.Items.First(x => x.Id == 0).Value = (E17.DisplayedValue as GalraVia.Models.Wpf.Parameters.NamedValue<double>).GetReducedDisplayedValue();
                         }
                     }
                 }
                 // Loops over all Id 3 panels because both magnet outputs share that Id.
-                foreach (var q3 in Model.Outputs.Where(x => x.Id == 3))
+                foreach (var magnetPanel in Model.Outputs.Where(x => x.Id == 3))
                 {
-                    if (q3.Items.Any(x => x.Id == 0))
+                    if (magnetPanel.Items.Any(x => x.Id == 0))
                     {
-                        q3.Items.First(x => x.Id == 0).Value = ia;
+                        magnetPanel.Items.First(x => x.Id == 0).Value = ia;
                     }
-                    if (q3.Items.Any(x => x.Id == 2))
+                    if (magnetPanel.Items.Any(x => x.Id == 2))
                     {
-                        q3.Items.First(x => x.Id == 2).Value = ib;
+                        magnetPanel.Items.First(x => x.Id == 2).Value = ib;
                     }
                 }
             }
@@ -208,7 +208,7 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
             // The analog set point is usable only when no internal set point switch reports On; NA
             // does not block it. Because this runs on every call, the enabled state of the analog
             // button follows the switches live.
-            Model.DeviceButtonAnalogSetPoint.IsEnabled = Model.DeviceButtonAnalogSetPoint.HasVisibleParameters && IBeing != OffOnNA.On && ICPressed != OffOnNA.On && IDPressed != OffOnNA.On && IBPressed != OffOnNA.On;
+            Model.DeviceButtonAnalogSetPoint.IsEnabled = Model.DeviceButtonAnalogSetPoint.HasVisibleParameters && internalSetpoint2 != OffOnNA.On && internalSetpoint3 != OffOnNA.On && internalSetpoint4 != OffOnNA.On && internalSetpoint1 != OffOnNA.On;
         }
     }
 }

@@ -115,19 +115,19 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 Model.DeviceButtonInternalSetPoints.Text = StateMachine.GetParameterGroupName(ControlType.InternalSetpoints) ?? Model.DeviceButtonInternalSetPoints.Text;
                 // The button is always created but is only shown for C00 and G00.
                 Model.DeviceButtonInternalSetPoints.IsVisible = showInternalSetPoints;
-                var t1 = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "E17");
+                var e17 = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "E17");
                 // Id 0 marks the analog setpoint summary. The internal setpoint summary uses Id 1,
                 // which the refresh branch looks up, so the two ids must stay distinct.
-                var t2 = new QuadrantTextBlockViewModel(00, Model.DeviceButtonAnalogSetPoints.Text);
+                var analogSetPointPanel = new QuadrantTextBlockViewModel(00, Model.DeviceButtonAnalogSetPoints.Text);
                 // The E17 summary is added only when E17 exists and has a displayed value.
                 // Otherwise no analog block appears in Inputs.
-                if (t1 != null && t1.DisplayedValue != null)
+                if (e17 != null && e17.DisplayedValue != null)
                 {
-                    t2.Items.Add(new QuadrantItemViewModel(00, t1.Description, (t1.DisplayedValue as Models.Wpf.Parameters.NamedValue<double>).GetReducedDisplayedValue()));
-                    Model.Inputs.Add(t2);
+                    analogSetPointPanel.Items.Add(new QuadrantItemViewModel(00, e17.Description, (e17.DisplayedValue as Models.Wpf.Parameters.NamedValue<double>).GetReducedDisplayedValue()));
+                    Model.Inputs.Add(analogSetPointPanel);
                     // This copies the button's enabled state as it stands now, before the internal
                     // setpoint switches below recompute it.
-                    t2.IsEnabled = Model.DeviceButtonAnalogSetPoints.IsEnabled;
+                    analogSetPointPanel.IsEnabled = Model.DeviceButtonAnalogSetPoints.IsEnabled;
                 }
                 if (showInternalSetPoints)
                 {
@@ -136,23 +136,23 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                     string parameterValue = parameter != null ? parameter.DisplayedValue as string : string.Empty;
                     // Characters at positions 5 to 8 of U15 hold switches 1 to 4. Anything that
                     // does not parse becomes NA.
-                    var S1 = parameterValue.ExtractAndParseToEnum<OffOnNA>(5) ?? OffOnNA.NA;
-                    var S2 = parameterValue.ExtractAndParseToEnum<OffOnNA>(6) ?? OffOnNA.NA;
-                    var S3 = parameterValue.ExtractAndParseToEnum<OffOnNA>(7) ?? OffOnNA.NA;
-                    var S4 = parameterValue.ExtractAndParseToEnum<OffOnNA>(8) ?? OffOnNA.NA;
-                    var t3 = new QuadrantTextBlockViewModel(1, Model.DeviceButtonInternalSetPoints.Text);
+                    var internalSetpoint1 = parameterValue.ExtractAndParseToEnum<OffOnNA>(5) ?? OffOnNA.NA;
+                    var internalSetpoint2 = parameterValue.ExtractAndParseToEnum<OffOnNA>(6) ?? OffOnNA.NA;
+                    var internalSetpoint3 = parameterValue.ExtractAndParseToEnum<OffOnNA>(7) ?? OffOnNA.NA;
+                    var internalSetpoint4 = parameterValue.ExtractAndParseToEnum<OffOnNA>(8) ?? OffOnNA.NA;
+                    var internalSetPointPanel = new QuadrantTextBlockViewModel(1, Model.DeviceButtonInternalSetPoints.Text);
                     // Item ids 1 to 4 are matched by the refresh branch to update each switch
                     // value.
-                    t3.Items.Add(new QuadrantItemViewModel(1, engine.TranslateString("InternalSetpoint1"), engine.TranslateEnum(S1)));
-                    t3.Items.Add(new QuadrantItemViewModel(2, engine.TranslateString("InternalSetpoint2"), engine.TranslateEnum(S2)));
-                    t3.Items.Add(new QuadrantItemViewModel(3, engine.TranslateString("InternalSetpoint3"), engine.TranslateEnum(S3)));
-                    t3.Items.Add(new QuadrantItemViewModel(4, engine.TranslateString("InternalSetpoint4"), engine.TranslateEnum(S4)));
-                    Model.Inputs.Add(t3);
-                    t3.IsEnabled = Model.DeviceButtonInternalSetPoints.IsEnabled;
+                    internalSetPointPanel.Items.Add(new QuadrantItemViewModel(1, engine.TranslateString("InternalSetpoint1"), engine.TranslateEnum(internalSetpoint1)));
+                    internalSetPointPanel.Items.Add(new QuadrantItemViewModel(2, engine.TranslateString("InternalSetpoint2"), engine.TranslateEnum(internalSetpoint2)));
+                    internalSetPointPanel.Items.Add(new QuadrantItemViewModel(3, engine.TranslateString("InternalSetpoint3"), engine.TranslateEnum(internalSetpoint3)));
+                    internalSetPointPanel.Items.Add(new QuadrantItemViewModel(4, engine.TranslateString("InternalSetpoint4"), engine.TranslateEnum(internalSetpoint4)));
+                    Model.Inputs.Add(internalSetPointPanel);
+                    internalSetPointPanel.IsEnabled = Model.DeviceButtonInternalSetPoints.IsEnabled;
                     // Analog setpoints stay enabled unless any internal switch is Off; NA does not
                     // disable them. For example, On, On, NA, On keeps them enabled, but On, Off,
                     // On, On disables them.
-                    Model.DeviceButtonAnalogSetPoints.IsEnabled = Model.DeviceButtonAnalogSetPoints.HasVisibleParameters && S4 != OffOnNA.Off && S3 != OffOnNA.Off && S2 != OffOnNA.Off && S1 != OffOnNA.Off;
+                    Model.DeviceButtonAnalogSetPoints.IsEnabled = Model.DeviceButtonAnalogSetPoints.HasVisibleParameters && internalSetpoint4 != OffOnNA.Off && internalSetpoint3 != OffOnNA.Off && internalSetpoint2 != OffOnNA.Off && internalSetpoint1 != OffOnNA.Off;
                 }
             }
             else
@@ -165,33 +165,33 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                     // This uses the same U15 parsing and NA fallback as during initialization, so
                     // both paths agree on switch states.
                     string parameterValue = parameter != null ? parameter.DisplayedValue as string : string.Empty;
-                    var S1 = parameterValue.ExtractAndParseToEnum<OffOnNA>(5) ?? OffOnNA.NA;
-                    var S2 = parameterValue.ExtractAndParseToEnum<OffOnNA>(6) ?? OffOnNA.NA;
-                    var S3 = parameterValue.ExtractAndParseToEnum<OffOnNA>(7) ?? OffOnNA.NA;
-                    var S4 = parameterValue.ExtractAndParseToEnum<OffOnNA>(8) ?? OffOnNA.NA;
-                    var t3 = Model.Inputs.FirstOrDefault(x => x.Id == 1);
+                    var internalSetpoint1 = parameterValue.ExtractAndParseToEnum<OffOnNA>(5) ?? OffOnNA.NA;
+                    var internalSetpoint2 = parameterValue.ExtractAndParseToEnum<OffOnNA>(6) ?? OffOnNA.NA;
+                    var internalSetpoint3 = parameterValue.ExtractAndParseToEnum<OffOnNA>(7) ?? OffOnNA.NA;
+                    var internalSetpoint4 = parameterValue.ExtractAndParseToEnum<OffOnNA>(8) ?? OffOnNA.NA;
+                    var internalSetPointPanel = Model.Inputs.FirstOrDefault(x => x.Id == 1);
                     // Each item is updated only if present, so a block with fewer items is
                     // tolerated.
-                    if (t3.Items.Any(x => x.Id == 1))
+                    if (internalSetPointPanel.Items.Any(x => x.Id == 1))
                     {
-                        t3.Items.First(x => x.Id == 1).Value = engine.TranslateEnum(S1);
+                        internalSetPointPanel.Items.First(x => x.Id == 1).Value = engine.TranslateEnum(internalSetpoint1);
                     }
-                    if (t3.Items.Any(x => x.Id == 2))
+                    if (internalSetPointPanel.Items.Any(x => x.Id == 2))
                     {
-                        t3.Items.First(x => x.Id == 2).Value = engine.TranslateEnum(S2);
+                        internalSetPointPanel.Items.First(x => x.Id == 2).Value = engine.TranslateEnum(internalSetpoint2);
                     }
-                    if (t3.Items.Any(x => x.Id == 3))
+                    if (internalSetPointPanel.Items.Any(x => x.Id == 3))
                     {
-                        t3.Items.First(x => x.Id == 3).Value = engine.TranslateEnum(S3);
+                        internalSetPointPanel.Items.First(x => x.Id == 3).Value = engine.TranslateEnum(internalSetpoint3);
                     }
-                    if (t3.Items.Any(x => x.Id == 4))
+                    if (internalSetPointPanel.Items.Any(x => x.Id == 4))
                     {
-                        t3.Items.First(x => x.Id == 4).Value = engine.TranslateEnum(S4);
+                        internalSetPointPanel.Items.First(x => x.Id == 4).Value = engine.TranslateEnum(internalSetpoint4);
                     }
-                    t3.IsEnabled = Model.DeviceButtonInternalSetPoints.IsEnabled;
+                    internalSetPointPanel.IsEnabled = Model.DeviceButtonInternalSetPoints.IsEnabled;
                     // This recomputes the analog button state from the fresh switch values, using
                     // the same rule as initialization.
-                    Model.DeviceButtonAnalogSetPoints.IsEnabled = Model.DeviceButtonAnalogSetPoints.HasVisibleParameters && S4 != OffOnNA.Off && S3 != OffOnNA.Off && S2 != OffOnNA.Off && S1 != OffOnNA.Off;
+                    Model.DeviceButtonAnalogSetPoints.IsEnabled = Model.DeviceButtonAnalogSetPoints.HasVisibleParameters && internalSetpoint4 != OffOnNA.Off && internalSetpoint3 != OffOnNA.Off && internalSetpoint2 != OffOnNA.Off && internalSetpoint1 != OffOnNA.Off;
                 }
                 // The refresh can arrive from a status event, so the parameter file and its list
                 // are checked for null first.

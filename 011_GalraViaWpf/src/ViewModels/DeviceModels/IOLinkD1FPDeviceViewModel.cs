@@ -41,52 +41,52 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
             Model.TitleLeft  = strings.TranslateString("Input");
             Model.TitleRight = strings.TranslateString("Output");
 
-            var iAP = StateMachine.ParameterFile.Parameters.Where(x => x.Name == "E17").FirstOrDefault();
+            var analogInput = StateMachine.ParameterFile.Parameters.Where(x => x.Name == "E17").FirstOrDefault();
 
-            var iAPQuadViewModel =
+            var analogInputQuadViewModel =
                 new QuadrantTextBlockViewModel(0, strings.TranslateString("AnalogSetPoint"));
 
             // The analog set-point panel is always built, even without E17, so that IsEnabled can
             // be set on it later. It is shown only when A11 selects no control input.
-            if (iAP != null)
-                iAPQuadViewModel.Items.Add(new QuadrantItemViewModel(0, strings.TranslateString("InputType"),
-                    (iAP.DisplayedValue as NamedValue<double>).GetReducedDisplayedValue()));
+            if (analogInput != null)
+                analogInputQuadViewModel.Items.Add(new QuadrantItemViewModel(0, strings.TranslateString("InputType"),
+                    (analogInput.DisplayedValue as NamedValue<double>).GetReducedDisplayedValue()));
 
-            var dSG = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "A10");
-            var dSGQuadViewModel =
+            var generatorInput = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "A10");
+            var generatorInputQuadViewModel =
                 new QuadrantTextBlockViewModel(2, strings.TranslateString("SignalGenerator"));
-            if (dSG != null) dSGQuadViewModel.Items.Add(new QuadrantItemViewModel(0, dSG.Description,
-                (dSG.DisplayedValue as NamedValue<double>).GetReducedDisplayedValue()));
+            if (generatorInput != null) generatorInputQuadViewModel.Items.Add(new QuadrantItemViewModel(0, generatorInput.Description,
+                (generatorInput.DisplayedValue as NamedValue<double>).GetReducedDisplayedValue()));
 
-            var dA  = StateMachine.ParameterFile.Parameters.Where(x => x.Name == "J13").FirstOrDefault();
-            var dA2 = StateMachine.ParameterFile.Parameters.Where(x => x.Name == "J14").FirstOrDefault();
+            var statusOutput1  = StateMachine.ParameterFile.Parameters.Where(x => x.Name == "J13").FirstOrDefault();
+            var statusOutput2 = StateMachine.ParameterFile.Parameters.Where(x => x.Name == "J14").FirstOrDefault();
 
-            var dAQuadViewModel = new QuadrantTextBlockViewModel(0, strings.TranslateString("DiagnosticsSignal"));
+            var statusOutputQuadViewModel = new QuadrantTextBlockViewModel(0, strings.TranslateString("DiagnosticsSignal"));
 
             // The diagnostics panel is added only when at least one of J13 or J14 exists. J14
             // takes item slot 1 even when J13 is missing.
-            if (dA != null || dA2 != null)
+            if (statusOutput1 != null || statusOutput2 != null)
             {
-                if (dA != null)
-                    dAQuadViewModel.Items.Add(new QuadrantItemViewModel(0, dA.Description,
-                        (dA.DisplayedValue as NamedValue<double>).Name));
+                if (statusOutput1 != null)
+                    statusOutputQuadViewModel.Items.Add(new QuadrantItemViewModel(0, statusOutput1.Description,
+                        (statusOutput1.DisplayedValue as NamedValue<double>).Name));
 
-                if (dA2 != null)
-                    dAQuadViewModel.Items.Add(new QuadrantItemViewModel(1, dA2.Description,
-                        (dA2.DisplayedValue as NamedValue<double>).Name));
+                if (statusOutput2 != null)
+                    statusOutputQuadViewModel.Items.Add(new QuadrantItemViewModel(1, statusOutput2.Description,
+                        (statusOutput2.DisplayedValue as NamedValue<double>).Name));
 
-                Model.Outputs.Add(dAQuadViewModel);
+                Model.Outputs.Add(statusOutputQuadViewModel);
             }
 
-            var dR1  = StateMachine.ParameterFile.Parameters.Where(x => x.Name == "J25").FirstOrDefault();
-            var dR2  = StateMachine.ParameterFile.Parameters.Where(x => x.Name == "J21").FirstOrDefault();
-            var dRRS = StateMachine.ParameterFile.Parameters.Where(x => x.Name == "A11").FirstOrDefault();
+            var statusOutput3  = StateMachine.ParameterFile.Parameters.Where(x => x.Name == "J25").FirstOrDefault();
+            var controlInputType  = StateMachine.ParameterFile.Parameters.Where(x => x.Name == "J21").FirstOrDefault();
+            var msFunction = StateMachine.ParameterFile.Parameters.Where(x => x.Name == "A11").FirstOrDefault();
 
             // A11 selects the input layout. "1" shows one control input, "2" shows two, and any
             // other value, or no A11 at all, shows the analog set-point and signal-generator
             // panels. The comparison is on the raw DataValue string, so "01" or " 1" falls through
             // to the last case.
-            if (dRRS != null && dRRS.DataValue.Equals("1"))
+            if (msFunction != null && msFunction.DataValue.Equals("1"))
             {
                 Model.InputType = DeviceInputType.InputOne;
                 var dEQuadViewModel1 = new QuadrantTextBlockViewModel(0, strings.TranslateString("FirstControlInput"));
@@ -95,7 +95,7 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 dEQuadViewModel1.IsEnabled = true;
                 Model.Inputs.Add(dEQuadViewModel1);
             }
-            else if (dRRS != null && dRRS.DataValue.Equals("2"))
+            else if (msFunction != null && msFunction.DataValue.Equals("2"))
             {
                 Model.InputType = DeviceInputType.InputTwo;
                 var dEQuadViewModelS = new QuadrantTextBlockViewModel(0, strings.TranslateString("FirstControlInput"));
@@ -115,8 +115,8 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
             else
             {
                 Model.InputType = DeviceInputType.NoInput;
-                Model.Inputs.Add(iAPQuadViewModel);
-                Model.Inputs.Add(dSGQuadViewModel);
+                Model.Inputs.Add(analogInputQuadViewModel);
+                Model.Inputs.Add(generatorInputQuadViewModel);
             }
 
 
@@ -188,10 +188,10 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 "/Resources/Images/DeviceModelImages/Sollwert.svg");
             // The panel's enabled state is copied once from the button. Later changes to the
             // button do not reach the panel.
-            iAPQuadViewModel.IsEnabled = Model.DeviceButtonSetPoint.IsEnabled;
+            analogInputQuadViewModel.IsEnabled = Model.DeviceButtonSetPoint.IsEnabled;
             Model.DeviceButtonDigitalSetPoint = GetDeviceButton(ControlType.DigitalSetPoint,
                 "/Resources/Images/DeviceModelImages/Digitaler_Sollwert.svg");
-            dSGQuadViewModel.IsEnabled = Model.DeviceButtonDigitalSetPoint.IsEnabled;
+            generatorInputQuadViewModel.IsEnabled = Model.DeviceButtonDigitalSetPoint.IsEnabled;
             Model.DeviceButtonRamps =
                 GetDeviceButton(ControlType.Ramps, "/Resources/Images/DeviceModelImages/Rampen.svg");
             Model.DeviceButtonMinMax =
@@ -218,18 +218,18 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 "/Resources/Images/DeviceModelImages/Regelkreis_2.svg");
             // The diagnostics panel follows the diagnostics-output button. It was already added to
             // Outputs before the button existed, so only its enabled flag is set here.
-            dAQuadViewModel.IsEnabled = Model.DeviceButtonDiagnosticsExit.IsEnabled;
+            statusOutputQuadViewModel.IsEnabled = Model.DeviceButtonDiagnosticsExit.IsEnabled;
             Model.DeviceButtonFirstOutput =
                 GetDeviceButton(ControlType.FieldbusSignalOutput1, "/Resources/Images/DeviceModelImages/STATUS_OUT.svg");
 
             // The status output panel and its button appear only when J21 holds "0" or "1". Any
             // other value hides the button, and the override below then marks its parameter group.
-            if (dR2 != null && (dR2.DataValue.Equals("0") || dR2.DataValue.Equals("1")))
+            if (controlInputType != null && (controlInputType.DataValue.Equals("0") || controlInputType.DataValue.Equals("1")))
             {
                 var dOQuadViewModel1 = new QuadrantTextBlockViewModel(0, strings.TranslateString("StateOutput"));
 
-                dOQuadViewModel1.Items.Add(new QuadrantItemViewModel(0, dR2.Description,
-                    (dR2.DisplayedValue as NamedValue<double>).Name));
+                dOQuadViewModel1.Items.Add(new QuadrantItemViewModel(0, controlInputType.Description,
+                    (controlInputType.DisplayedValue as NamedValue<double>).Name));
 
                 dOQuadViewModel1.IsEnabled = Model.DeviceButtonFirstOutput.IsEnabled;
                 Model.Outputs.Add(dOQuadViewModel1);
@@ -253,12 +253,12 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
 
             // This is the same rule as for the first output, applied to J25 and the second output
             // button.
-            if (dR1 != null && (dR1.DataValue.Equals("0") || dR1.DataValue.Equals("1")))
+            if (statusOutput3 != null && (statusOutput3.DataValue.Equals("0") || statusOutput3.DataValue.Equals("1")))
             {
                 var dOQuadViewModel1 = new QuadrantTextBlockViewModel(0, strings.TranslateString("StateOutput"));
 
-                dOQuadViewModel1.Items.Add(new QuadrantItemViewModel(0, dR1.Description,
-                    (dR1.DisplayedValue as NamedValue<double>).Name));
+                dOQuadViewModel1.Items.Add(new QuadrantItemViewModel(0, statusOutput3.Description,
+                    (statusOutput3.DisplayedValue as NamedValue<double>).Name));
 
                 dOQuadViewModel1.IsEnabled = Model.DeviceButtonSecondOutput.IsEnabled;
                 Model.Outputs.Add(dOQuadViewModel1);
@@ -290,13 +290,13 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
             
             
 
-            // This runs after iAPQuadViewModel.IsEnabled was copied from the set-point button, so
+            // This runs after analogInputQuadViewModel.IsEnabled was copied from the set-point button, so
             // the analog set-point panel keeps the earlier state. Any A10 value that converts to
             // true, i.e. non-zero, disables the set-point button; for example 0 leaves it enabled
             // and 1 disables it.
-            if (dSG != null)
+            if (generatorInput != null)
                 Model.DeviceButtonSetPoint.IsEnabled =
-                    !System.Convert.ToBoolean((dSG.DisplayedValue as NamedValue<double>).Value);
+                    !System.Convert.ToBoolean((generatorInput.DisplayedValue as NamedValue<double>).Value);
 
            
             // The value is a fixed label, "IOLink" or "Serial", taken from the parameter file's

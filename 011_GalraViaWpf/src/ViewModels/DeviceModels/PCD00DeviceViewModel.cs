@@ -61,19 +61,19 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
 
             // "U15" supplies the bit states used by the internal setpoint and by the setpoint
             // enables.
-            var ditheringFreuqencyParamter = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "U15");
-            var stateLinearization = ditheringFreuqencyParamter == null ? string.Empty : ditheringFreuqencyParamter.DisplayedValue as string;
+            var u15Parameter = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "U15");
+            var u15Text = u15Parameter == null ? string.Empty : u15Parameter.DisplayedValue as string;
 
             // Positions 5 to 8 of the "U15" displayed text are each parsed as an OffOnNA state. An
             // absent parameter or a non-string value gives an empty string, and every position
             // that cannot be parsed falls back to NA, so missing data never counts as On.
-            var levelPassword = EnumTools.ExtractAndParseToEnum<OffOnNA>(stateLinearization, 5) ?? OffOnNA.NA;
+            var internalSetpoint1 = EnumTools.ExtractAndParseToEnum<OffOnNA>(u15Text, 5) ?? OffOnNA.NA;
 
-            var state5Parameter = EnumTools.ExtractAndParseToEnum<OffOnNA>(stateLinearization, 6) ?? OffOnNA.NA;
+            var internalSetpoint2 = EnumTools.ExtractAndParseToEnum<OffOnNA>(u15Text, 6) ?? OffOnNA.NA;
 
-            var state6Parameter = EnumTools.ExtractAndParseToEnum<OffOnNA>(stateLinearization, 7) ?? OffOnNA.NA;
+            var internalSetpoint3 = EnumTools.ExtractAndParseToEnum<OffOnNA>(u15Text, 7) ?? OffOnNA.NA;
 
-            var state7Parameter = EnumTools.ExtractAndParseToEnum<OffOnNA>(stateLinearization, 8) ?? OffOnNA.NA;
+            var internalSetpoint4 = EnumTools.ExtractAndParseToEnum<OffOnNA>(u15Text, 8) ?? OffOnNA.NA;
 
             // Interner Sollwert
             var internalSetPointParameter = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "N");
@@ -115,10 +115,10 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 // This dereferences the "N" parameter without a null check, so the first build
                 // expects "N" to exist. "IA" and "IB" below are used the same way.
                 input1.Items.Add(new QuadrantItemViewModel(0, internalSetPointParameter.Description, internalSetPoint));
-                input1.Items.Add(new QuadrantItemViewModel(1, translator.TranslateString("InternalSetpoint1"), translator.TranslateEnum(levelPassword)));
-                input1.Items.Add(new QuadrantItemViewModel(2, translator.TranslateString("InternalSetpoint2"), translator.TranslateEnum(state5Parameter)));
-                input1.Items.Add(new QuadrantItemViewModel(3, translator.TranslateString("InternalSetpoint3"), translator.TranslateEnum(state6Parameter)));
-                input1.Items.Add(new QuadrantItemViewModel(4, translator.TranslateString("InternalSetpoint4"), translator.TranslateEnum(state7Parameter)));
+                input1.Items.Add(new QuadrantItemViewModel(1, translator.TranslateString("InternalSetpoint1"), translator.TranslateEnum(internalSetpoint1)));
+                input1.Items.Add(new QuadrantItemViewModel(2, translator.TranslateString("InternalSetpoint2"), translator.TranslateEnum(internalSetpoint2)));
+                input1.Items.Add(new QuadrantItemViewModel(3, translator.TranslateString("InternalSetpoint3"), translator.TranslateEnum(internalSetpoint3)));
+                input1.Items.Add(new QuadrantItemViewModel(4, translator.TranslateString("InternalSetpoint4"), translator.TranslateEnum(internalSetpoint4)));
                 Model.Inputs.Add(input1);
                 // The enable state is copied once during the build. The status refresh does not
                 // copy it again.
@@ -210,16 +210,16 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                         Model.Inputs.First(x => x.Id == 1).Items.First(x => x.Id == 0).Value = internalSetPoint;
 
                     if (Model.Inputs.First(x => x.Id == 1).Items.Any(x => x.Id == 1))
-                        Model.Inputs.First(x => x.Id == 1).Items.First(x => x.Id == 1).Value = translator.TranslateEnum(levelPassword);
+                        Model.Inputs.First(x => x.Id == 1).Items.First(x => x.Id == 1).Value = translator.TranslateEnum(internalSetpoint1);
 
                     if (Model.Inputs.First(x => x.Id == 1).Items.Any(x => x.Id == 2))
-                        Model.Inputs.First(x => x.Id == 1).Items.First(x => x.Id == 2).Value = translator.TranslateEnum(state5Parameter);
+                        Model.Inputs.First(x => x.Id == 1).Items.First(x => x.Id == 2).Value = translator.TranslateEnum(internalSetpoint2);
 
                     if (Model.Inputs.First(x => x.Id == 1).Items.Any(x => x.Id == 3))
-                        Model.Inputs.First(x => x.Id == 1).Items.First(x => x.Id == 3).Value = translator.TranslateEnum(state6Parameter);
+                        Model.Inputs.First(x => x.Id == 1).Items.First(x => x.Id == 3).Value = translator.TranslateEnum(internalSetpoint3);
 
                     if (Model.Inputs.First(x => x.Id == 1).Items.Any(x => x.Id == 4))
-                        Model.Inputs.First(x => x.Id == 1).Items.First(x => x.Id == 4).Value = translator.TranslateEnum(state7Parameter);
+                        Model.Inputs.First(x => x.Id == 1).Items.First(x => x.Id == 4).Value = translator.TranslateEnum(internalSetpoint4);
                 }
 
                 // Sollwert
@@ -284,17 +284,17 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
 
             // Enables
             Model.DeviceButtonAnalogSetPointA.IsEnabled = Model.DeviceButtonAnalogSetPointA.HasVisibleParameters
-                && state5Parameter != OffOnNA.On
-                && state6Parameter != OffOnNA.On
-                && state7Parameter != OffOnNA.On
-                && levelPassword != OffOnNA.On;
+                && internalSetpoint2 != OffOnNA.On
+                && internalSetpoint3 != OffOnNA.On
+                && internalSetpoint4 != OffOnNA.On
+                && internalSetpoint1 != OffOnNA.On;
             // Same rule as setpoint A: B is enabled only while it has visible parameters and none
             // of the four "U15" states is On. NA and Off both leave it enabled.
             Model.DeviceButtonAnalogSetPointB.IsEnabled = Model.DeviceButtonAnalogSetPointB.HasVisibleParameters
-                && state5Parameter != OffOnNA.On
-                && state6Parameter != OffOnNA.On
-                && state7Parameter != OffOnNA.On
-                && levelPassword != OffOnNA.On;
+                && internalSetpoint2 != OffOnNA.On
+                && internalSetpoint3 != OffOnNA.On
+                && internalSetpoint4 != OffOnNA.On
+                && internalSetpoint1 != OffOnNA.On;
             #endregion
         }
     }

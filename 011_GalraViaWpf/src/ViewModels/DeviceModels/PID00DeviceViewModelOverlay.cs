@@ -69,7 +69,7 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
 
             // Colour passes run in this order, so a later pass overwrites an earlier one: if point
             // 3 or 4 is also Id 0 or 1, the A or B colour wins.
-            foreach (var item in Model.MeasurementPoints.Where(go))
+            foreach (var item in Model.MeasurementPoints.Where(IsMeasuringPoint3))
             {
                 // A null colour leaves the point's default background unchanged.
                 if (item == null || _measuringPoint3Color == null) continue;
@@ -78,7 +78,7 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 // keeping its alpha.
                 item.Background = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(value.A, value.R, value.G, value.B));
             }
-            foreach (var item in Model.MeasurementPoints.Where(gp))
+            foreach (var item in Model.MeasurementPoints.Where(IsMeasuringPoint4))
             {
                 if (item == null || _measuringPoint4Color == null) continue;
                 var value = _measuringPoint4Color.Value;
@@ -146,14 +146,14 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
         }
 
         //------------------------------------------------------------------------------
-        private bool go(MeasurementPointViewModel x)
+        private bool IsMeasuringPoint3(MeasurementPointViewModel x)
         {
            // Filter for the point whose Id equals the configured third measuring point.
            return x.Id == (int)_measuringPoint3;
         }
 
         //------------------------------------------------------------------------------
-        private bool gp(MeasurementPointViewModel x)
+        private bool IsMeasuringPoint4(MeasurementPointViewModel x)
         {
            return x.Id == (int)_measuringPoint4;
         }

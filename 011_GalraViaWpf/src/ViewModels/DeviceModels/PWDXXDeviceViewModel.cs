@@ -57,13 +57,13 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
 
             // A missing parameter gives null; the quadrant then shows empty description and value
             // text rather than failing.
-            var p1 = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "E17");
-            var p2 = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "E11");
-            var p3 = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "E81");
-            var p4 = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "P21");
+            var e17 = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "E17");
+            var e11 = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "E11");
+            var e81 = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "E81");
+            var p21 = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "P21");
 
-            var p7 = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "IA");
-            var p8 = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "IB");
+            var ia = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "IA");
+            var ib = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.Name == "IB");
 
             // Block Schaltbild initialisieren.
             if (isInit == true)
@@ -83,8 +83,8 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 var leftTitle1 = new QuadrantTextBlockViewModel((int)QuadrantType.TopLeft, Model.DeviceButtonAnalogSetpoints.Text);
                 {
                     var title = new QuadrantItemViewModel(0,
-                        p1?.Description,
-                        p1?.Value?.ToString(),
+                        e17?.Description,
+                        e17?.Value?.ToString(),
                         null);
 
                     leftTitle1.Items.Add(title);
@@ -96,8 +96,8 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 var leftTitle2 = new QuadrantTextBlockViewModel((int)QuadrantType.Middle, Model.DeviceButtonFeedback.Text);
                 {
                     var title = new QuadrantItemViewModel(0,
-                        p2?.Description,
-                        p2?.Value?.ToString(),
+                        e11?.Description,
+                        e11?.Value?.ToString(),
                         null);
 
                     leftTitle2.Items.Add(title);
@@ -113,8 +113,8 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 var rightTitle1 = new QuadrantTextBlockViewModel((int)QuadrantType.TopLeft, Model.DeviceButtonMagnetA.Text);
                 {
                     var title = new QuadrantItemViewModel(0,
-                        p7?.Description,
-                        p7?.Value?.ToString(),
+                        ia?.Description,
+                        ia?.Value?.ToString(),
                         null);
 
                     rightTitle1.Items.Add(title);
@@ -126,8 +126,8 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 var rightTitle2 = new QuadrantTextBlockViewModel((int)QuadrantType.TopRight, Model.DeviceButtonMagnetB.Text);
                 {
                     var title = new QuadrantItemViewModel(0,
-                        p8?.Description,
-                        p8?.Value?.ToString(),
+                        ib?.Description,
+                        ib?.Value?.ToString(),
                         null);
 
                     rightTitle2.Items.Add(title);
@@ -139,8 +139,8 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 var rightTitle3 = new QuadrantTextBlockViewModel((int)QuadrantType.Middle, Model.DeviceButtonSensorSupply.Text);
                 {
                     var title = new QuadrantItemViewModel(0,
-                        p3?.Description,
-                        p3?.Value?.ToString(),
+                        e81?.Description,
+                        e81?.Value?.ToString(),
                         null);
 
                     rightTitle3.Items.Add(title);
@@ -153,7 +153,7 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 {
                     var title = new QuadrantItemViewModel(0,
                         translation.TranslateString("MonitorOutParameterName"),
-                        (double?)p4?.Value > 0 ? translation.TranslateString("KomparatorAusgang") : translation.TranslateString("IstwertAusgang"),
+                        (double?)p21?.Value > 0 ? translation.TranslateString("KomparatorAusgang") : translation.TranslateString("IstwertAusgang"),
                         null);
 
                     rightTitle4.Items.Add(title);

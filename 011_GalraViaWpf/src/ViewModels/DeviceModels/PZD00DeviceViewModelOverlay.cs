@@ -68,10 +68,10 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
             {
                 if (measure != null && _measuringPoint3Color.HasValue)
                 {
-                    var backgroundtest = _measuringPoint3Color.Value;
+                    var pointColor = _measuringPoint3Color.Value;
                     // The System.Drawing colour is copied channel by channel into a WPF colour,
                     // with alpha kept. For example, ARGB 255,255,0,0 gives an opaque red brush.
-                    measure.Background = new SolidColorBrush(System.Windows.Media.Color.FromArgb(backgroundtest.A, backgroundtest.R, backgroundtest.G, backgroundtest.B));
+                    measure.Background = new SolidColorBrush(System.Windows.Media.Color.FromArgb(pointColor.A, pointColor.R, pointColor.G, pointColor.B));
                 }
             }
 
@@ -80,8 +80,8 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
             {
                 if (measure != null && _measuringPoint4Color.HasValue)
                 {
-                    var backgroundtest = _measuringPoint4Color.Value;
-                    measure.Background = new SolidColorBrush(System.Windows.Media.Color.FromArgb(backgroundtest.A, backgroundtest.R, backgroundtest.G, backgroundtest.B));
+                    var pointColor = _measuringPoint4Color.Value;
+                    measure.Background = new SolidColorBrush(System.Windows.Media.Color.FromArgb(pointColor.A, pointColor.R, pointColor.G, pointColor.B));
                 }
             }
 
@@ -92,8 +92,8 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
             {
                 if (measure != null && _measuringPointAColor.HasValue)
                 {
-                    var backgroundtest = _measuringPointAColor.Value;
-                    measure.Background = new SolidColorBrush(System.Windows.Media.Color.FromArgb(backgroundtest.A, backgroundtest.R, backgroundtest.G, backgroundtest.B));
+                    var pointColor = _measuringPointAColor.Value;
+                    measure.Background = new SolidColorBrush(System.Windows.Media.Color.FromArgb(pointColor.A, pointColor.R, pointColor.G, pointColor.B));
                 }
             }
 
@@ -101,8 +101,8 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
             {
                 if (measure != null && _measuringPointBColor.HasValue)
                 {
-                    var backgroundtest = _measuringPointBColor.Value;
-                    measure.Background = new SolidColorBrush(System.Windows.Media.Color.FromArgb(backgroundtest.A, backgroundtest.R, backgroundtest.G, backgroundtest.B));
+                    var pointColor = _measuringPointBColor.Value;
+                    measure.Background = new SolidColorBrush(System.Windows.Media.Color.FromArgb(pointColor.A, pointColor.R, pointColor.G, pointColor.B));
                 }
             }
 
@@ -124,8 +124,8 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
             {
                 if (item.PropertyType == typeof(DeviceButtonViewModel))
                 {
-                    var test = item.GetValue(Model);
-                    typeof(DeviceButtonViewModel).GetProperty("Cursor").SetValue(test, Cursors.Arrow);
+                    var button = item.GetValue(Model);
+                    typeof(DeviceButtonViewModel).GetProperty("Cursor").SetValue(button, Cursors.Arrow);
                 }
             }
         }
