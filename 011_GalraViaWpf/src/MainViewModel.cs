@@ -122,7 +122,7 @@ namespace GalraVia.Wpf
             CommandHandler.Register(terminalCommand, OnTerminalModeRequester);
             CommandHandler.Register(ExpertModeCommand, OnExpertModeRequester);
             CommandHandler.Register(developerModeCommand, OnDeveloperModeRequester);
-            CommandHandler.Register(productionModeCommand, OnProductionModeRequeseter);
+            CommandHandler.Register(productionModeCommand, OnProductionModeRequester);
             CommandHandler.Register(ServiceModeCommand, OnServiceModeRequester);
             CommandHandler.Register(processDataCommand, OnProcessDataRequester);
             CommandHandler.Register(DefaultModeCommand, OnDefaultModeRequester);
@@ -134,7 +134,7 @@ namespace GalraVia.Wpf
         /// </summary>
         public void InitComplete()
         {
-            StateMachine.ExpertModeChanged += OnExpertModeChanged;
+            StateMachine.ProgramModeChanged += OnProgramModeChanged;
         }
 
         /// <summary>
@@ -142,7 +142,7 @@ namespace GalraVia.Wpf
         /// it is an event handler, so an exception from the parameter read is not returned to the
         /// raiser.
         /// </summary>
-        async void OnExpertModeChanged(object sender, ProgrammModeChangedEventArgs e)
+        async void OnProgramModeChanged(object sender, ProgrammModeChangedEventArgs e)
         {
             ProgramMode = e.ProgramMode;
 
@@ -250,7 +250,7 @@ namespace GalraVia.Wpf
             }
         }
 
-        void OnProductionModeRequeseter()
+        void OnProductionModeRequester()
         {
             // Production mode is the IO-Link name for DeveloperMode. Both requests end in the same
             // state and differ only in DeveloperModeName.
@@ -278,7 +278,7 @@ namespace GalraVia.Wpf
                     // does not respond during that time.
                     Thread.Sleep(2000);
                 }
-                // Setting the state machine's mode raises ExpertModeChanged. That handler updates
+                // Setting the state machine's mode raises ProgramModeChanged. That handler updates
                 // the bound ProgramMode and may start the full parameter read.
                 StateMachine.ProgramMode = ProgramMode.DeveloperMode;
             }
@@ -752,7 +752,7 @@ namespace GalraVia.Wpf
         /// </summary>
         protected override void Dispose(bool isDisposing)
         {
-            StateMachine.ExpertModeChanged -= OnExpertModeChanged;
+            StateMachine.ProgramModeChanged -= OnProgramModeChanged;
             base.Dispose(isDisposing);
         }
 

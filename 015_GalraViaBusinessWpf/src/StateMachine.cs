@@ -75,7 +75,7 @@ namespace GalraVia.Business.Wpf
 
         #region Events
 
-        public event EventHandler<ProgrammModeChangedEventArgs> ExpertModeChanged = delegate { };
+        public event EventHandler<ProgrammModeChangedEventArgs> ProgramModeChanged = delegate { };
         public event EventHandler DeviceDisconnected = delegate { };
         public event EventHandler DeviceDisconnectedInOscilloscopeMode = delegate { };
         public event EventHandler<ElectronicTypeEventArgs> DeviceNotFound = delegate { };
@@ -133,7 +133,7 @@ namespace GalraVia.Business.Wpf
         }
 
         /// <summary>
-        /// Every change raises ExpertModeChanged, so screens and parameters follow the new mode.
+        /// Every change raises ProgramModeChanged, so screens and parameters follow the new mode.
         /// </summary>
         public ProgramMode ProgramMode
         {
@@ -145,7 +145,7 @@ namespace GalraVia.Business.Wpf
                     return;
                 }
                 _programMode = value;
-                ExpertModeChanged(this, new ProgrammModeChangedEventArgs(value));
+                ProgramModeChanged(this, new ProgrammModeChangedEventArgs(value));
             }
         }
 
@@ -509,8 +509,8 @@ namespace GalraVia.Business.Wpf
             {
                 parameter.PropertyChanged -= OnParameterPropertyChanged;
                 parameter.PropertyChanged += OnParameterPropertyChanged;
-                ExpertModeChanged -= parameter.OnProgrammModeChanged;
-                ExpertModeChanged += parameter.OnProgrammModeChanged;
+                ProgramModeChanged -= parameter.OnProgrammModeChanged;
+                ProgramModeChanged += parameter.OnProgrammModeChanged;
             }
         }
 

@@ -188,7 +188,7 @@ namespace GalraVia.Wpf.ViewModels
 
         private void RegisterEvents()
         {
-            StateMachine.ExpertModeChanged += new EventHandler<ProgrammModeChangedEventArgs>(OnExpertModeChanged);
+            StateMachine.ProgramModeChanged += new EventHandler<ProgrammModeChangedEventArgs>(OnProgramModeChanged);
             StateMachine.IOLinkDataOutputChanged += new EventHandler<EventArgs>(IOLinkDataOutputChanged);
             StateMachine.IOLinkDataInputChanged += new EventHandler<EventArgs>(IOLinkDataInputChanged);
         }
@@ -198,7 +198,7 @@ namespace GalraVia.Wpf.ViewModels
         /// shown control type among the groups visible in that mode, filtered by developer,
         /// customer area, expert or user permission.
         /// </summary>
-        private void OnExpertModeChanged(object sender, EventArgs e)
+        private void OnProgramModeChanged(object sender, EventArgs e)
         {
             StateMachine.RefreshScreenModel(Model);
             ParameterGroupModel parameterGroup;
@@ -237,7 +237,7 @@ namespace GalraVia.Wpf.ViewModels
             {
                 // These handlers are unsubscribed before a new DevicePage is requested. Otherwise
                 // both this instance and the new one would react to later state machine events.
-                StateMachine.ExpertModeChanged -= new EventHandler<ProgrammModeChangedEventArgs>(OnExpertModeChanged);
+                StateMachine.ProgramModeChanged -= new EventHandler<ProgrammModeChangedEventArgs>(OnProgramModeChanged);
                 StateMachine.IOLinkDataOutputChanged -= new EventHandler<EventArgs>(IOLinkDataOutputChanged);
                 StateMachine.IOLinkDataInputChanged -= new EventHandler<EventArgs>(IOLinkDataInputChanged);
                 Request<DevicePage>();
@@ -274,7 +274,7 @@ namespace GalraVia.Wpf.ViewModels
         protected override void Dispose(bool isDisposing)
         {
             base.Dispose(isDisposing);
-            StateMachine.ExpertModeChanged -= new EventHandler<ProgrammModeChangedEventArgs>(OnExpertModeChanged);
+            StateMachine.ProgramModeChanged -= new EventHandler<ProgrammModeChangedEventArgs>(OnProgramModeChanged);
             StateMachine.IOLinkDataOutputChanged -= new EventHandler<EventArgs>(IOLinkDataOutputChanged);
             StateMachine.IOLinkDataInputChanged -= new EventHandler<EventArgs>(IOLinkDataInputChanged);
         }

@@ -60,7 +60,7 @@ namespace GalraVia.Wpf.ViewModels
         #region Public properties
 
         /// <summary>
-        /// True only for the three expert modes; refreshed through OnExpertModeChanged.
+        /// True only for the three expert modes; refreshed through OnProgramModeChanged.
         /// </summary>
         public bool IsExpertMode => StateMachine.ProgramMode == ProgramMode.Expert1
                                     || StateMachine.ProgramMode == ProgramMode.Expert2
@@ -104,7 +104,7 @@ namespace GalraVia.Wpf.ViewModels
 
         private void RegisterEvents()
         {
-            StateMachine.ExpertModeChanged += OnExpertModeChanged;
+            StateMachine.ProgramModeChanged += OnProgramModeChanged;
             StateMachine.DeviceDisconnected += OnDeviceDisconnected;
         }
 
@@ -144,7 +144,7 @@ namespace GalraVia.Wpf.ViewModels
             RequestLast<MainScreenViewModel>();
         }
 
-        private void OnExpertModeChanged(object sender, EventArgs e)
+        private void OnProgramModeChanged(object sender, EventArgs e)
         {
             OnPropertyChanged(() => IsExpertMode);
         }
@@ -374,7 +374,7 @@ namespace GalraVia.Wpf.ViewModels
         {
             base.Dispose(isDisposing);
 
-            StateMachine.ExpertModeChanged -= OnExpertModeChanged;
+            StateMachine.ProgramModeChanged -= OnProgramModeChanged;
             StateMachine.DeviceDisconnected -= OnDeviceDisconnected;
         }
 

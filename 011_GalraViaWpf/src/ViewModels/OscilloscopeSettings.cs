@@ -110,7 +110,7 @@ namespace GalraVia.Wpf.ViewModels
             ResetModel(StateMachine.GetScreenModel<OscilloscopeSettingsModel>());
             StateMachine.DeviceDisconnected += OnDeviceDisconnected;
             StateMachine.OscilloscopeModeChanged += OnOscilloscopeModeChanged;
-            StateMachine.ExpertModeChanged += OnProgramModeChanged;
+            StateMachine.ProgramModeChanged += OnProgramModeChanged;
             // Starts unlocked. Locking happens on start and stop, and unlocking happens when the
             // mode-change event arrives.
             Model.IsUiLocked = false;
@@ -1170,7 +1170,7 @@ namespace GalraVia.Wpf.ViewModels
             StateMachine.DeviceDisconnected -= OnDeviceDisconnected;
             StateMachine.DeviceDisconnectedInOscilloscopeMode -= OnDeviceDisconnectedInOscilloscopeMode;
             StateMachine.OscilloscopeModeChanged -= OnOscilloscopeModeChanged;
-            StateMachine.ExpertModeChanged -= OnProgramModeChanged;
+            StateMachine.ProgramModeChanged -= OnProgramModeChanged;
         }
 
         #region Resourcen

@@ -579,7 +579,7 @@ namespace GalraVia.Wpf.ViewModels.DevicePages
 
 		private void RegisterEvents()
 		{
-			StateMachine.ExpertModeChanged += OnExpertModeChanged;
+			StateMachine.ProgramModeChanged += OnProgramModeChanged;
 			StateMachine.SignalGeneratorStateChanged += OnSignalGeneratorStateChanged;
 		}
 
@@ -588,7 +588,7 @@ namespace GalraVia.Wpf.ViewModels.DevicePages
 			OnPropertyChanged(() => IsSignalGeneratorRunning);
 		}
 
-		private void OnExpertModeChanged(object sender, System.EventArgs eventArgs)
+		private void OnProgramModeChanged(object sender, System.EventArgs eventArgs)
 		{
 			OnPropertyChanged(() => IsExpertMode);
 		}
@@ -600,7 +600,7 @@ namespace GalraVia.Wpf.ViewModels.DevicePages
 		protected override void Dispose(bool isDisposing)
 		{
 			base.Dispose(isDisposing);
-			StateMachine.ExpertModeChanged -= OnExpertModeChanged;
+			StateMachine.ProgramModeChanged -= OnProgramModeChanged;
 			StateMachine.SignalGeneratorStateChanged -= OnSignalGeneratorStateChanged;
 		}
 
