@@ -103,7 +103,7 @@ namespace LanriRen.QUALARO.Components
             if (_titleCenter != null)
             {
                 // All titles are drawn 25 units below the top edge.
-                double margenArripa = 25;
+                double titleTop = 25;
 
                 // This branch runs when either side title is set. A side title that is not set
                 // is not drawn.
@@ -119,21 +119,21 @@ namespace LanriRen.QUALARO.Components
                     {
                         if (child is QuadrantTextBlock)
                         {
-                            QuadrantTextBlock qtb = child as QuadrantTextBlock;
+                            QuadrantTextBlock textBlock = child as QuadrantTextBlock;
                             // Blocks with ConnectedToLeft set size the right panel. All other
                             // blocks size the left panel.
-                            if (qtb.GetValue(LinkLayout.ConnectedToLeftProperty) != null)
+                            if (textBlock.GetValue(LinkLayout.ConnectedToLeftProperty) != null)
                             {
-                                if (qtb.DesiredSize.Width > paddingRight)
+                                if (textBlock.DesiredSize.Width > paddingRight)
                                 {
-                                    paddingRight = qtb.DesiredSize.Width;
+                                    paddingRight = textBlock.DesiredSize.Width;
                                 }
                             }
                             else
                             {
-                                if (qtb.DesiredSize.Width > paddingLeft)
+                                if (textBlock.DesiredSize.Width > paddingLeft)
                                 {
-                                    paddingLeft = qtb.DesiredSize.Width;
+                                    paddingLeft = textBlock.DesiredSize.Width;
                                 }
                             }
                         }
@@ -155,13 +155,13 @@ namespace LanriRen.QUALARO.Components
                     // The 205-wide box is centred on the panel midpoint. A 120 panel gives x = 60
                     // - 102.5 = -42.5, and centred alignment puts the text's centre at 60.
                     if (_titleLeft != null)
-                        drawingContext.DrawText(_titleLeft, new Point((paddingLeft / 2) - (_titleLeft.MaxTextWidth / 2), margenArripa));
+                        drawingContext.DrawText(_titleLeft, new Point((paddingLeft / 2) - (_titleLeft.MaxTextWidth / 2), titleTop));
                     // The box centre lands on the right panel's midpoint. Width 800 with a 100
                     // panel gives x = 800 - (102.5 + 50) = 647.5, so the centre is at 750.
                     if (_titleRight != null)
-                        drawingContext.DrawText(_titleRight, new Point(finalSize.Width - ((_titleRight.MaxTextWidth / 2) + (paddingRight / 2)), margenArripa));
+                        drawingContext.DrawText(_titleRight, new Point(finalSize.Width - ((_titleRight.MaxTextWidth / 2) + (paddingRight / 2)), titleTop));
                     // The centre title starts at the left panel's edge.
-                    drawingContext.DrawText(_titleCenter, new Point(paddingLeft, margenArripa));
+                    drawingContext.DrawText(_titleCenter, new Point(paddingLeft, titleTop));
                 }
                 else
                 {
@@ -173,7 +173,7 @@ namespace LanriRen.QUALARO.Components
                     drawingContext.DrawGeometry(Background, null, new RectangleGeometry(new Rect(new Point(0, 0), finalSize)));
                     drawingContext.DrawGeometry(SidesBackground, null, new RectangleGeometry(new Rect(0, 0, SidesWidth, finalSize.Height)));
                     drawingContext.DrawGeometry(SidesBackground, null, new RectangleGeometry(new Rect(finalSize.Width - SidesWidth, 0, SidesWidth, finalSize.Height)));
-                    drawingContext.DrawText(_titleCenter, new Point(0, margenArripa));
+                    drawingContext.DrawText(_titleCenter, new Point(0, titleTop));
                 }
 
             }

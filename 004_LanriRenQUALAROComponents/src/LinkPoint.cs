@@ -97,7 +97,7 @@ namespace LanriRen.QUALARO.Components
             {
                 var split = text.Split(' ');
 
-                var sb_breaked = new StringBuilder(split[0]);
+                var wrappedText = new StringBuilder(split[0]);
 
                 foreach (var word in split.Skip(1))
                 {
@@ -105,19 +105,19 @@ namespace LanriRen.QUALARO.Components
                     // length test only counts before the first break. Empty words from repeated
                     // spaces never force a break.
                     if (word.Length > 0 && char.IsDigit(word[0]) ||
-                        !sb_breaked.ToString().Contains(Environment.NewLine) && 
-                        sb_breaked.Length + word.Length > 12)
+                        !wrappedText.ToString().Contains(Environment.NewLine) && 
+                        wrappedText.Length + word.Length > 12)
                     {
-                        sb_breaked.Append(Environment.NewLine);
+                        wrappedText.Append(Environment.NewLine);
                     }
                     else
                     {
-                        sb_breaked.Append(" ");
+                        wrappedText.Append(" ");
                     }
-                    sb_breaked.Append(word);
+                    wrappedText.Append(word);
                 }
 
-                newText = sb_breaked.ToString();
+                newText = wrappedText.ToString();
             }
 
             return newText;

@@ -223,13 +223,13 @@ namespace JALVARIO
 					int portID = 0;
 					// Ports are only appended when the array is empty; with the two ports set up
 					// by IOL_Create the loop only fills the existing entries.
-					bool creat = Port.Length == 0;
+					bool appendPorts = Port.Length == 0;
 					// Stops at whichever comes first: the byte count the driver reported or the
 					// last port in the array.
 					while (index < DataLength && portID <= Port.Length - 1)
 					{
 						//es ist noch kein Port vorhanden --> neuer Port wird angelegt
-						if (creat)
+						if (appendPorts)
 						{
 							Port = (clsPort[])Microsoft.VisualBasic.CompilerServices.Utils.CopyArray((Array)Port, new clsPort[Port.Length + 1]);
 						}
@@ -976,39 +976,39 @@ namespace JALVARIO
 
                     private int GetCycleTime(byte DPP2)
                     {
-                        int mlt = 0;
-                        int offs = 0;
+                        int timeBase = 0;
+                        int offset = 0;
                         // The top 2 bits pick a time base and offset, and the low 6 bits are a
                         // multiplier. Example: 0x42 gives 6400 + 400 * 2 = 7200.
                         switch ((byte)(DPP2 >> 6))
                         {
                             case 0:
                                 {
-                                    mlt = 100;
-                                    offs = 0;
+                                    timeBase = 100;
+                                    offset = 0;
                                     break;
                                 }
                             case 1:
                                 {
-                                    mlt = 400;
-                                    offs = 6400;
+                                    timeBase = 400;
+                                    offset = 6400;
                                     break;
                                 }
                             case 2:
                                 {
-                                    mlt = 1600;
-                                    offs = 32000;
+                                    timeBase = 1600;
+                                    offset = 32000;
                                     break;
                                 }
                             case 3:
                                 {
-                                    mlt = 6400;
-                                    offs = 134400;
+                                    timeBase = 6400;
+                                    offset = 134400;
                                     break;
                                 }
                         }
 
-                        int result = offs + mlt * (DPP2 & 0x3F);
+                        int result = offset + timeBase * (DPP2 & 0x3F);
                         return result;
                     }
 

@@ -11,8 +11,8 @@ namespace GalraVia.Data.EntityFrameworkCore
     /// </summary>
     public class DbModel : DbContext
     {
-        public DbModel(DbContextOptions dbco) :
-            base(dbco)
+        public DbModel(DbContextOptions options) :
+            base(options)
         {
         }
 

@@ -53,7 +53,7 @@ namespace GalraVia.Data.EntityFrameworkCore
         {
             // The override path is read on every call but only used while options are still unset.
             var userSettings = new UserSettings(_settings.AppSettingsFileName, _settings.AppDataPath);
-            var ovrSrcPath = userSettings.GetOverrideDBFilePath();
+            var overrideDbPath = userSettings.GetOverrideDBFilePath();
 
             if (this.options == null)
             {
@@ -67,9 +67,9 @@ namespace GalraVia.Data.EntityFrameworkCore
 
                     // A non-blank override path replaces the whole configured string, not just its
                     // data source.
-                    if (!String.IsNullOrWhiteSpace(ovrSrcPath))
+                    if (!String.IsNullOrWhiteSpace(overrideDbPath))
                     {
-                        connectionString = "DataSource=" + (ovrSrcPath);
+                        connectionString = "DataSource=" + (overrideDbPath);
                     }
 
                     // SQLite creates the file but not its folder, and the configured path is
@@ -91,7 +91,7 @@ namespace GalraVia.Data.EntityFrameworkCore
                 this.options = builder.Options;
             }
 
-            var dbco = new DbModel(this.options);
+            var dbModel = new DbModel(this.options);
 
             // Not locked; two threads creating the first context together may both run the delete
             // and create steps.
@@ -100,16 +100,16 @@ namespace GalraVia.Data.EntityFrameworkCore
                 // Seed mode drops the existing database before recreating it, so all stored data
                 // is lost at startup.
                 if (_settings.Seed)
-                    dbco.Database.EnsureDeleted();
+                    dbModel.Database.EnsureDeleted();
 
                 // Creates the schema only when the database is missing; an existing database is
                 // not migrated to a changed model.
-                dbco.Database.EnsureCreated();
+                dbModel.Database.EnsureCreated();
 
                 _init = true;
             }
 
-            return dbco;
+            return dbModel;
         }
 
         /// <summary>

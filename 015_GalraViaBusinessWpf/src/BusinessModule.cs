@@ -46,11 +46,11 @@ namespace GalraVia.Business.Wpf
             // extension methods and closes them over every generic interface of a mapped type
             // without checking their constraints (NamedValue<T> : IEquatable<NamedValue<T>> fails
             // on MaxInteger<T>); only the public extension methods are kept.
-            var mce = new MapperConfigurationExpression();
-            ((List<MethodInfo>)((IProfileConfiguration)mce).SourceExtensionMethods).RemoveAll(x => !x.IsPublic);
-            RegisterAutoMapper(thisAssembly, mce);
-            RegisterAutoMapper(commonAssembly, mce);
-            RegisterAutoMapper(mce);
+            var mapperConfiguration = new MapperConfigurationExpression();
+            ((List<MethodInfo>)((IProfileConfiguration)mapperConfiguration).SourceExtensionMethods).RemoveAll(x => !x.IsPublic);
+            RegisterAutoMapper(thisAssembly, mapperConfiguration);
+            RegisterAutoMapper(commonAssembly, mapperConfiguration);
+            RegisterAutoMapper(mapperConfiguration);
 
             RegisterValidators(thisAssembly);
         }

@@ -189,8 +189,8 @@ namespace GalraVia.Business.Services
             TextWriter writer = new StreamWriter(parameterFile.Filename);
             serializer.Serialize(writer, parameterFile);
             writer.Close();
-            var pef = new FileInfo(parameterFile.Filename);
-            string modtypeform = parameterFile.Moduletype != null
+            var fileInfo = new FileInfo(parameterFile.Filename);
+            string moduleTypeText = parameterFile.Moduletype != null
                 ? ((ModuleType?) parameterFile.Moduletype).ToCorrectedString(
                     parameterFile.Parameters.FirstOrDefault(x => x.ParameterKey == "A2")?.ParameterValue
                     .ToNullableInt(), parameterFile.DeviceCode ?? parameterFile.DeviceId.ToString())
@@ -199,10 +199,10 @@ namespace GalraVia.Business.Services
             {
                 UpdateRecentParameterFiles(new RecentParameterFileDataModel
                 {
-                    FileLocation = pef.FullName,
-                    Filename = pef.Name,
+                    FileLocation = fileInfo.FullName,
+                    Filename = fileInfo.Name,
                     FW = parameterFile.FW,
-                    Moduletype = modtypeform
+                    Moduletype = moduleTypeText
                 });
             }
         }

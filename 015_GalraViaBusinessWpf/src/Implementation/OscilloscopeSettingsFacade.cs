@@ -105,16 +105,16 @@ namespace GalraVia.Business.Wpf.Implementation
             // same way.
             if (parameterFile.IsIOLinkDevice)
             {
-                foreach (var measp in parameterFile.GetMeasurementPoints(programMode, "3516"))
+                foreach (var measurementPoint in parameterFile.GetMeasurementPoints(programMode, "3516"))
                 {
-                    model.MeasurementPointsU2.Add(measp);
+                    model.MeasurementPointsU2.Add(measurementPoint);
                 }
             }
             else
             {
-                foreach (var measp in parameterFile.GetMeasurementPoints(programMode, "U2"))
+                foreach (var measurementPoint in parameterFile.GetMeasurementPoints(programMode, "U2"))
                 {
-                    model.MeasurementPointsU2.Add(measp);
+                    model.MeasurementPointsU2.Add(measurementPoint);
                 }
             }
 
@@ -129,16 +129,16 @@ namespace GalraVia.Business.Wpf.Implementation
 
             if (parameterFile.IsIOLinkDevice)
             {
-                foreach (var measp in parameterFile.GetMeasurementPoints(programMode, "3517"))
+                foreach (var measurementPoint in parameterFile.GetMeasurementPoints(programMode, "3517"))
                 {
-                    model.MeasurementPointsU3.Add(measp);
+                    model.MeasurementPointsU3.Add(measurementPoint);
                 }
             }
             else
             {
-                foreach (var measp in parameterFile.GetMeasurementPoints(programMode, "U3"))
+                foreach (var measurementPoint in parameterFile.GetMeasurementPoints(programMode, "U3"))
                 {
-                    model.MeasurementPointsU3.Add(measp);
+                    model.MeasurementPointsU3.Add(measurementPoint);
                 }
             }
 
@@ -571,16 +571,16 @@ namespace GalraVia.Business.Wpf.Implementation
 
                 if (parameterFile.IsIOLinkDevice)
                 {
-                    foreach (var measp in parameterFile.GetMeasurementPoints(programMode, "3516"))
+                    foreach (var measurementPoint in parameterFile.GetMeasurementPoints(programMode, "3516"))
                     {
-                        model.MeasurementPointsU2.Add(measp);
+                        model.MeasurementPointsU2.Add(measurementPoint);
                     }
                 }
                 else
                 {
-                    foreach (var measp in parameterFile.GetMeasurementPoints(programMode, "U2"))
+                    foreach (var measurementPoint in parameterFile.GetMeasurementPoints(programMode, "U2"))
                     {
-                        model.MeasurementPointsU2.Add(measp);
+                        model.MeasurementPointsU2.Add(measurementPoint);
                     }
                 }
 
@@ -595,16 +595,16 @@ namespace GalraVia.Business.Wpf.Implementation
 
                 if (parameterFile.IsIOLinkDevice)
                 {
-                    foreach (var measp in parameterFile.GetMeasurementPoints(programMode, "3517"))
+                    foreach (var measurementPoint in parameterFile.GetMeasurementPoints(programMode, "3517"))
                     {
-                        model.MeasurementPointsU3.Add(measp);
+                        model.MeasurementPointsU3.Add(measurementPoint);
                     }
                 }
                 else
                 {
-                    foreach (var measp in parameterFile.GetMeasurementPoints(programMode, "U3"))
+                    foreach (var measurementPoint in parameterFile.GetMeasurementPoints(programMode, "U3"))
                     {
-                        model.MeasurementPointsU3.Add(measp);
+                        model.MeasurementPointsU3.Add(measurementPoint);
                     }
                 }
 
@@ -711,44 +711,44 @@ namespace GalraVia.Business.Wpf.Implementation
             OscilloscopeHeaderRow oscilloscopeheader = new OscilloscopeHeaderRow() { Channel1Name = model.Channel1FullName, Channel2Name = model.Channel2FullName, Channel3Name = model.SelectedMeasurementPointChannel3?.Text, Channel4Name = model.SelectedMeasurementPointChannel4?.Text };
             for (int i = 0; i < model.TimestampData.Count; i++)
             {
-                var osczeile = new OscilloscopeDataRow();
-                osczeile.timestamp = model.TimestampData[i];
+                var dataRow = new OscilloscopeDataRow();
+                dataRow.timestamp = model.TimestampData[i];
 
                 // The index is checked against each channel's own Count. The lists may differ in
                 // length from the timestamps, and reading past the end would throw.
                 if (model.ShowChannel1 && model.MeasurementDataChannel1 != null && model.MeasurementDataChannel1.Count > i)
                 {
-                    osczeile.Channel1 = model.MeasurementDataChannel1[i];
+                    dataRow.Channel1 = model.MeasurementDataChannel1[i];
                 }
                 else
                 {
-                    osczeile.Channel1 = null;
+                    dataRow.Channel1 = null;
                 }
                 if (model.ShowChannel2 && model.MeasurementDataChannel2 != null && model.MeasurementDataChannel2.Count > i)
                 {
-                    osczeile.Channel2 = model.MeasurementDataChannel2[i];
+                    dataRow.Channel2 = model.MeasurementDataChannel2[i];
                 }
                 else
                 {
-                    osczeile.Channel2 = null;
+                    dataRow.Channel2 = null;
                 }
                 if (model.ShowChannel3 && model.MeasurementDataChannel3 != null && model.MeasurementDataChannel3.Count > i)
                 {
-                    osczeile.Channel3 = model.MeasurementDataChannel3[i];
+                    dataRow.Channel3 = model.MeasurementDataChannel3[i];
                 }
                 else
                 {
-                    osczeile.Channel3 = null;
+                    dataRow.Channel3 = null;
                 }
                 if (model.ShowChannel4 && model.MeasurementDataChannel4 != null && model.MeasurementDataChannel4.Count > i)
                 {
-                    osczeile.Channel4 = model.MeasurementDataChannel4[i];
+                    dataRow.Channel4 = model.MeasurementDataChannel4[i];
                 }
                 else
                 {
-                    osczeile.Channel4 = null;
+                    dataRow.Channel4 = null;
                 }
-                oscilloscopedata.Add(osczeile);
+                oscilloscopedata.Add(dataRow);
             }
             _oscilloscopeDataService.SaveData(oscilloscopedata, saveDataPath, oscilloscopeheader);
         }
