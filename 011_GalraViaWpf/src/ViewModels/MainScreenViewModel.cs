@@ -658,7 +658,8 @@ namespace GalraVia.Wpf.ViewModels
             // in an overlay.
             var candidateParameterFile = StateMachine.ReadParameterFileContents(filename);
 
-            // Temporary Fix for NP0003368 ( Add the Firmware Version)
+            // A file without a firmware version gets one: the connected device's, or one the user
+            // picks; IO-Link files open without it.
             if (candidateParameterFile == null)
             {
                 OpenFilePathDoesNotExistDialog(filename);
@@ -1039,7 +1040,7 @@ namespace GalraVia.Wpf.ViewModels
         /// </summary>
         private void OpenDevicePageWithParameterFile()
         {
-            //PA0003337: Try to Fill the Parameters again to see if we should show device-specific parameters which we couldn't show before because we had no deviceCode
+            // Try to Fill the Parameters again to see if we should show device-specific parameters which we couldn't show before because we had no deviceCode
             if (StateMachine.ParameterFile.Parameters == null)
             {
                 MainWindowFacade.FillParametersByDB(StateMachine.ParameterFile,
