@@ -16,7 +16,7 @@ namespace JALVARIO
 			// marshalled struct size. Example: a 1240-byte struct gives 10 entries.
 			int cntEntry = (int)(Math.Round((double)(System.Runtime.InteropServices.Marshal.SizeOf(objDeviceIdentification) / 124.0)));
 			// Sizes the buffer to exactly cntEntry records of 124 bytes each.
-			objDeviceIdentification.Entries = new byte[cntEntry * 124 - 1 + 1];
+			objDeviceIdentification.Entries = new byte[cntEntry * 124];
 
 			int retVal = clsTMGIOLUSBIF20_DLL.IOL_GetUSBDevices(ref objDeviceIdentification, cntEntry);
 			clsUSBIOLMaster[] arrUSBIOLMaster = new clsUSBIOLMaster[0];
@@ -501,7 +501,7 @@ namespace JALVARIO
 				public int Read()
 				{
 					clsTMGIOLUSBIF20_DLL.TCustomerData objCustomerData = new clsTMGIOLUSBIF20_DLL.TCustomerData();
-					objCustomerData.Data = new byte[16 - 1 + 1];
+					objCustomerData.Data = new byte[16];
 					int retVal = clsTMGIOLUSBIF20_DLL.IOL_GetCustomerData(vHandle, ref objCustomerData);
 					if (retVal == 0)
 					{
@@ -523,7 +523,7 @@ namespace JALVARIO
 				public int Write()
 				{
 					clsTMGIOLUSBIF20_DLL.TCustomerData objCustomerData = new clsTMGIOLUSBIF20_DLL.TCustomerData();
-					objCustomerData.Data = new byte[16 - 1 + 1];
+					objCustomerData.Data = new byte[16];
 					int index = default;
 					do
 					{
@@ -639,7 +639,7 @@ namespace JALVARIO
                                 }
 								// Skips the valid-flag byte that follows the input data.
 								index = index + 1;
-                                objLastEntry.OutData = new byte[Data[index] - 1 + 1];
+                                objLastEntry.OutData = new byte[Data[index]];
 								index = index + 1;
                                 for (int dataByte = 0; dataByte <= objLastEntry.OutData.Length - 1; dataByte++)
                                 {
@@ -763,7 +763,7 @@ namespace JALVARIO
                     clsTMGIOLUSBIF20_DLL.TPortConfiguration objPortConfig = new clsTMGIOLUSBIF20_DLL.TPortConfiguration();
                     // Mode details and IEC type are added into one byte. The IEC values (0 and 4)
                     // do not overlap the detail bits.
-                    objPortConfig.PortModeDetails = unchecked((byte)(byte)((byte)ModeDetails + (byte)IECType));
+                    objPortConfig.PortModeDetails = unchecked((byte)((byte)ModeDetails + (byte)IECType));
                     objPortConfig.TargetMode = (byte)ConfiguredMode;
                     objPortConfig.CRID = (byte)ConfiguredRevisionId;
                     objPortConfig.InspectionLevel = (byte)InspectionLevel;
@@ -941,7 +941,7 @@ namespace JALVARIO
                     // data is left untouched when the read succeeds with zero length or fails.
                     if (objGetParam.Length > 0)
                     {
-                        data = new byte[objGetParam.Length - 1 + 1];
+                        data = new byte[objGetParam.Length];
                         for (int i = 0; i <= objGetParam.Length - 1; i++)
                             data[i] = objGetParam.Result[i];
                     }
@@ -1275,7 +1275,7 @@ namespace JALVARIO
 					arrHex = (string[])Microsoft.VisualBasic.CompilerServices.Utils.CopyArray(arrHex, new string[arrHex.Length + 1]);
 					arrHex[arrHex.Length - 1] = text;
 				}
-				byte[] funcRetVal = new byte[arrHex.Length - 1 + 1];
+				byte[] funcRetVal = new byte[arrHex.Length];
 				for (int i = 0; i <= arrHex.Length - 1; i++)
 				{
 					int valDec = (int)(Math.Round(Conversion.Val("&H" + arrHex[i])));

@@ -79,7 +79,7 @@ namespace GalraVia.Wpf.Controls {
         /// </summary>
         public static readonly DependencyProperty MinimumProperty =
             DependencyProperty.Register("Minimum", typeof(decimal), typeof(NumericTextBox),
-                new UIPropertyMetadata((decimal)new decimal(-1, -1, -1, true, 0), limitsChangedCallback)
+                new UIPropertyMetadata(decimal.MinValue, limitsChangedCallback)
             );
 
         /// <summary>
@@ -87,7 +87,7 @@ namespace GalraVia.Wpf.Controls {
         /// </summary>
         public static readonly DependencyProperty MaximumProperty =
             DependencyProperty.Register("Maximum", typeof(decimal), typeof(NumericTextBox),
-                new UIPropertyMetadata((decimal)new decimal(-1, -1, -1, false, 0), limitsChangedCallback)
+                new UIPropertyMetadata(decimal.MaxValue, limitsChangedCallback)
             );
 
         public static readonly DependencyProperty TextProperty =

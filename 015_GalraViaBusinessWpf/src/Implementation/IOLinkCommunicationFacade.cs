@@ -40,8 +40,8 @@ namespace GalraVia.Business.Wpf.Implementation
         private const int FirmwarePasswordIndex = 0x0FA3;
         private const int CustomerAreaPasswordIndex = 0x2712;
         private const string FirmwareRevisionParameter = "23";
-        private const string MeasurementPointAParameter = "3516";
-        private const string MeasurementPointBParameter = "3517";
+        internal const string MeasurementPointAParameter = "3516";
+        internal const string MeasurementPointBParameter = "3517";
 
         /// <summary>
         /// One setpoint step of the process data in percent, as IOLinkOscilloscopeDataModel scales

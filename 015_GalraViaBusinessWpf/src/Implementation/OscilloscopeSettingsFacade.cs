@@ -105,7 +105,7 @@ namespace GalraVia.Business.Wpf.Implementation
             // same way.
             if (parameterFile.IsIOLinkDevice)
             {
-                foreach (var measurementPoint in parameterFile.GetMeasurementPoints(programMode, "3516"))
+                foreach (var measurementPoint in parameterFile.GetMeasurementPoints(programMode, IOLinkCommunicationFacade.MeasurementPointAParameter))
                 {
                     model.MeasurementPointsU2.Add(measurementPoint);
                 }
@@ -129,7 +129,7 @@ namespace GalraVia.Business.Wpf.Implementation
 
             if (parameterFile.IsIOLinkDevice)
             {
-                foreach (var measurementPoint in parameterFile.GetMeasurementPoints(programMode, "3517"))
+                foreach (var measurementPoint in parameterFile.GetMeasurementPoints(programMode, IOLinkCommunicationFacade.MeasurementPointBParameter))
                 {
                     model.MeasurementPointsU3.Add(measurementPoint);
                 }
@@ -571,7 +571,7 @@ namespace GalraVia.Business.Wpf.Implementation
 
                 if (parameterFile.IsIOLinkDevice)
                 {
-                    foreach (var measurementPoint in parameterFile.GetMeasurementPoints(programMode, "3516"))
+                    foreach (var measurementPoint in parameterFile.GetMeasurementPoints(programMode, IOLinkCommunicationFacade.MeasurementPointAParameter))
                     {
                         model.MeasurementPointsU2.Add(measurementPoint);
                     }
@@ -595,7 +595,7 @@ namespace GalraVia.Business.Wpf.Implementation
 
                 if (parameterFile.IsIOLinkDevice)
                 {
-                    foreach (var measurementPoint in parameterFile.GetMeasurementPoints(programMode, "3517"))
+                    foreach (var measurementPoint in parameterFile.GetMeasurementPoints(programMode, IOLinkCommunicationFacade.MeasurementPointBParameter))
                     {
                         model.MeasurementPointsU3.Add(measurementPoint);
                     }
