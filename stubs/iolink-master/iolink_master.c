@@ -1,8 +1,8 @@
 /*
  * Stand-in for TMGIOLUSBIF20_271.DLL, the Windows driver library of the IO-Link USB master
- * (product code "USB20020F") that 005_JALVARIO wraps through P/Invoke.
+ * (product code "USB20020F") that JALVARIO wraps through P/Invoke.
  *
- * It exports the 18 of the entry points 005 imports that the program calls (through the 005
+ * It exports the 18 of the entry points JALVARIO imports that the program calls (through the JALVARIO
  * methods it uses), with the packed (Pack = 1) layouts of clsTMGIOLUSBIF20_DLL, and simulates
  * one USB master with two ports; port 0 carries one IO-Link valve electronic (the IO-Link type
  * of the shipped device catalogue): Direct Parameter Page 1
@@ -11,8 +11,8 @@
  * (4 bytes out: control word and setpoint, 8 bytes in: status word, actual value and two monitor
  * channels), events, the firmware update state sequence and data logging into a buffer.
  *
- * Built by 005_JALVARIO/JALVARIO.csproj as libTMGIOLUSBIF20_271.DLL.so, the name .NET probes for
- * on Linux, and copied next to every assembly that references 005.
+ * Built by JALVARIO/JALVARIO.csproj as libTMGIOLUSBIF20_271.DLL.so, the name .NET probes for
+ * on Linux, and copied next to every assembly that references JALVARIO.
  */
 #include <stdint.h>
 #include <stdio.h>

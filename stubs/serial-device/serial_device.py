@@ -1,6 +1,6 @@
 #!/usr/bin/env python3
 """Stands in for the serial valve amplifier that
-002_GalraVia SerialCommunicationService talks to (RS-232, 8N1).
+GalraVia.Hardware SerialCommunicationService talks to (RS-232, 8N1).
 
 It opens a pseudo-terminal in raw mode, prints the path of its device side (and links it to
 --link PATH when given) and answers the protocol from its own parameter table, filled from the

@@ -49,11 +49,11 @@ namespace GalraVia.Tests.Data
         protected static string CataloguePath()
         {
             var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "012_GalraViaData", "catalogue", "catalogue.sql")))
+            while (!File.Exists(Path.Combine(dir.FullName, "GalraVia.Data", "catalogue", "catalogue.sql")))
             {
                 dir = dir.Parent;
             }
-            return Path.Combine(dir.FullName, "012_GalraViaData", "catalogue", "catalogue.sql");
+            return Path.Combine(dir.FullName, "GalraVia.Data", "catalogue", "catalogue.sql");
         }
 
         /// <summary>

@@ -14,7 +14,7 @@ using Xunit;
 namespace GalraVia.Tests.IOLink
 {
     /// <summary>
-    /// Rules of IOLinkCommunicationService (002) that the facade jobs rest on, against the USB
+    /// Rules of IOLinkCommunicationService (GalraVia.Hardware) that the facade jobs rest on, against the USB
     /// master stand-in with the catalogue's IO-Link type 17767 / 291 and its commands.
     /// </summary>
     [Collection("IOLinkMaster")]

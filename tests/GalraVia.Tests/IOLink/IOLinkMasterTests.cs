@@ -6,7 +6,7 @@ using Xunit;
 namespace GalraVia.Tests.IOLink
 {
     /// <summary>
-    /// The 005 wrapper against the USB master stand-in (stubs/iolink-master), which the build
+    /// The JALVARIO wrapper against the USB master stand-in (stubs/iolink-master), which the build
     /// places next to the test assembly. The stand-in is one process-wide master, so every IO-Link
     /// test runs in one collection.
     /// </summary>

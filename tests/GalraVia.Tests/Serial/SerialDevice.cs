@@ -64,7 +64,7 @@ namespace GalraVia.Tests.Serial
     }
 
     /// <summary>
-    /// The shipped device catalogue (012_GalraViaData/catalogue/catalogue.sql) in the database of
+    /// The shipped device catalogue (GalraVia.Data/catalogue/catalogue.sql) in the database of
     /// a kernel from GalraVia.Business.BusinessModule, handed to the service as the facade does:
     /// the electronic type mapped to ElectronicTypeModel, the commands from CommandService, a
     /// parameter's write statements mapped to StatementModels, with the facade layer's mapping
@@ -88,7 +88,7 @@ namespace GalraVia.Tests.Serial
                 connection.Open();
                 using (var command = connection.CreateCommand())
                 {
-                    command.CommandText = File.ReadAllText(Path.Combine(Root, "012_GalraViaData", "catalogue", "catalogue.sql"));
+                    command.CommandText = File.ReadAllText(Path.Combine(Root, "GalraVia.Data", "catalogue", "catalogue.sql"));
                     command.ExecuteNonQuery();
                 }
             }
