@@ -1008,8 +1008,7 @@ namespace JALVARIO
                                 }
                         }
 
-                        int result = offset + timeBase * (DPP2 & 0x3F);
-                        return result;
+                        return offset + timeBase * (DPP2 & 0x3F);
                     }
 
                     public int MasterCycleTime()

@@ -965,8 +965,7 @@ public double MinimumOffset
 		double? firstValue = !IsOverTime && ZoomFactor == 1 || start <= 0 ? 0 : valueSource[start];
 		var figure = new PathFigure(start: new Point(0, firstValue.GetValueOrDefault()), segments: segments, closed: false);
 
-		var pathGeometry = new PathGeometry { Figures = {figure} };
-		return pathGeometry;
+		return new PathGeometry { Figures = {figure} };
 	}
 
 	private void RecalculateWholeGraph(double width, double height)

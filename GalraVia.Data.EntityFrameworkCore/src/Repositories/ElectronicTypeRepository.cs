@@ -27,8 +27,7 @@ namespace GalraVia.Data.EntityFrameworkCore.Repositories
         {
             // Returns null if nothing matches; if several rows match, an arbitrary one is
             // returned.
-            var deviceType = CurrentSession.Set<ElectronicType>().FirstOrDefault(x => x.Code == type && x.Version == version);
-            return deviceType;
+            return CurrentSession.Set<ElectronicType>().FirstOrDefault(x => x.Code == type && x.Version == version);
         }
 
         /// <summary>

@@ -94,8 +94,7 @@ namespace GalraVia.Models.Wpf.Parameters
             // Converts without a data type, unlike Init, and returns null when no range entry
             // matches.
             var convertedValue = valueConverterSet.ConvertRangeValue(value, null);
-            NamedValue<double> match = Range.Where(x => x.Value == convertedValue).FirstOrDefault();
-            return match;
+            return Range.Where(x => x.Value == convertedValue).FirstOrDefault();
         }
     }
 }
