@@ -1607,7 +1607,8 @@ namespace GalraVia.Wpf.ViewModels
 
         /// <summary>
         /// After sending, the model is rebuilt and the last group or the whole page is reloaded.
-        /// This is skipped while closing or when the oscilloscope is about to open.
+        /// This is skipped when the oscilloscope is about to open. While closing it goes on to
+        /// SaveParameter instead.
         /// </summary>
         private void SendParameterValuesToValve(bool isOpenOscilloscopeSettings)
         {
@@ -1628,6 +1629,10 @@ namespace GalraVia.Wpf.ViewModels
                     OnParameterGroup(parameterGroup);
                 }
                 else Request<DevicePage>();
+            }
+            else if (_isClosing)
+            {
+                SaveParameter();
             }
         }
 
