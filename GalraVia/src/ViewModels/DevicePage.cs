@@ -1191,18 +1191,22 @@ namespace GalraVia.Wpf.ViewModels
         /// <summary>
         /// After loading, the model is rebuilt and the communication type properties are raised,
         /// since an opened file can switch between serial and IO-Link. The current group is
-        /// reopened if there is one.
+        /// looked up again in the rebuilt model, first by ID, then by control type, and reopened
+        /// if it still exists.
         /// </summary>
         private void LoadParameterFileData(List<LoadParameterFileSettings> data, ParameterFile candidateParameterFile, FileInfo parameterFileInfo)
         {
             StateMachine.LoadParameterFile(data, candidateParameterFile, true, parameterFileInfo);
             StateMachine.RefreshScreenModel(Model);
+            SetHeader();
             OnPropertyChanged(() => IsSerialCommunication);
             OnPropertyChanged(() => IsIOLinkCommunication);
 
-            if (SelectedParameterGroup != null)
+            ParameterGroupModel parameterGroup = SelectedParameterGroup == null ? null
+                : Model.ParameterGroups.FirstOrDefault(x => x.ID == _lastParameterGroupId) ?? Model.ParameterGroups.FirstOrDefault(x => x.ControlType == _lastControlType);
+            if (parameterGroup != null)
             {
-                OnParameterGroup(SelectedParameterGroup);
+                OnParameterGroup(parameterGroup);
             }
             else
             {
@@ -1738,6 +1742,22 @@ namespace GalraVia.Wpf.ViewModels
                 StateMachine.IOLinkDeviceDisconnected += new EventHandler<EventArgs>(IOLinkDeviceDisconnected);
             }
 
+            SetHeader();
+
+            // The backing field is set directly, so no change notification is raised before the
+            // model is reset.
+            _ioLinkOscilloscopeSettings = IOLinkOsciSettingsProvider.GetOsciSettings();
+            ResetModel(StateMachine.GetScreenModel<DevicePageModel>());
+
+            RegisterEvents();
+        }
+
+        /// <summary>
+        /// Fills the header fields from the open parameter file, on Initialize and after a file is
+        /// opened.
+        /// </summary>
+        private void SetHeader()
+        {
             if (StateMachine.ParameterFile != null)
             {
                 if (StateMachine.ParameterFile.Filename == null)
@@ -1829,13 +1849,6 @@ namespace GalraVia.Wpf.ViewModels
                 ModuleType = Shared.Enums.ModuleType.D1FP;
                 FirmwareVersion = "7.0";
             }
-
-            // The backing field is set directly, so no change notification is raised before the
-            // model is reset.
-            _ioLinkOscilloscopeSettings = IOLinkOsciSettingsProvider.GetOsciSettings();
-            ResetModel(StateMachine.GetScreenModel<DevicePageModel>());
-
-            RegisterEvents();
         }
         /// <summary>
         /// The content page is set only after initialization has completed, because it needs the
