@@ -386,11 +386,13 @@ namespace GalraVia.Wpf.ViewModels.DevicePages
 
 			if (saveFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK && saveFileDialog.FileName != string.Empty)
 			{
-				// Saving writes the whole current parameter file. The file name is stored on that
-				// object, so later code that uses Filename sees the linearization path.
+				// Saving writes the whole current parameter file. The chosen name is set on that
+				// object only for the write, so the open file keeps its own name.
+				var fileName = StateMachine.ParameterFile.Filename;
 				StateMachine.ParameterFile.Filename = new FileInfo(saveFileDialog.FileName);
 
 				DevicePageFacade.SaveLinearizationFile(StateMachine.ParameterFile, StateMachine.IsDeviceConnected);
+				StateMachine.ParameterFile.Filename = fileName;
 			}
 		}
 
