@@ -47,6 +47,12 @@ namespace GalraVia.Wpf.ViewModels.DevicePages
 		/// </summary>
 		private static bool _isUpdatingDynamicParameters = false;
 
+		/// <summary>
+		/// Set only while the refresh copies the device's values onto this page, so those copies
+		/// are not applied to the file as edits.
+		/// </summary>
+		private bool _isCopyingDynamicParameters;
+
 		private IList<ParameterModel> _displayParameters;
 
 		private IList<ParameterModel> _controlParameters;
@@ -105,6 +111,7 @@ namespace GalraVia.Wpf.ViewModels.DevicePages
 
 						if (dynamicParameters.Count > 0)
 						{
+							_isCopyingDynamicParameters = true;
 							foreach (var dynamicParameter in dynamicParameters)
 							{
 								var displayedParameter = _displayParameters.FirstOrDefault(x => x.Name == dynamicParameter.Name);
@@ -139,6 +146,7 @@ namespace GalraVia.Wpf.ViewModels.DevicePages
 					finally
 					{
 						_isUpdatingDynamicParameters = false;
+						_isCopyingDynamicParameters = false;
 					}
 				}
 			}
@@ -704,7 +712,7 @@ namespace GalraVia.Wpf.ViewModels.DevicePages
 				// the other way and is not an edit.
 				var edited = sender as ParameterModel;
 				var fileParameter = StateMachine.ParameterFile.Parameters.FirstOrDefault(x => x.ID == edited?.ID);
-				if (!_isUpdatingDynamicParameters && fileParameter != null && fileParameter != edited)
+				if (!_isCopyingDynamicParameters && fileParameter != null && fileParameter != edited)
 				{
 					fileParameter.Value = edited.Value;
 				}
