@@ -161,7 +161,9 @@ namespace GalraVia.Business.Wpf.Implementation
                     // rebuilds the pair that Init expects.
                     KeyValuePair<string, string> existingLogEntryDictionaryValue =
                         dictionary.FirstOrDefault(x => x.Key.Equals(parameter.Name));
-                    parameter.Init(existingLogEntryDictionaryValue, parameterValueConverterSet, false,
+                    // A file's text is always in the serial format, whatever device is connected,
+                    // so a fresh serial converter set reads it, as the offline fill does.
+                    parameter.Init(existingLogEntryDictionaryValue, new SerialParameterValueConverterSet(), false,
                         programMode);
                     parameter.IsLoadedFromFile = true;
                     // A successful load from file clears any earlier error code on the parameter.

@@ -105,6 +105,36 @@ namespace GalraVia.Tests.IOLink
         public void FileSavedWhileConnectedOpensOfflineWithItsParameters()
         {
             Connect();
+            var path = SaveFileWithRampUp500();
+            _facade.Disconnect();
+
+            var candidate = _stateMachine.ReadParameterFileContents(path);
+            _stateMachine.FillParametersByDB(candidate, candidate.FileDataParameter, candidate.DeviceCode, candidate.Firmware, false);
+
+            Assert.Equal(500d, Convert.ToDouble(candidate.Parameters.Single(x => x.Name == "65").Value));
+        }
+
+        /// <summary>
+        /// MainScreenViewModel.OpenSelectedParameterFileInternal with the device connected: the file's
+        /// values become edits of the device's parameters.
+        /// </summary>
+        [Fact]
+        public void FileOpenedWhileConnectedGivesItsValuesToTheDevicesParameters()
+        {
+            Connect();
+            var path = SaveFileWithRampUp500();
+            _stateMachine.ParameterFile.Parameters.Single(x => x.Name == "65").Value = 100d;
+
+            _stateMachine.LoadParameterFile(null, _stateMachine.ReadParameterFileContents(path), false, new FileInfo(path));
+
+            Assert.Equal(500d, Convert.ToDouble(ValueOf("65")));
+        }
+
+        /// <summary>
+        /// The device page's save, with ramp up time (65) at 500 ms.
+        /// </summary>
+        private string SaveFileWithRampUp500()
+        {
             var path = Path.Combine(SessionFolder, "iolink.pxdx");
             _stateMachine.ParameterFile.Parameters.Single(x => x.Name == "65").Value = 500d;
             _stateMachine.ParameterFile.Filename = new FileInfo(path);
@@ -112,12 +142,7 @@ namespace GalraVia.Tests.IOLink
             // the catalogue's IO-Link type does not name.
             _stateMachine.GetScreenModel<GalraVia.Models.Wpf.MainScreenModel>();
             Get<IDevicePageFacade>().SaveParameterFile(_stateMachine.ParameterFile, true, _stateMachine.ProgramMode, 0);
-            _facade.Disconnect();
-
-            var candidate = _stateMachine.ReadParameterFileContents(path);
-            _stateMachine.FillParametersByDB(candidate, candidate.FileDataParameter, candidate.DeviceCode, candidate.Firmware, false);
-
-            Assert.Equal(500d, Convert.ToDouble(candidate.Parameters.Single(x => x.Name == "65").Value));
+            return path;
         }
 
         [Fact]
