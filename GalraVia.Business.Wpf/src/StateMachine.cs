@@ -537,14 +537,28 @@ namespace GalraVia.Business.Wpf
 
         public void OnElectronicTypeDoesNotExists(object sender, ElectronicTypeEventArgs e)
         {
-            AddConnectedDevice(e, true);
-            DeviceNotFound(this, e);
+            OnUnknownDevice(e);
         }
 
         public void OnElectronicTypeIsNotActive(object sender, ElectronicTypeEventArgs e)
         {
-            AddConnectedDevice(e, true);
-            DeviceNotFound(this, e);
+            OnUnknownDevice(e);
+        }
+
+        /// <summary>
+        /// A search names the port it met the device at: the device is listed as unknown and the
+        /// search goes on. A connect that meets it has not found its device.
+        /// </summary>
+        private void OnUnknownDevice(ElectronicTypeEventArgs e)
+        {
+            if (e.Port != null)
+            {
+                AddConnectedDevice(e, true);
+            }
+            else
+            {
+                DeviceNotFound(this, e);
+            }
         }
 
         private void AddConnectedDevice(ElectronicTypeEventArgs e, bool isUnknown)
@@ -677,7 +691,8 @@ namespace GalraVia.Business.Wpf
         }
 
         /// <summary>
-        /// The device's state poll. A device that no longer answers is disconnected.
+        /// The device's state poll. A device that no longer answers is disconnected. A new error
+        /// code raises IOLinkDataOutputChanged, on which the device page re-reads its fault lamp.
         /// </summary>
         public void OnStatusValuesUpdated(object sender, StatusValuesChangedEventArgs e)
         {
@@ -690,12 +705,17 @@ namespace GalraVia.Business.Wpf
                 return;
             }
             ParameterFile.DeviceState = e.DeviceState;
+            var isErrorChanged = ParameterFile.ErrorMessage != e.ErrorCode;
             ParameterFile.ErrorMessage = e.ErrorCode;
             ParameterFile.ConnectedComPort = e.ConnectedPortName;
             ParameterFile.ConnectedBaudRate = e.ConnectedPortSpeed;
             if (!string.IsNullOrEmpty(e.HW_ID_Key))
             {
                 ConnectedDevice_HW_ID_Key = e.HW_ID_Key;
+            }
+            if (isErrorChanged)
+            {
+                IOLinkDataOutputChanged(this, EventArgs.Empty);
             }
             StatusValueChanged(this, EventArgs.Empty);
         }

@@ -428,12 +428,23 @@ namespace GalraVia.Business.Wpf.Implementation
 
         public void Enable()
         {
-            _ioLinkCommunicationService.EnableValve();
+            SetControlBitD(false);
         }
 
         public void Disable()
         {
-            _ioLinkCommunicationService.DisableValve();
+            SetControlBitD(true);
+        }
+
+        /// <summary>
+        /// Bit 0 (D) of the control word the state machine holds: every later control word write
+        /// keeps it.
+        /// </summary>
+        private void SetControlBitD(bool value)
+        {
+            var data = (_stateMachine.InputData?.Data ?? new byte[4]).ToArray();
+            data[0] = (byte)(value ? data[0] | 0x01 : data[0] & ~0x01);
+            _stateMachine.InputData = new clsTMGIOLUSBIF20.ClsPortProcessData() { Data = data, Length = (byte)data.Length };
         }
 
         public void ErrorAcknowledgment()

@@ -18,6 +18,7 @@ using GalraVia.Models.Wpf.Parameters;
 using GalraVia.Shared.Enums;
 using GalraVia.Tests.Facades;
 using JALVARIO;
+using Microsoft.Data.Sqlite;
 using Xunit;
 
 namespace GalraVia.Tests.IOLink
@@ -65,6 +66,15 @@ namespace GalraVia.Tests.IOLink
         private object ValueOf(string parameterName)
         {
             return _stateMachine.ParameterFile.Parameters.Single(x => x.Name == parameterName).Value;
+        }
+
+        /// <summary>
+        /// Control word M with a setpoint beyond the range: the device reports a solenoid fault in
+        /// its dynamic error mask and raises error event 0x7710.
+        /// </summary>
+        private void CauseSolenoidFault()
+        {
+            _stateMachine.InputData = new clsTMGIOLUSBIF20.ClsPortProcessData { Data = new byte[] { 0x04, 0x00, 0x40, 0x00 }, Length = 4 };
         }
 
         [Fact]
@@ -191,9 +201,7 @@ namespace GalraVia.Tests.IOLink
             Assert.True(_stateMachine.IsDisabledButtonActive);
             _facade.Enable();
 
-            // Control word M with a setpoint beyond the range: the device reports a solenoid fault
-            // in its dynamic error mask.
-            _stateMachine.InputData = new clsTMGIOLUSBIF20.ClsPortProcessData { Data = new byte[] { 0x04, 0x00, 0x40, 0x00 }, Length = 4 };
+            CauseSolenoidFault();
             Assert.False(_stateMachine.IsActiveButtonActive);
             _facade.RefreshDynamicParameters().Wait();
             Assert.Equal(256L, Convert.ToInt64(ValueOf("70")));
@@ -208,6 +216,63 @@ namespace GalraVia.Tests.IOLink
             _stateMachine.InputData = new clsTMGIOLUSBIF20.ClsPortProcessData { Data = new byte[] { 0x04, 0x00, 0x04, 0x00 }, Length = 4 };
             _facade.ErrorAcknowledgment();
             Assert.True(_stateMachine.IsActiveButtonActive);
+        }
+
+        /// <summary>
+        /// DevicePage re-reads its fault lamp on IOLinkDataOutputChanged.
+        /// </summary>
+        [Fact]
+        public void FaultLampIsReReadWhenTheDeviceReportsItsError()
+        {
+            Connect();
+            var lamp = false;
+            _stateMachine.IOLinkDataOutputChanged += (s, e) => lamp = _stateMachine.IsFaultButtonActive;
+
+            CauseSolenoidFault();
+
+            Assert.True(SpinWait.SpinUntil(() => lamp, 5000));
+        }
+
+        /// <summary>
+        /// The D button (DevicePage.OnDisable), then the M button, which toggles its bit in the
+        /// state machine's control word (DevicePage.OnSetControlWordM).
+        /// </summary>
+        [Fact]
+        public void DisabledDeviceStaysDisabledWhenTheControlWordChanges()
+        {
+            Connect();
+            _facade.Disable();
+
+            var data = _stateMachine.InputData?.Data ?? new byte[4];
+            data[0] |= 0x04;
+            _stateMachine.InputData = new clsTMGIOLUSBIF20.ClsPortProcessData { Data = data, Length = 4 };
+
+            Assert.True(_stateMachine.IsControlBitDSet && _stateMachine.IsDisabledButtonActive);
+        }
+
+        /// <summary>
+        /// The device chooser's search meets a device whose type the catalogue holds inactive.
+        /// </summary>
+        [Fact]
+        public void SearchListsAnInactiveDeviceAsUnknownAndOnlyItsConnectReportsDeviceNotFound()
+        {
+            using (var connection = new SqliteConnection("Data Source=" + Path.Combine(SessionFolder, "GalraVia.db")))
+            {
+                connection.Open();
+                var command = connection.CreateCommand();
+                command.CommandText = "UPDATE ElectronicType SET IsActive = 0 WHERE Code = $code";
+                command.Parameters.AddWithValue("$code", "17767");
+                command.ExecuteNonQuery();
+            }
+            var notFound = 0;
+            _stateMachine.DeviceNotFound += (s, e) => notFound++;
+
+            _facade.SearchDevices();
+            Assert.True(_stateMachine.GetScreenModel<ChooseConnectedDevicesModel>().ConnectedDevices.Single().IsUnknownDevice);
+            Assert.Equal(0, notFound);
+
+            _facade.Start("0", 0, "291", "17767");
+            Assert.True(SpinWait.SpinUntil(() => notFound == 1, 5000));
         }
 
         [Fact]
