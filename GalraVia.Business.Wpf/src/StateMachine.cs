@@ -605,13 +605,18 @@ namespace GalraVia.Business.Wpf
         }
 
         /// <summary>
-        /// The device echoed written values: they are now the loaded values.
+        /// The device echoed written values: they are now the loaded values. A parameter whose
+        /// write the device refused is marked with the device's error.
         /// </summary>
         public void OnEditedParameterValuesReceived(object sender, ParameterValuesEventArgs e)
         {
             if (e.ParameterValues != null && ParameterFile.IsConnected)
             {
                 TakeDeviceValues(e.ParameterValues);
+                foreach (var parameter in ParameterFile.Parameters.Where(x => e.ParameterErrors?.ContainsKey(x.Name) == true))
+                {
+                    parameter.Error = e.ParameterErrors[parameter.Name];
+                }
             }
             StatusValueChanged(this, EventArgs.Empty);
         }

@@ -262,14 +262,13 @@ namespace GalraVia.Business.Wpf.Implementation
         }
 
         /// <summary>
-        /// Writes every changed parameter and marks its value as loaded.
+        /// Writes every changed parameter; the device's answer gives its value and loaded value.
         /// </summary>
         private void SendParameters(IEnumerable<ParameterModel> parameters)
         {
             foreach (var item in parameters.Where(x => x.HasDifferentValues).ToList())
             {
                 SendEditedParameter(item, GetParameterValue(item));
-                item.LoadedValue = item.Value;
                 _stateMachine.ParameterFile.HasSaveToValve = true;
             }
 

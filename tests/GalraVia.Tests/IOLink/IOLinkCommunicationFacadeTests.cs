@@ -171,6 +171,22 @@ namespace GalraVia.Tests.IOLink
         }
 
         /// <summary>
+        /// The error mask (70) is read-only on the device: the page shows the value the device kept,
+        /// the parameter marked with the ISDU error "access denied".
+        /// </summary>
+        [Fact]
+        public void RefusedWriteShowsTheValueTheDeviceKeptAndMarksTheParameter()
+        {
+            Connect();
+            var mask = _stateMachine.ParameterFile.Parameters.Single(x => x.Name == "70");
+            mask.Value = 1d;
+
+            _facade.SendParamterFilesToValve();
+
+            Assert.Equal((0L, false, 0x8023), (Convert.ToInt64(mask.Value), mask.HasDifferentValues, mask.Error));
+        }
+
+        /// <summary>
         /// Device local (67), a BooleanT object chosen from its off/on range: written as one byte, and
         /// off means the control word comes over the bus (DevicePageFacade).
         /// </summary>

@@ -355,7 +355,8 @@ namespace GalraVia.Business.Hardware.BusinessServices
 
         /// <summary>
         /// The value of the model is hex text; the ISDU object is the first statement's parameter.
-        /// The value read back afterwards is reported as the device's answer.
+        /// The value read back afterwards is reported as the device's answer, after a refusal
+        /// (the value the device kept) together with the ISDU error.
         /// </summary>
         public void SendEditedParameter(IParameter model, IList<IStatement> statements)
         {
@@ -368,12 +369,13 @@ namespace GalraVia.Business.Hardware.BusinessServices
                 ParameterErrors = new Dictionary<string, int>()
             };
 
-            if (errorCode == 0)
+            var response = ReadParameter(model.Id, name);
+            if (errorCode == 0 || response.ErrorCode == 0)
             {
-                var response = ReadParameter(model.Id, name);
                 args.ParameterValues[name] = response.ErrorCode == 0 ? response.ValueString : model.Value;
             }
-            else
+
+            if (errorCode != 0)
             {
                 args.ParameterErrors[name] = errorCode;
             }
