@@ -31,6 +31,7 @@ namespace GalraVia.Tests.IOLink
     public class IOLinkCommunicationFacadeTests : FacadeSession, IDisposable
     {
         private readonly IOLinkCommunicationFacade _facade;
+        private readonly IOLinkCommunicationService _service;
         private readonly StateMachine _stateMachine;
 
         /// <summary>
@@ -45,9 +46,9 @@ namespace GalraVia.Tests.IOLink
 
             // As for the serial facade: its own DataLoadingCompleted handler stops the busy
             // indicator, a WPF call that cannot run here.
-            var service = (IOLinkCommunicationService)typeof(IOLinkCommunicationFacade)
+            _service = (IOLinkCommunicationService)typeof(IOLinkCommunicationFacade)
                 .GetField("_ioLinkCommunicationService", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_facade);
-            service.DataLoadingCompleted -= (EventHandler<DataLoadingCompleteEventArgs>)Delegate.CreateDelegate(typeof(EventHandler<DataLoadingCompleteEventArgs>),
+            _service.DataLoadingCompleted -= (EventHandler<DataLoadingCompleteEventArgs>)Delegate.CreateDelegate(typeof(EventHandler<DataLoadingCompleteEventArgs>),
                 _facade, typeof(IOLinkCommunicationFacade).GetMethod("OnDataLoadingCompleted", BindingFlags.NonPublic | BindingFlags.Instance));
         }
 
@@ -420,6 +421,22 @@ namespace GalraVia.Tests.IOLink
         }
 
         [Fact]
+        public void DeviceLostWhileRecordingIsReported()
+        {
+            Connect();
+            var lost = new ManualResetEventSlim();
+            _stateMachine.DeviceDisconnectedInOscilloscopeMode += (s, e) => lost.Set();
+            _facade.StartOscilloscope();
+
+            // The device drops off the master's port.
+            ((clsTMGIOLUSBIF20.clsPort)typeof(IOLinkCommunicationService).GetField("_port", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(_service)).Configuration.Deactivate();
+
+            Assert.True(lost.Wait(5000));
+            Assert.False(_stateMachine.IsDeviceConnected);
+        }
+
+        [Fact]
         public void DisconnectReleasesTheDevice()
         {
             Connect();
@@ -429,14 +446,17 @@ namespace GalraVia.Tests.IOLink
         }
 
         /// <summary>
-        /// MainScreenViewModel.DisconnectDevice, then a new connection to the same device: its
-        /// status reaches the new file and names the device's firmware key again.
+        /// MainScreenViewModel.DisconnectDevice with a device error pending, then a new connection
+        /// to the same device, which starts without the error: its status reaches the new file,
+        /// names the device's firmware key again and no error.
         /// </summary>
         [Fact]
-        public void ReconnectedDeviceReportsItsStatusAgain()
+        public void ReconnectedDeviceReportsItsOwnStatusAgain()
         {
             Connect();
-            Assert.True(SpinWait.SpinUntil(() => _stateMachine.ConnectedDevice_HW_ID_Key == "17767", 5000));
+            CauseSolenoidFault();
+            Assert.True(SpinWait.SpinUntil(() => _stateMachine.ParameterFile.ErrorMessage == "0x7710", 5000));
+            _stateMachine.InputData = new clsTMGIOLUSBIF20.ClsPortProcessData { Data = new byte[4], Length = 4 };
             _facade.Disconnect();
             _stateMachine.IsDeviceConnected = false;
             _stateMachine.ConnectedDevice_HW_ID_Key = null;
@@ -446,6 +466,7 @@ namespace GalraVia.Tests.IOLink
             Connect();
 
             Assert.True(SpinWait.SpinUntil(() => _stateMachine.ConnectedDevice_HW_ID_Key == "17767", 5000));
+            Assert.True(string.IsNullOrEmpty(_stateMachine.ParameterFile.ErrorMessage));
         }
     }
 }

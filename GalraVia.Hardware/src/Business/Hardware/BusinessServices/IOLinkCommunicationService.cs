@@ -245,6 +245,7 @@ namespace GalraVia.Business.Hardware.BusinessServices
                 _port = null;
                 _electronicType = null;
                 _inputData = new byte[0];
+                _errorCode = string.Empty;
                 _previousStatus = new StatusValuesChangedEventArgs();
             }
         }
@@ -658,7 +659,8 @@ namespace GalraVia.Business.Hardware.BusinessServices
 
         /// <summary>
         /// Exchanges process data, reads pending events and reports the status; a device that no
-        /// longer answers is reported once as disconnected.
+        /// longer answers is reported once as disconnected. While recording, the data logging owns
+        /// the process data: the port's device state tells whether the device still answers.
         /// </summary>
         private void OnLifeCycleElapsed()
         {
@@ -670,7 +672,9 @@ namespace GalraVia.Business.Hardware.BusinessServices
                     return;
                 }
 
-                connected = InOscilloscopeMode || (TransferProcessData() && _port.DeviceState.DeviceState == clsTMGIOLUSBIF20.eDeviceState.OPERATE);
+                connected = InOscilloscopeMode
+                    ? _port.Mode.IOL_GetMode(true) == clsTMGIOLUSBIF20.eError.OK && _port.Mode.DeviceState.DeviceState == clsTMGIOLUSBIF20.eDeviceState.OPERATE
+                    : TransferProcessData() && _port.DeviceState.DeviceState == clsTMGIOLUSBIF20.eDeviceState.OPERATE;
                 if (connected)
                 {
                     ReadEvents();
