@@ -18,6 +18,7 @@ using GalraVia.Models.Wpf.Parameters;
 using GalraVia.Shared.Enums;
 using GalraVia.Tests.Facades;
 using JALVARIO;
+using Microsoft.Data.Sqlite;
 using Xunit;
 
 namespace GalraVia.Tests.IOLink
@@ -30,6 +31,7 @@ namespace GalraVia.Tests.IOLink
     public class IOLinkCommunicationFacadeTests : FacadeSession, IDisposable
     {
         private readonly IOLinkCommunicationFacade _facade;
+        private readonly IOLinkCommunicationService _service;
         private readonly StateMachine _stateMachine;
 
         /// <summary>
@@ -44,9 +46,9 @@ namespace GalraVia.Tests.IOLink
 
             // As for the serial facade: its own DataLoadingCompleted handler stops the busy
             // indicator, a WPF call that cannot run here.
-            var service = (IOLinkCommunicationService)typeof(IOLinkCommunicationFacade)
+            _service = (IOLinkCommunicationService)typeof(IOLinkCommunicationFacade)
                 .GetField("_ioLinkCommunicationService", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_facade);
-            service.DataLoadingCompleted -= (EventHandler<DataLoadingCompleteEventArgs>)Delegate.CreateDelegate(typeof(EventHandler<DataLoadingCompleteEventArgs>),
+            _service.DataLoadingCompleted -= (EventHandler<DataLoadingCompleteEventArgs>)Delegate.CreateDelegate(typeof(EventHandler<DataLoadingCompleteEventArgs>),
                 _facade, typeof(IOLinkCommunicationFacade).GetMethod("OnDataLoadingCompleted", BindingFlags.NonPublic | BindingFlags.Instance));
         }
 
@@ -65,6 +67,15 @@ namespace GalraVia.Tests.IOLink
         private object ValueOf(string parameterName)
         {
             return _stateMachine.ParameterFile.Parameters.Single(x => x.Name == parameterName).Value;
+        }
+
+        /// <summary>
+        /// Control word M with a setpoint beyond the range: the device reports a solenoid fault in
+        /// its dynamic error mask and raises error event 0x7710.
+        /// </summary>
+        private void CauseSolenoidFault()
+        {
+            _stateMachine.InputData = new clsTMGIOLUSBIF20.ClsPortProcessData { Data = new byte[] { 0x04, 0x00, 0x40, 0x00 }, Length = 4 };
         }
 
         [Fact]
@@ -105,6 +116,36 @@ namespace GalraVia.Tests.IOLink
         public void FileSavedWhileConnectedOpensOfflineWithItsParameters()
         {
             Connect();
+            var path = SaveFileWithRampUp500();
+            _facade.Disconnect();
+
+            var candidate = _stateMachine.ReadParameterFileContents(path);
+            _stateMachine.FillParametersByDB(candidate, candidate.FileDataParameter, candidate.DeviceCode, candidate.Firmware, false);
+
+            Assert.Equal(500d, Convert.ToDouble(candidate.Parameters.Single(x => x.Name == "65").Value));
+        }
+
+        /// <summary>
+        /// MainScreenViewModel.OpenSelectedParameterFileInternal with the device connected: the file's
+        /// values become edits of the device's parameters.
+        /// </summary>
+        [Fact]
+        public void FileOpenedWhileConnectedGivesItsValuesToTheDevicesParameters()
+        {
+            Connect();
+            var path = SaveFileWithRampUp500();
+            _stateMachine.ParameterFile.Parameters.Single(x => x.Name == "65").Value = 100d;
+
+            _stateMachine.LoadParameterFile(null, _stateMachine.ReadParameterFileContents(path), false, new FileInfo(path));
+
+            Assert.Equal(500d, Convert.ToDouble(ValueOf("65")));
+        }
+
+        /// <summary>
+        /// The device page's save, with ramp up time (65) at 500 ms.
+        /// </summary>
+        private string SaveFileWithRampUp500()
+        {
             var path = Path.Combine(SessionFolder, "iolink.pxdx");
             _stateMachine.ParameterFile.Parameters.Single(x => x.Name == "65").Value = 500d;
             _stateMachine.ParameterFile.Filename = new FileInfo(path);
@@ -112,12 +153,7 @@ namespace GalraVia.Tests.IOLink
             // the catalogue's IO-Link type does not name.
             _stateMachine.GetScreenModel<GalraVia.Models.Wpf.MainScreenModel>();
             Get<IDevicePageFacade>().SaveParameterFile(_stateMachine.ParameterFile, true, _stateMachine.ProgramMode, 0);
-            _facade.Disconnect();
-
-            var candidate = _stateMachine.ReadParameterFileContents(path);
-            _stateMachine.FillParametersByDB(candidate, candidate.FileDataParameter, candidate.DeviceCode, candidate.Firmware, false);
-
-            Assert.Equal(500d, Convert.ToDouble(candidate.Parameters.Single(x => x.Name == "65").Value));
+            return path;
         }
 
         [Fact]
@@ -133,6 +169,22 @@ namespace GalraVia.Tests.IOLink
             Assert.False(rampUp.HasDifferentValues);
             Assert.Equal("NA", _facade.SendCommand("70=00 01"));
             Assert.Equal("NA", _facade.SendCommand("999"));
+        }
+
+        /// <summary>
+        /// The error mask (70) is read-only on the device: the page shows the value the device kept,
+        /// the parameter marked with the ISDU error "access denied".
+        /// </summary>
+        [Fact]
+        public void RefusedWriteShowsTheValueTheDeviceKeptAndMarksTheParameter()
+        {
+            Connect();
+            var mask = _stateMachine.ParameterFile.Parameters.Single(x => x.Name == "70");
+            mask.Value = 1d;
+
+            _facade.SendParamterFilesToValve();
+
+            Assert.Equal((0L, false, 0x8023), (Convert.ToInt64(mask.Value), mask.HasDifferentValues, mask.Error));
         }
 
         /// <summary>
@@ -166,9 +218,7 @@ namespace GalraVia.Tests.IOLink
             Assert.True(_stateMachine.IsDisabledButtonActive);
             _facade.Enable();
 
-            // Control word M with a setpoint beyond the range: the device reports a solenoid fault
-            // in its dynamic error mask.
-            _stateMachine.InputData = new clsTMGIOLUSBIF20.ClsPortProcessData { Data = new byte[] { 0x04, 0x00, 0x40, 0x00 }, Length = 4 };
+            CauseSolenoidFault();
             Assert.False(_stateMachine.IsActiveButtonActive);
             _facade.RefreshDynamicParameters().Wait();
             Assert.Equal(256L, Convert.ToInt64(ValueOf("70")));
@@ -183,6 +233,63 @@ namespace GalraVia.Tests.IOLink
             _stateMachine.InputData = new clsTMGIOLUSBIF20.ClsPortProcessData { Data = new byte[] { 0x04, 0x00, 0x04, 0x00 }, Length = 4 };
             _facade.ErrorAcknowledgment();
             Assert.True(_stateMachine.IsActiveButtonActive);
+        }
+
+        /// <summary>
+        /// DevicePage re-reads its fault lamp on IOLinkDataOutputChanged.
+        /// </summary>
+        [Fact]
+        public void FaultLampIsReReadWhenTheDeviceReportsItsError()
+        {
+            Connect();
+            var lamp = false;
+            _stateMachine.IOLinkDataOutputChanged += (s, e) => lamp = _stateMachine.IsFaultButtonActive;
+
+            CauseSolenoidFault();
+
+            Assert.True(SpinWait.SpinUntil(() => lamp, 5000));
+        }
+
+        /// <summary>
+        /// The D button (DevicePage.OnDisable), then the M button, which toggles its bit in the
+        /// state machine's control word (DevicePage.OnSetControlWordM).
+        /// </summary>
+        [Fact]
+        public void DisabledDeviceStaysDisabledWhenTheControlWordChanges()
+        {
+            Connect();
+            _facade.Disable();
+
+            var data = _stateMachine.InputData?.Data ?? new byte[4];
+            data[0] |= 0x04;
+            _stateMachine.InputData = new clsTMGIOLUSBIF20.ClsPortProcessData { Data = data, Length = 4 };
+
+            Assert.True(_stateMachine.IsControlBitDSet && _stateMachine.IsDisabledButtonActive);
+        }
+
+        /// <summary>
+        /// The device chooser's search meets a device whose type the catalogue holds inactive.
+        /// </summary>
+        [Fact]
+        public void SearchListsAnInactiveDeviceAsUnknownAndOnlyItsConnectReportsDeviceNotFound()
+        {
+            using (var connection = new SqliteConnection("Data Source=" + Path.Combine(SessionFolder, "GalraVia.db")))
+            {
+                connection.Open();
+                var command = connection.CreateCommand();
+                command.CommandText = "UPDATE ElectronicType SET IsActive = 0 WHERE Code = $code";
+                command.Parameters.AddWithValue("$code", "17767");
+                command.ExecuteNonQuery();
+            }
+            var notFound = 0;
+            _stateMachine.DeviceNotFound += (s, e) => notFound++;
+
+            _facade.SearchDevices();
+            Assert.True(_stateMachine.GetScreenModel<ChooseConnectedDevicesModel>().ConnectedDevices.Single().IsUnknownDevice);
+            Assert.Equal(0, notFound);
+
+            _facade.Start("0", 0, "291", "17767");
+            Assert.True(SpinWait.SpinUntil(() => notFound == 1, 5000));
         }
 
         [Fact]
@@ -314,6 +421,22 @@ namespace GalraVia.Tests.IOLink
         }
 
         [Fact]
+        public void DeviceLostWhileRecordingIsReported()
+        {
+            Connect();
+            var lost = new ManualResetEventSlim();
+            _stateMachine.DeviceDisconnectedInOscilloscopeMode += (s, e) => lost.Set();
+            _facade.StartOscilloscope();
+
+            // The device drops off the master's port.
+            ((clsTMGIOLUSBIF20.clsPort)typeof(IOLinkCommunicationService).GetField("_port", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(_service)).Configuration.Deactivate();
+
+            Assert.True(lost.Wait(5000));
+            Assert.False(_stateMachine.IsDeviceConnected);
+        }
+
+        [Fact]
         public void DisconnectReleasesTheDevice()
         {
             Connect();
@@ -323,14 +446,17 @@ namespace GalraVia.Tests.IOLink
         }
 
         /// <summary>
-        /// MainScreenViewModel.DisconnectDevice, then a new connection to the same device: its
-        /// status reaches the new file and names the device's firmware key again.
+        /// MainScreenViewModel.DisconnectDevice with a device error pending, then a new connection
+        /// to the same device, which starts without the error: its status reaches the new file,
+        /// names the device's firmware key again and no error.
         /// </summary>
         [Fact]
-        public void ReconnectedDeviceReportsItsStatusAgain()
+        public void ReconnectedDeviceReportsItsOwnStatusAgain()
         {
             Connect();
-            Assert.True(SpinWait.SpinUntil(() => _stateMachine.ConnectedDevice_HW_ID_Key == "17767", 5000));
+            CauseSolenoidFault();
+            Assert.True(SpinWait.SpinUntil(() => _stateMachine.ParameterFile.ErrorMessage == "0x7710", 5000));
+            _stateMachine.InputData = new clsTMGIOLUSBIF20.ClsPortProcessData { Data = new byte[4], Length = 4 };
             _facade.Disconnect();
             _stateMachine.IsDeviceConnected = false;
             _stateMachine.ConnectedDevice_HW_ID_Key = null;
@@ -340,6 +466,7 @@ namespace GalraVia.Tests.IOLink
             Connect();
 
             Assert.True(SpinWait.SpinUntil(() => _stateMachine.ConnectedDevice_HW_ID_Key == "17767", 5000));
+            Assert.True(string.IsNullOrEmpty(_stateMachine.ParameterFile.ErrorMessage));
         }
     }
 }

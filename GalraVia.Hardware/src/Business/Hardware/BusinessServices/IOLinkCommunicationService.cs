@@ -245,6 +245,7 @@ namespace GalraVia.Business.Hardware.BusinessServices
                 _port = null;
                 _electronicType = null;
                 _inputData = new byte[0];
+                _errorCode = string.Empty;
                 _previousStatus = new StatusValuesChangedEventArgs();
             }
         }
@@ -355,7 +356,8 @@ namespace GalraVia.Business.Hardware.BusinessServices
 
         /// <summary>
         /// The value of the model is hex text; the ISDU object is the first statement's parameter.
-        /// The value read back afterwards is reported as the device's answer.
+        /// The value read back afterwards is reported as the device's answer, after a refusal
+        /// (the value the device kept) together with the ISDU error.
         /// </summary>
         public void SendEditedParameter(IParameter model, IList<IStatement> statements)
         {
@@ -368,12 +370,13 @@ namespace GalraVia.Business.Hardware.BusinessServices
                 ParameterErrors = new Dictionary<string, int>()
             };
 
-            if (errorCode == 0)
+            var response = ReadParameter(model.Id, name);
+            if (errorCode == 0 || response.ErrorCode == 0)
             {
-                var response = ReadParameter(model.Id, name);
                 args.ParameterValues[name] = response.ErrorCode == 0 ? response.ValueString : model.Value;
             }
-            else
+
+            if (errorCode != 0)
             {
                 args.ParameterErrors[name] = errorCode;
             }
@@ -656,7 +659,8 @@ namespace GalraVia.Business.Hardware.BusinessServices
 
         /// <summary>
         /// Exchanges process data, reads pending events and reports the status; a device that no
-        /// longer answers is reported once as disconnected.
+        /// longer answers is reported once as disconnected. While recording, the data logging owns
+        /// the process data: the port's device state tells whether the device still answers.
         /// </summary>
         private void OnLifeCycleElapsed()
         {
@@ -668,7 +672,9 @@ namespace GalraVia.Business.Hardware.BusinessServices
                     return;
                 }
 
-                connected = InOscilloscopeMode || (TransferProcessData() && _port.DeviceState.DeviceState == clsTMGIOLUSBIF20.eDeviceState.OPERATE);
+                connected = InOscilloscopeMode
+                    ? _port.Mode.IOL_GetMode(true) == clsTMGIOLUSBIF20.eError.OK && _port.Mode.DeviceState.DeviceState == clsTMGIOLUSBIF20.eDeviceState.OPERATE
+                    : TransferProcessData() && _port.DeviceState.DeviceState == clsTMGIOLUSBIF20.eDeviceState.OPERATE;
                 if (connected)
                 {
                     ReadEvents();
