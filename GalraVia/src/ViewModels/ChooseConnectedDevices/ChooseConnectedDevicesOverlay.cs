@@ -110,6 +110,9 @@ namespace GalraVia.Wpf.ViewModels.ChooseConnectedDevices
 		public void OnCommunicationSwitcher()
 		{
 			CommunicationFacadeSwitcher.SwitchFacade();
+			// The devices found over the other link are no longer reachable over this one.
+			this.Model.ConnectedDevices.Clear();
+			SelectedDevice = null;
 			// The flag is read live from the switcher, so the view must be told to read it again
 			// after each switch.
 			OnPropertyChanged(() => IsSerialCommunication);
