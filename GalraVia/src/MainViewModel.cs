@@ -71,6 +71,9 @@ namespace GalraVia.Wpf
         [Inject]
         public ServiceContextWPF ServiceContext { get; set; }
 
+        [Inject]
+        public Business.Wpf.Interfaces.IMainWindowFacade MainWindowFacade { get; set; }
+
         #endregion
 
         #region Ctor/Dtor
@@ -86,10 +89,11 @@ namespace GalraVia.Wpf
 
             WindowManager.WindowClosed += OnChildWindowClosed;
 
+            // The cultures the start page offers, so that a language saved here is found there.
             Languages = new List<LanguageModel>
             {
-                new LanguageModel("de", "flagGerman"),
-                new LanguageModel("en", "flagEnglish"),
+                new LanguageModel("de-DE", "flagGerman"),
+                new LanguageModel("en-GB", "flagEnglish"),
             };
 
             // The main screen is created and shown before any history exists, so the first forward
@@ -530,11 +534,13 @@ namespace GalraVia.Wpf
         {
             get { return _selectedLanguage; }
             // Setting this also switches the translation culture, through the OnPropertyChanged
-            // override. Assigning null makes that override throw.
+            // override, and saves the choice as the start page does. Assigning null makes that
+            // override throw.
             set
             {
                 _selectedLanguage = value;
                 OnPropertyChanged(() => SelectedLanguage);
+                MainWindowFacade.SaveLanguage(new Models.Wpf.DataModels.Language { Culture = value.Culture });
                 OnPropertyChanged(() => GermanVisibility);
                 OnPropertyChanged(() => EnglishVisibility);
             }
