@@ -24,6 +24,8 @@ namespace GalraVia.Wpf.ViewModels.StandardOverlays
         [Inject]
         private StateMachine StateMachine { get; set; }
 
+        private static EventHandler _passwordHandler;
+
         public FirmwareupdateOverlay() : base(null)
         {
             CommandHandler.Register(CancelCommand, base.OnCloseRequested, CanReturnToPrevious);
@@ -45,9 +47,11 @@ namespace GalraVia.Wpf.ViewModels.StandardOverlays
             Model.ErrorHasOccured = false;
             Model.ErrorMessage = "";
             Model.ErrorStep = "";
-            // Initialize runs again on every retry: the handler is attached once.
-            StateMachine.FirmwarePasswordRequested -= OnFirmwarePasswordRequested;
-            StateMachine.FirmwarePasswordRequested += OnFirmwarePasswordRequested;
+            // Initialize runs again on every retry and for every status overlay opened on the same
+            // update, while replaced overlays stay alive: only the newest one's handler is attached.
+            StateMachine.FirmwarePasswordRequested -= _passwordHandler;
+            _passwordHandler = OnFirmwarePasswordRequested;
+            StateMachine.FirmwarePasswordRequested += _passwordHandler;
         }
 
         /// <summary>
