@@ -852,6 +852,8 @@ namespace GalraVia.Business.Wpf
             IList<double?> digital9, IList<double?> digital10, IList<double?> digital11, IList<double?> digital12,
             IList<double?> digital13, IList<DateTime> timestamps, Action timeIsUp, int measurementTime)
         {
+            // A timed recording has no trigger: its window starts at the first sample.
+            OscilloscopeTriggerReachedAt = 0;
             StartRecording(new OscilloscopeRecording(mode,
                 new[] { channel1, channel2, channel3, channel4 },
                 new[] { digital1, digital2, digital3, digital4, digital5, digital6, digital7, digital8, digital9, digital10, digital11, digital12, digital13 },

@@ -342,6 +342,8 @@ namespace GalraVia.Tests.Facades
                 var series = Enumerable.Range(0, 17).Select(x => new List<double?>()).ToArray();
                 var timestamps = new List<DateTime>();
                 var timeIsUp = 0;
+                // Left by an earlier triggered recording (OscilloscopeSettings.CheckTrigger).
+                StateMachine.OscilloscopeTriggerReachedAt = 7;
 
                 StateMachine.StartTimedOscilloscope(OscilloscopeModes.Normal, series[0], series[1], series[2], series[3], series[4], series[5],
                     series[6], series[7], series[8], series[9], series[10], series[11], series[12], series[13], series[14], series[15],
@@ -353,7 +355,7 @@ namespace GalraVia.Tests.Facades
                 Thread.Sleep(500);
                 Facade.StopOscilloscope();
 
-                Assert.Equal((1, recorded), (timeIsUp, timestamps.Count));
+                Assert.Equal((1, recorded, 0), (timeIsUp, timestamps.Count, StateMachine.OscilloscopeTriggerReachedAt));
                 Assert.True(recorded > 0 && series[0].Count == recorded);
             }
         }
