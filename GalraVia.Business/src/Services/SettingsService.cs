@@ -35,7 +35,8 @@ namespace GalraVia.Business.Services
 
         public void Save(SettingsSaveModel settingModel)
         {
-            //serializes the data to the file path
+            //stamps this version, so a custom database path holds at the next start, and serializes the data to the file path
+            settingModel.LastOpenedVersion = GalraVia.Shared.Settings.DefaultSetting.GetVersion().ToString();
             new XmlDB<SettingsSaveModel>(settingModel, FileDestination, null, false);
         }
 

@@ -44,6 +44,20 @@ namespace GalraVia.Tests.Business
         }
 
         [Fact]
+        public void ACustomDatabasePathSavedOnAFreshInstallHoldsAtTheNextStart()
+        {
+            using (var business = new BusinessKernel())
+            {
+                var settingsService = business.Get<SettingsService>();
+                var settings = settingsService.Load();
+                settings.CustomDatabaseFilePath = "/data/custom.db";
+                settingsService.Save(settings);
+
+                Assert.Equal("/data/custom.db", new GalraVia.Shared.Settings.UserSettings("settings.xml", business.Folder + Path.DirectorySeparatorChar).GetOverrideDBFilePath());
+            }
+        }
+
+        [Fact]
         public void SavedParameterFilesReadBackAndTheRecentListKeepsTheNewestSix()
         {
             using (var business = new BusinessKernel())
