@@ -879,7 +879,7 @@ public double MinimumOffset
 		// 64 pixels of the control's width are not used for the grid. The result is scaled by
 		// ZoomFactor so that zooming widens the scrollable content.
 		var width = ActualWidth - 64;
-		if (width == 0)
+		if (width <= 0)
 			width = ActualWidth;
 
 		if (ZoomFactor != 1)
