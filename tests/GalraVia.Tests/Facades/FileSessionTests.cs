@@ -59,7 +59,7 @@ namespace GalraVia.Tests.Facades
 
             Assert.Same(file, StateMachine.ParameterFile);
             Assert.Equal((ModuleType.PCD00, "1.4", false), (file.Module.ModuleType, file.Firmware.Version.ToString(), file.IsConnected));
-            Assert.Equal(new[] { "N1", "P1", "P2", "P3" }, file.Parameters.Select(x => x.Name));
+            Assert.Equal(new[] { "N1", "P1", "P2", "P3", "N", "IA", "IB" }, file.Parameters.Select(x => x.Name));
             Assert.Equal(("1", "50"), (ValueOf(file, "P2"), ValueOf(file, "P3")));
         }
 
