@@ -449,7 +449,7 @@ INSERT INTO "Parameter" ("Id", "ElectronicType_Id", "ParameterGroup_Id", "Name",
 -- The special rights of ParameterFacade.CheckParameterRights (A3 opens E17; J21/J25 restrict J18, J31), with the save flags of
 -- ParameterFileDataModelProfile.GetRelevantParameters (E17 customer area files, J25 ident, J18 production, J31 none).
 (12, 1, 4, 'A3',  NULL, 'Ventiltyp', 'Valve type', NULL, '18', '0;18;20', 1, 0, 0, 1,2,2,2, 0,0,1,0, 0,1,0,0,0,0,1),
-(13, 1, 1, 'E17', NULL, 'Sollwertquelle', 'Setpoint source', NULL, '0', '0_10', 1, 0, 7, 0,1,2,2, 0,0,1,0, 0,0,0,0,1,0,1),
+(13, 1, 1, 'E17', NULL, 'Sollwertquelle', 'Setpoint source', NULL, '0', '0;1;2', 1, 0, 0, 0,1,2,2, 0,0,1,0, 0,0,0,0,1,0,1),
 (14, 1, 4, 'J21', NULL, 'Regler 1', 'Controller 1', NULL, '1', '-1;0;1', 1, 0, 0, 2,2,2,2, 0,0,1,0, 0,0,0,0,1,0,1),
 (15, 1, 4, 'J25', NULL, 'Regler 2', 'Controller 2', NULL, '1', '-1;0;1', 1, 0, 0, 2,2,2,2, 0,0,1,0, 0,0,0,0,0,1,1),
 (16, 1, 4, 'J18', NULL, 'Verstärkung 1', 'Gain 1', NULL, '10', '0_100', 1, 0, 7, 2,2,2,2, 0,0,1,0, 0,0,1,0,0,0,1),
@@ -490,7 +490,9 @@ INSERT INTO "ParameterValidValue" ("Id", "ParameterId", "Value", "TranslationDE"
 (12, 14, -1, 'Invertiert', 'Inverted', 2,2,2,2), (13, 14, 0, 'Aus', 'Off', 2,2,2,2), (14, 14, 1, 'Ein', 'On', 2,2,2,2),
 (15, 15, -1, 'Invertiert', 'Inverted', 2,2,2,2), (16, 15, 0, 'Aus', 'Off', 2,2,2,2), (17, 15, 1, 'Ein', 'On', 2,2,2,2),
 (18, 18, 0, 'Aus', 'Off', 2,2,2,2), (19, 18, 1, 'Ein', 'On', 2,2,2,2),
-(20, 44, 0, 'Aus', 'Off', 2,2,2,2), (21, 44, 1, 'Ein', 'On', 2,2,2,2);
+(20, 44, 0, 'Aus', 'Off', 2,2,2,2), (21, 44, 1, 'Ein', 'On', 2,2,2,2),
+-- E17, the setpoint source, is a choice: the DFP diagram shows the chosen entry's name (DFPDeviceViewModel).
+(22, 13, 0, 'Spannung ±10 V', 'Voltage ±10 V', 2,2,2,2), (23, 13, 1, 'Spannung 0..10 V', 'Voltage 0..10 V', 2,2,2,2), (24, 13, 2, 'Strom 4..20 mA', 'Current 4..20 mA', 2,2,2,2);
 
 INSERT INTO "ParameterValidStringValue" ("Id", "ParameterId", "Value", "TranslationDE", "TranslationEN", "AdditionalTextDE", "AdditionalTextEN",
   "ChangeMessageTranslationDE", "ChangeMessageTranslationEN", "GalraViaUser", "GalraViaExpert", "GalraViaService", "GalraViaDeveloper") VALUES

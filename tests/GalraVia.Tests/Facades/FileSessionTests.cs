@@ -286,7 +286,7 @@ namespace GalraVia.Tests.Facades
             StateMachine.FillParametersByDB(saved, saved.FileDataParameter, saved.DeviceCode, Dfp02Firmware, false);
             Assert.False(saved.IsDirty(ProgramMode.CustomerArea, 1));
 
-            saved.Parameters.Single(x => x.Name == "E17").Value = 5d;
+            saved.Parameters.Single(x => x.Name == "E17").Value = new NamedValue<double> { Value = 2 };
 
             Assert.True(saved.IsDirty(ProgramMode.CustomerArea, 1));
         }
@@ -302,7 +302,7 @@ namespace GalraVia.Tests.Facades
             Get<IDevicePageFacade>().SaveParameterFile(file, false, ProgramMode.User, 0);
             StateMachine.CustomerAreaId = 1;
 
-            file.Parameters.Single(x => x.Name == "E17").Value = 5d;
+            file.Parameters.Single(x => x.Name == "E17").Value = new NamedValue<double> { Value = 2 };
 
             Assert.True(file.IsDirty(ProgramMode.CustomerArea, StateMachine.CustomerAreaId.GetValueOrDefault()));
         }
