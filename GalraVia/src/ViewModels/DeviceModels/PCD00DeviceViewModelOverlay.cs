@@ -99,13 +99,15 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
             
             // Every public property of the model typed exactly DeviceButtonViewModel gets an arrow
             // cursor, looked up by reflection so new buttons are covered without listing them
-            // here. A property whose type derives from it is not matched.
+            // here. A property whose type derives from it is not matched, nor a button the
+            // diagram never builds (null).
             foreach (var item in Model.GetType().GetProperties())
             {
                 if (item.PropertyType == typeof(DeviceButtonViewModel))
                 {
                     object button = item.GetValue(Model);
-                    typeof(DeviceButtonViewModel).GetProperty("Cursor").SetValue(button,Cursors.Arrow);
+                    if (button != null)
+                        typeof(DeviceButtonViewModel).GetProperty("Cursor").SetValue(button,Cursors.Arrow);
                 }
             }
         }
