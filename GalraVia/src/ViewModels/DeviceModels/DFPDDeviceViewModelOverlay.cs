@@ -100,7 +100,7 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                     () => this.ExcecuteMeasurementPointFunc((MeasurementPointsEnum)(int)item.Id));
             }
             // Reflection finds every DeviceButtonViewModel property on the model and sets an arrow
-            // cursor on it. This works because the group buttons do nothing in the overlay. It
+            // cursor on each button the diagram built. This works because the group buttons do nothing in the overlay. It
             // expects the button type to have a settable Cursor property.
             var modelProperties = this.Model.GetType().GetProperties();
             foreach (var prop in modelProperties)
@@ -108,7 +108,10 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 if (prop.PropertyType == typeof(DeviceButtonViewModel))
                 {
                     var label = prop.GetValue(this.Model);
-                    typeof(DeviceButtonViewModel).GetProperty("Cursor").SetValue(label, System.Windows.Input.Cursors.Arrow);
+                    if (label != null)
+                    {
+                        typeof(DeviceButtonViewModel).GetProperty("Cursor").SetValue(label, System.Windows.Input.Cursors.Arrow);
+                    }
                 }
             }
         }
