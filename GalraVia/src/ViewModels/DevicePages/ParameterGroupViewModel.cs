@@ -863,7 +863,7 @@ namespace GalraVia.Wpf.ViewModels.DevicePages
 					return GalraVia.Shared.Enums.ControlType.Generic;
 				}
 
-				var controlTypes = new List<GalraVia.Shared.Enums.ControlType> { GalraVia.Shared.Enums.ControlType.MinMax, GalraVia.Shared.Enums.ControlType.CurrentMinMax, GalraVia.Shared.Enums.ControlType.VoltageMinMax, GalraVia.Shared.Enums.ControlType.Offset, GalraVia.Shared.Enums.ControlType.ValveStart, GalraVia.Shared.Enums.ControlType.Ramps, GalraVia.Shared.Enums.ControlType.KickdownTime, GalraVia.Shared.Enums.ControlType.QuickexhastTime, GalraVia.Shared.Enums.ControlType.PZDRamp, GalraVia.Shared.Enums.ControlType.EmergencyTime, GalraVia.Shared.Enums.ControlType.FlowTime, GalraVia.Shared.Enums.ControlType.Scaling, GalraVia.Shared.Enums.ControlType.FeedbackScaling, GalraVia.Shared.Enums.ControlType.ControlLoop };
+				var controlTypes = new List<GalraVia.Shared.Enums.ControlType> { GalraVia.Shared.Enums.ControlType.MinMax, GalraVia.Shared.Enums.ControlType.CurrentMinMax, GalraVia.Shared.Enums.ControlType.VoltageMinMax, GalraVia.Shared.Enums.ControlType.Offset, GalraVia.Shared.Enums.ControlType.ValveStart, GalraVia.Shared.Enums.ControlType.Ramps, GalraVia.Shared.Enums.ControlType.KickdownTime, GalraVia.Shared.Enums.ControlType.QuickexhastTime, GalraVia.Shared.Enums.ControlType.PZDRamp, GalraVia.Shared.Enums.ControlType.EmergencyTime, GalraVia.Shared.Enums.ControlType.FlowTime, GalraVia.Shared.Enums.ControlType.Scaling, GalraVia.Shared.Enums.ControlType.FeedbackScaling, GalraVia.Shared.Enums.ControlType.ControlLoop, GalraVia.Shared.Enums.ControlType.ControlLoopTwo };
 
 				// The control type of the whole page is taken from the first shown parameter. An
 				// empty page or an unknown group falls back to Generic.
@@ -2860,9 +2860,8 @@ namespace GalraVia.Wpf.ViewModels.DevicePages
 			bool isEnabled = false;
 
 			DeviceButtonMode mode;
-			// Only UserPermission decides the button state, whatever the program mode is. A
-			// parameter with a null ParameterGroup throws here.
-			var parameters = StateMachine.ParameterFile.Parameters.Where(x => x.ParameterGroup.ControlType == controlType && x.UserPermission != GalraViaRightsEnum.none);
+			// Only UserPermission decides the button state, whatever the program mode is.
+			var parameters = StateMachine.ParameterFile.Parameters.Where(x => x.ParameterGroup?.ControlType == controlType && x.UserPermission != GalraViaRightsEnum.none);
 			if (parameters.Any())
 			{
 				mode = DeviceButtonMode.Active;
