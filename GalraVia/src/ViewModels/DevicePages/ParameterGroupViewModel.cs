@@ -721,6 +721,7 @@ namespace GalraVia.Wpf.ViewModels.DevicePages
 						StateMachine.Amplitude = 0;
 						StateMachine.Offset = 0;
 						StateMachine.Frequency = 0;
+						OnPropertyChanged(() => StateMachine);
 					}
 				}
 			}
