@@ -232,6 +232,17 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 }
                 #endregion
 
+                #region MainSignal
+                if (Model.Outputs.Any(x => x.Id == 0))
+                {
+                    QuadrantTextBlockViewModel quadrantTextBlockViewModelForMailSignal = Model.Outputs.First(x => x.Id == 0);
+                    if (quadrantTextBlockViewModelForMailSignal.Items.Any(x => x.Id == 0))
+                    {
+                        quadrantTextBlockViewModelForMailSignal.Items.First(x => x.Id == 0).Value = parameterFileViewModelForCurrentRange?.DisplayedValue?.ToString() ?? string.Empty;
+                    }
+                }
+                #endregion
+
             }
 
             #endregion
