@@ -183,8 +183,17 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 Model.MiddleMP2.IsRotated = true;
             }
 
-            // These three top points depend on LegacyFirmware, which is read here before it is set
-            // from the firmware version further down.
+            // Only firmware strictly newer than 6.3.0 counts as non-legacy. For example, 6.3.0
+            // itself is legacy and 6.3.1 is not.
+            if (StateMachine.ParameterFile.Firmware.Version > new Version(6, 3, 0))
+            {
+                Model.LegacyFirmware = false;
+            }
+            else
+            {
+                Model.LegacyFirmware = true;
+            }
+
             if (!Model.LegacyFirmware)
             {
                 Model.TopMP1 = Model.MeasurementPoints.FirstOrDefault(x => x.Id == (double)MeasurementCodes.InternalSetpointPercent);
@@ -316,17 +325,6 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
             OverrideParameterGroup(ControlType.SecondOutput, !Model.DeviceButtonSecondOutput.IsVisible);
             Model.ShowMeasurementPoints = _showMeasurementPoints;
             Model.MeasurementPointList = StateMachine.ParameterFile.GetMeasurementPointsText(StateMachine.ProgramMode, "U2");
-            // Only firmware strictly newer than 6.3.0 counts as non-legacy. For example, 6.3.0
-            // itself is legacy and 6.3.1 is not.
-            if (StateMachine.ParameterFile.Firmware.Version > new Version(6, 3, 0))
-            {
-                Model.LegacyFirmware = false;
-            }
-            else
-            {
-                Model.LegacyFirmware = true;
-            }
-
             if (logicSignalParameter1 != null)
             {
                 // A10's value is converted with Convert.ToBoolean: zero keeps the set point button
