@@ -30,6 +30,7 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
         /// </summary>
         public override void Initialize()
         {
+            StateMachine.StatusValueChanged -= OnStatusValueChanged;
             StateMachine.StatusValueChanged += OnStatusValueChanged;
             base.Initialize();
             Model = new DW00DeviceModel();

@@ -20,6 +20,7 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
             // The handler runs the refresh branch of InternalInitialize, which reads Model.Inputs
             // and Model.DeviceButtonLinearization. Both are only populated by the Model assignment
             // and the isInit pass below.
+            StateMachine.StatusValueChanged -= OnStatusValueChanged;
             StateMachine.StatusValueChanged += OnStatusValueChanged;
             base.Initialize();
             // The model is replaced after base.Initialize, so everything below writes to this new

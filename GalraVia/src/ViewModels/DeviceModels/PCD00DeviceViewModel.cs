@@ -35,6 +35,7 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
         public override void Initialize()
         {
             // Subscribing events
+            StateMachine.StatusValueChanged -= OnStatusValueChanged;
             StateMachine.StatusValueChanged += OnStatusValueChanged;
 
             // Call the base

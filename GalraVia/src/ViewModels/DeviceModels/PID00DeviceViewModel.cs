@@ -37,6 +37,7 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
         {
             // The handler is attached before the model is built; a status event raised during
             // base.Initialize would reach InternalInitialize while Model is still unset.
+            StateMachine.StatusValueChanged -= OnStatusValueChanged;
             StateMachine.StatusValueChanged += OnStatusValueChanged;
 
             base.Initialize();

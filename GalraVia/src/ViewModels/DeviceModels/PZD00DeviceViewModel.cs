@@ -37,6 +37,7 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
         {
             // The handler is subscribed before the model is created, so a status change raised
             // during base.Initialize would call InternalInitialize while Model is still unset.
+            StateMachine.StatusValueChanged -= OnStatusValueChanged;
             StateMachine.StatusValueChanged += OnStatusValueChanged;
 
             base.Initialize();
