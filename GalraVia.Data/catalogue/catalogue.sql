@@ -449,7 +449,7 @@ INSERT INTO "Parameter" ("Id", "ElectronicType_Id", "ParameterGroup_Id", "Name",
 -- The special rights of ParameterFacade.CheckParameterRights (A3 opens E17; J21/J25 restrict J18, J31), with the save flags of
 -- ParameterFileDataModelProfile.GetRelevantParameters (E17 customer area files, J25 ident, J18 production, J31 none).
 (12, 1, 4, 'A3',  NULL, 'Ventiltyp', 'Valve type', NULL, '18', '0;18;20', 1, 0, 0, 1,2,2,2, 0,0,1,0, 0,1,0,0,0,0,1),
-(13, 1, 1, 'E17', NULL, 'Sollwertquelle', 'Setpoint source', NULL, '0', '0_10', 1, 0, 7, 0,1,2,2, 0,0,1,0, 0,0,0,0,1,0,1),
+(13, 1, 1, 'E17', NULL, 'Sollwertquelle', 'Setpoint source', NULL, '0', '0;1;2', 1, 0, 0, 0,1,2,2, 0,0,1,0, 0,0,0,0,1,0,1),
 (14, 1, 4, 'J21', NULL, 'Regler 1', 'Controller 1', NULL, '1', '-1;0;1', 1, 0, 0, 2,2,2,2, 0,0,1,0, 0,0,0,0,1,0,1),
 (15, 1, 4, 'J25', NULL, 'Regler 2', 'Controller 2', NULL, '1', '-1;0;1', 1, 0, 0, 2,2,2,2, 0,0,1,0, 0,0,0,0,0,1,1),
 (16, 1, 4, 'J18', NULL, 'Verstärkung 1', 'Gain 1', NULL, '10', '0_100', 1, 0, 7, 2,2,2,2, 0,0,1,0, 0,0,1,0,0,0,1),
@@ -461,8 +461,12 @@ INSERT INTO "Parameter" ("Id", "ElectronicType_Id", "ParameterGroup_Id", "Name",
 (22, 2, 1, 'P1',  NULL, 'Sollwert', 'Setpoint', '%', '0', '0_100', 1, 0, 7, 2,2,2,2, 0,0,1,0, 0,1,0,1,0,0,1),
 (23, 2, 1, 'P2',  NULL, 'Betriebsart', 'Operating mode', NULL, '1', '0;1;2', 1, 0, 0, 2,2,2,2, 0,0,1,0, 0,1,0,0,0,0,1),
 (24, 2, 2, 'P3',  NULL, 'Rampe auf', 'Ramp up', 'ms', '50', '0_5000', 1, 0, 7, 2,2,2,2, 0,0,1,0, 0,1,0,0,0,0,1),
+-- The diagram's internal setpoint (N) and its two output panels (IA, IB), shown as numbers (PCD00DeviceViewModel).
+(25, 2, 1, 'N',   NULL, 'Interner Sollwert', 'Internal setpoint', '%', '0', '0_100', 1, 0, 7, 2,2,2,2, 0,0,1,0, 0,1,0,0,0,0,1),
+(26, 2, 1, 'IA',  NULL, 'Abtastzeit', 'Sample time', 'ms', '10', '1_100', 1, 0, 7, 1,2,2,2, 0,0,1,0, 0,1,0,0,0,0,1),
+(27, 2, 1, 'IB',  NULL, 'Sendestatus reduziert', 'Reduced send status', NULL, '0', '0_100', 1, 0, 7, 1,2,2,2, 0,0,1,0, 0,1,0,0,0,0,1),
 -- 17767 / vendor 291 (IO-Link)
-(41, 3, 2, '64',  'V_Ramp_Type', 'Rampentyp', 'Ramp type', NULL, '0', '0;1', 1, 0, 0, 1,2,2,2, 0,0,1,0, 0,1,0,0,0,0,1),
+(41, 3, 2, '64',  'V_Ramp_Type', 'Rampentyp', 'Ramp type', NULL, '0', '0;3', 1, 0, 0, 1,2,2,2, 0,0,1,0, 0,1,0,0,0,0,1),
 (42, 3, 2, '65',  'V_Ramp_Up_Time_Quadrant_I', 'Rampe auf Quadrant I', 'Ramp up quadrant I', 'ms', '100', '0_10000', 1, 1, 7, 2,2,2,2, 0,0,1,0, 0,1,0,0,1,0,1),
 (43, 3, 2, '66',  'V_Ramp_Down_Time_Quadrant_I', 'Rampe ab Quadrant I', 'Ramp down quadrant I', 'ms', '100', '0_10000', 1, 1, 7, 2,2,2,2, 0,0,1,0, 0,1,0,0,0,0,1),
 (44, 3, 5, '67',  'V_Device_Local', 'Gerät lokal', 'Device local', NULL, '1', '0;1', 1, 7, 0, 1,2,2,2, 0,0,1,0, 0,1,0,0,0,0,1),
@@ -481,12 +485,14 @@ INSERT INTO "ParameterValidValue" ("Id", "ParameterId", "Value", "TranslationDE"
 (5, 23, 1, 'Ein', 'On', 2,2,2,2),
 (6, 23, 2, 'Automatik', 'Automatic', 1,2,2,2),
 (7, 41, 0, 'Normal', 'Normal', 2,2,2,2),
-(8, 41, 1, 'Kick', 'Kick', 2,2,2,2),
+(8, 41, 3, 'Kick', 'Kick', 2,2,2,2),
 (9, 12, 0, 'Keiner', 'None', 2,2,2,2), (10, 12, 18, 'Typ 18', 'Type 18', 2,2,2,2), (11, 12, 20, 'Typ 20', 'Type 20', 2,2,2,2),
 (12, 14, -1, 'Invertiert', 'Inverted', 2,2,2,2), (13, 14, 0, 'Aus', 'Off', 2,2,2,2), (14, 14, 1, 'Ein', 'On', 2,2,2,2),
 (15, 15, -1, 'Invertiert', 'Inverted', 2,2,2,2), (16, 15, 0, 'Aus', 'Off', 2,2,2,2), (17, 15, 1, 'Ein', 'On', 2,2,2,2),
 (18, 18, 0, 'Aus', 'Off', 2,2,2,2), (19, 18, 1, 'Ein', 'On', 2,2,2,2),
-(20, 44, 0, 'Aus', 'Off', 2,2,2,2), (21, 44, 1, 'Ein', 'On', 2,2,2,2);
+(20, 44, 0, 'Aus', 'Off', 2,2,2,2), (21, 44, 1, 'Ein', 'On', 2,2,2,2),
+-- E17, the setpoint source, is a choice: the DFP diagram shows the chosen entry's name (DFPDeviceViewModel).
+(22, 13, 0, 'Spannung ±10 V', 'Voltage ±10 V', 2,2,2,2), (23, 13, 1, 'Spannung 0..10 V', 'Voltage 0..10 V', 2,2,2,2), (24, 13, 2, 'Strom 4..20 mA', 'Current 4..20 mA', 2,2,2,2);
 
 INSERT INTO "ParameterValidStringValue" ("Id", "ParameterId", "Value", "TranslationDE", "TranslationEN", "AdditionalTextDE", "AdditionalTextEN",
   "ChangeMessageTranslationDE", "ChangeMessageTranslationEN", "GalraViaUser", "GalraViaExpert", "GalraViaService", "GalraViaDeveloper") VALUES
@@ -521,7 +527,8 @@ INSERT INTO "ParameterStatement" ("ParameterId", "Order", "Parameter", "Value", 
 (15, 0, 'J25', NULL, 1, NULL, 1, NULL), (16, 0, 'J18', NULL, 1, NULL, 1, NULL), (17, 0, 'J31', NULL, 1, NULL, 1, NULL),
 (18, 0, 'A10', NULL, 1, NULL, 1, NULL),
 (21, 0, 'N1', NULL, 1, NULL, 1, NULL), (22, 0, 'P1', NULL, 1, NULL, 1, NULL), (23, 0, 'P2', NULL, 1, NULL, 1, NULL),
-(24, 0, 'P3', NULL, 1, NULL, 1, NULL),
+(24, 0, 'P3', NULL, 1, NULL, 1, NULL), (25, 0, 'N', NULL, 1, NULL, 1, NULL), (26, 0, 'IA', NULL, 1, NULL, 1, NULL),
+(27, 0, 'IB', NULL, 1, NULL, 1, NULL),
 (41, 0, '64', NULL, 1, NULL, 1, NULL), (42, 0, '65', NULL, 1, NULL, 1, NULL), (43, 0, '66', NULL, 1, NULL, 1, NULL),
 (44, 0, '67', NULL, 1, NULL, 1, NULL), (45, 0, '68', NULL, 1, NULL, 1, NULL), (46, 0, '24', NULL, 1, NULL, 1, NULL);
 
@@ -614,7 +621,8 @@ INSERT INTO "CommandStatement" ("CommandId", "Order", "Parameter", "Value", "Has
 (142, 0, '0xF5', NULL, 0, NULL, 0, NULL),
 (201, 0, 'K0', NULL, 1, NULL, 0, NULL),
 (202, 0, 'N1', NULL, 1, NULL, 0, NULL), (202, 1, 'P1', NULL, 1, NULL, 0, NULL), (202, 2, 'P2', NULL, 1, NULL, 0, NULL),
-(202, 3, 'P3', NULL, 1, NULL, 0, NULL),
+(202, 3, 'P3', NULL, 1, NULL, 0, NULL), (202, 4, 'N', NULL, 1, NULL, 0, NULL), (202, 5, 'IA', NULL, 1, NULL, 0, NULL),
+(202, 6, 'IB', NULL, 1, NULL, 0, NULL),
 (203, 0, 'M1', NULL, 1, NULL, 0, NULL),
 (204, 0, 'M2', NULL, 1, NULL, 0, NULL),
 (205, 0, 'Y0', NULL, 1, NULL, 0, NULL), (205, 1, 'Y2', NULL, 1, NULL, 0, NULL),

@@ -59,7 +59,7 @@ namespace GalraVia.Tests.Facades
 
             Assert.Same(file, StateMachine.ParameterFile);
             Assert.Equal((ModuleType.PCD00, "1.4", false), (file.Module.ModuleType, file.Firmware.Version.ToString(), file.IsConnected));
-            Assert.Equal(new[] { "N1", "P1", "P2", "P3" }, file.Parameters.Select(x => x.Name));
+            Assert.Equal(new[] { "N1", "P1", "P2", "P3", "N", "IA", "IB" }, file.Parameters.Select(x => x.Name));
             Assert.Equal(("1", "50"), (ValueOf(file, "P2"), ValueOf(file, "P3")));
         }
 
@@ -286,7 +286,7 @@ namespace GalraVia.Tests.Facades
             StateMachine.FillParametersByDB(saved, saved.FileDataParameter, saved.DeviceCode, Dfp02Firmware, false);
             Assert.False(saved.IsDirty(ProgramMode.CustomerArea, 1));
 
-            saved.Parameters.Single(x => x.Name == "E17").Value = 5d;
+            saved.Parameters.Single(x => x.Name == "E17").Value = new NamedValue<double> { Value = 2 };
 
             Assert.True(saved.IsDirty(ProgramMode.CustomerArea, 1));
         }
@@ -302,7 +302,7 @@ namespace GalraVia.Tests.Facades
             Get<IDevicePageFacade>().SaveParameterFile(file, false, ProgramMode.User, 0);
             StateMachine.CustomerAreaId = 1;
 
-            file.Parameters.Single(x => x.Name == "E17").Value = 5d;
+            file.Parameters.Single(x => x.Name == "E17").Value = new NamedValue<double> { Value = 2 };
 
             Assert.True(file.IsDirty(ProgramMode.CustomerArea, StateMachine.CustomerAreaId.GetValueOrDefault()));
         }

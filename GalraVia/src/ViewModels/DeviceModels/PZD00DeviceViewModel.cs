@@ -37,6 +37,7 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
         {
             // The handler is subscribed before the model is created, so a status change raised
             // during base.Initialize would call InternalInitialize while Model is still unset.
+            StateMachine.StatusValueChanged -= OnStatusValueChanged;
             StateMachine.StatusValueChanged += OnStatusValueChanged;
 
             base.Initialize();
@@ -228,6 +229,17 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                         {
                             quadrantTextBlockViewModelForAnalog.Items.First(x => x.Id == 0).Value = (parameterFileViewModelForAnalogSetPoints.DisplayedValue as Models.Wpf.Parameters.NamedValue<double>).GetReducedDisplayedValue();
                         }
+                    }
+                }
+                #endregion
+
+                #region MainSignal
+                if (Model.Outputs.Any(x => x.Id == 0))
+                {
+                    QuadrantTextBlockViewModel quadrantTextBlockViewModelForMailSignal = Model.Outputs.First(x => x.Id == 0);
+                    if (quadrantTextBlockViewModelForMailSignal.Items.Any(x => x.Id == 0))
+                    {
+                        quadrantTextBlockViewModelForMailSignal.Items.First(x => x.Id == 0).Value = parameterFileViewModelForCurrentRange?.DisplayedValue?.ToString() ?? string.Empty;
                     }
                 }
                 #endregion
