@@ -49,7 +49,7 @@ namespace GalraVia.Models.Wpf.Updates
         public Version LatestVersion
         {
             get { return _latestVersion; }
-            set { _latestVersion = value; OnPropertyChanged(() => LatestVersion); }
+            set { _latestVersion = value; OnPropertyChanged(() => LatestVersion); OnPropertyChanged(() => UpdateIsAvailable); }
         }
 
         /// <summary>
@@ -68,8 +68,8 @@ namespace GalraVia.Models.Wpf.Updates
         }
 
         /// <summary>
-        /// Always the inverse of CurrentVersionIsLatestVersion, so it flips only when Versions or
-        /// CurrentVersion change and the UI re-reads it.
+        /// Always the inverse of CurrentVersionIsLatestVersion. Its change is announced with
+        /// LatestVersion, which the lookup sets after it has filled Versions.
         /// </summary>
         public bool UpdateIsAvailable
         {

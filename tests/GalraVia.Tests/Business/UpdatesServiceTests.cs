@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GalraVia.Business.Updates;
+using GalraVia.Business.Wpf.Interfaces;
+using GalraVia.Models.Wpf.Updates;
 using UpdateService;
 using Xunit;
 
@@ -50,6 +53,29 @@ namespace GalraVia.Tests.Business
             finally
             {
                 Directory.Delete(data, true);
+            }
+        }
+
+        [Fact]
+        public void TheUpdatesScreenIsToldOfTheNewVersionOnceTheLookupHasEnded()
+        {
+            using (var server = new UpdateServer())
+            {
+                server.Start();
+                using (var business = new BusinessKernel(server.BaseUrl, new GalraVia.Business.Wpf.BusinessModule()))
+                {
+                    var facade = business.Get<IUpdatesFacade>();
+                    var model = new UpdatesModel();
+                    facade.FillModel(model);
+                    var changed = new List<string>();
+                    model.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+
+                    facade.RefreshModel(model);
+
+                    Assert.False(model.IsSearching);
+                    Assert.True(model.UpdateIsAvailable);
+                    Assert.Contains(nameof(UpdatesModel.UpdateIsAvailable), changed);
+                }
             }
         }
 
