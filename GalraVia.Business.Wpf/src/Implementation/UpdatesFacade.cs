@@ -38,7 +38,7 @@ namespace GalraVia.Business.Wpf.Implementation
         }
 
         /// <summary>
-        /// IsSearching stays true if the lookup throws. In that case versions stays null and
+        /// The search ends whether or not the lookup throws. If it throws, versions stays null and
         /// IsNotAvailable is set instead.
         /// </summary>
         public void RefreshModel(UpdatesModel model)
@@ -47,13 +47,13 @@ namespace GalraVia.Business.Wpf.Implementation
             try
             {
                 versions = this._updateService.GetLatestVersion();
-                model.IsSearching = false;
             }
             catch (Exception ex)
             {
                 var logger = LogManager.GetCurrentClassLogger();
                 logger.Log(LogLevel.Debug, ex, "An error occured during getting the newest version for the Update-Info.");
             }
+            model.IsSearching = false;
 
             if (versions == null)
             {
