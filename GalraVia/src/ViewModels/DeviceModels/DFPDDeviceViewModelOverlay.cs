@@ -100,8 +100,8 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                     () => this.ExcecuteMeasurementPointFunc((MeasurementPointsEnum)(int)item.Id));
             }
             // Reflection finds every DeviceButtonViewModel property on the model and sets an arrow
-            // cursor on each button the diagram built. This works because the group buttons do nothing in the overlay. It
-            // expects the button type to have a settable Cursor property.
+            // cursor on each button the diagram built. This works because the group buttons do
+            // nothing in the overlay. It expects the button type to have a settable Cursor property.
             var modelProperties = this.Model.GetType().GetProperties();
             foreach (var prop in modelProperties)
             {
