@@ -108,8 +108,8 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 Model.DeviceButtonRamps.Text = StateMachine.GetParameterGroupName(ControlType.Ramps) ?? Model.DeviceButtonRamps.Text;
                 Model.DeviceButtonMinMax = GetDeviceButton(ControlType.MinMax, "/Resources/Images/DeviceModelImages/MinMax.svg");
                 Model.DeviceButtonMinMax.Text = StateMachine.GetParameterGroupName(ControlType.MinMax) ?? Model.DeviceButtonMinMax.Text;
-                Model.DeviceButtonDemandValueGenerator = GetDeviceButton(ControlType.MinMax, "/Resources/Images/DeviceModelImages/DemandValueGenerator.svg");
-                Model.DeviceButtonDemandValueGenerator.Text = StateMachine.GetParameterGroupName(ControlType.MinMax) ?? Model.DeviceButtonDemandValueGenerator.Text;
+                Model.DeviceButtonDemandValueGenerator = GetDeviceButton(ControlType.DemandValueGenerator, "/Resources/Images/DeviceModelImages/DemandValueGenerator.svg");
+                Model.DeviceButtonDemandValueGenerator.Text = StateMachine.GetParameterGroupName(ControlType.DemandValueGenerator) ?? Model.DeviceButtonDemandValueGenerator.Text;
                 Model.DeviceButtonDither = GetDeviceButton(ControlType.Dither, "/Resources/Images/DeviceModelImages/Dither.svg");
                 Model.DeviceButtonDither.Text = StateMachine.GetParameterGroupName(ControlType.Dither) ?? Model.DeviceButtonDither.Text;
                 Model.DeviceButtonLinearization = GetDeviceButton(ControlType.Linearization, "/Resources/Images/DeviceModelImages/Linearisierung.svg");
