@@ -244,10 +244,7 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
             // inverse of IsVisible.
             OverrideParameterGroup(ControlType.FieldbusSignalOutput1, !Model.DeviceButtonFirstOutput.IsVisible);
 
-            // The second status output reuses ControlType.FieldbusSignalInput2, the same key as
-            // the second control input button. The OverrideParameterGroup call below therefore
-            // acts on that shared group.
-            Model.DeviceButtonSecondOutput = GetDeviceButton(ControlType.FieldbusSignalInput2,
+            Model.DeviceButtonSecondOutput = GetDeviceButton(ControlType.FieldbusSignalOutput2,
                 "/Resources/Images/DeviceModelImages/STATUS_OUT.svg");
 
 
@@ -270,7 +267,7 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 Model.DeviceButtonSecondOutput.IsVisible = false;
             }
 
-            OverrideParameterGroup(ControlType.FieldbusSignalInput2, !Model.DeviceButtonSecondOutput.IsVisible);
+            OverrideParameterGroup(ControlType.FieldbusSignalOutput2, !Model.DeviceButtonSecondOutput.IsVisible);
 
             Model.ShowMeasurementPoints    = _showMeasurementPoints;
             // This list comes from the parameter file for the current mode and is independent of

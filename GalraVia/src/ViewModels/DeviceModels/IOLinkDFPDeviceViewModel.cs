@@ -291,9 +291,7 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
             // overridden whenever J21 is missing or holds a value other than "0" or "1".
             OverrideParameterGroup(ControlType.Status_Output1, !Model.DeviceButtonFirstOutput.IsVisible);
 
-            // This button uses ControlType.Control_IN2, the same type as
-            // DeviceButtonSecondControlInput, so both buttons refer to one parameter group.
-            Model.DeviceButtonSecondOutput = GetDeviceButton(ControlType.Control_IN2, @"/Resources/Images/DeviceModelImages/STATUS_OUT.svg");
+            Model.DeviceButtonSecondOutput = GetDeviceButton(ControlType.Status_Output2, @"/Resources/Images/DeviceModelImages/STATUS_OUT.svg");
 
             // Same rule as for J21: only J25 values "0" or "1" add the tile and show the button.
             if (statusOutput3 != null && (statusOutput3.DataValue.Equals("0") || statusOutput3.DataValue.Equals("1")))
@@ -309,11 +307,9 @@ namespace GalraVia.Wpf.ViewModels.DeviceModels
                 Model.DeviceButtonSecondOutput.IsVisible = false;
             }
 
-            // Passes true when the second status output is hidden, so the Control_IN2 group is
-            // overridden whenever J25 is missing or holds a value other than "0" or "1". This
-            // affects the Control_IN2 button created earlier for the second control input as well,
-            // since both share that ControlType.
-            OverrideParameterGroup(ControlType.Control_IN2, !Model.DeviceButtonSecondOutput.IsVisible);
+            // Passes true when the second status output is hidden, so the Status_Output2 group is
+            // overridden whenever J25 is missing or holds a value other than "0" or "1".
+            OverrideParameterGroup(ControlType.Status_Output2, !Model.DeviceButtonSecondOutput.IsVisible);
 
             Model.ShowMeasurementPoints = _showMeasurementPoints;
             Model.MeasurementPointList = StateMachine.ParameterFile.GetMeasurementPointsText(StateMachine.ProgramMode, "U2");
