@@ -90,10 +90,10 @@ namespace GalraVia.Wpf.ViewModels.StandardOverlays
             // After the update, the application switches to user mode and rereads all parameters
             // from the device.
             StateMachine.ProgramMode = ProgramMode.User;
-            CommunicationFacadeSwitcher.CommunicationFacade.ReadAllParametersAsync();
-            // The handler is attached after the async read has started, so a completion raised
-            // before this line would be missed and the busy indicator would keep running.
+            // The handler is attached before the read starts, so a read that completes at once
+            // still stops the busy indicator.
             CommunicationFacadeSwitcher.CommunicationFacade.DataLoadingCompleted += OnDataLoadingCompleted;
+            CommunicationFacadeSwitcher.CommunicationFacade.ReadAllParametersAsync();
         }
 
         private void OnDataLoadingCompleted(object sender, EventArgs args)
