@@ -268,12 +268,13 @@ namespace GalraVia.Wpf.ViewModels
         }
 
         /// <summary>
-        /// Unsubscribes the handlers added in RegisterEvents. IOLinkDeviceDisconnected is not
-        /// removed here. Close and the disconnect handler remove it.
+        /// Unsubscribes the handlers added in RegisterEvents and Initialize, so a replaced page no
+        /// longer answers a lost connection.
         /// </summary>
         protected override void Dispose(bool isDisposing)
         {
             base.Dispose(isDisposing);
+            StateMachine.IOLinkDeviceDisconnected -= IOLinkDeviceDisconnected;
             StateMachine.ProgramModeChanged -= new EventHandler<ProgrammModeChangedEventArgs>(OnProgramModeChanged);
             StateMachine.IOLinkDataOutputChanged -= new EventHandler<EventArgs>(IOLinkDataOutputChanged);
             StateMachine.IOLinkDataInputChanged -= new EventHandler<EventArgs>(IOLinkDataInputChanged);
@@ -1143,9 +1144,8 @@ namespace GalraVia.Wpf.ViewModels
                         }
                     }
 
-                    // Firmware.Version is dereferenced without null checks on both files in this
-                    // branch.
-                    if (StateMachine.ParameterFile.Firmware.Version != candidateParameterFile.Firmware.Version)
+                    // Either file may have no firmware; it then counts as a version of its own.
+                    if (StateMachine.ParameterFile.Firmware?.Version != candidateParameterFile.Firmware?.Version)
                     {
                         // A firmware mismatch needs confirmation, except for IO-Link files outside
                         // the Fachkraft and Communication modes, which load directly.
@@ -1156,7 +1156,7 @@ namespace GalraVia.Wpf.ViewModels
                                                                  LanriRen.QUALARO.Shared.Translation.Translation.Engine.TranslateString("Cancel"),
                                                                  string.Empty,
                                                                  LanriRen.QUALARO.Shared.Translation.Translation.Engine.TranslateString("FirmwareIsDifferentTitle"),
-                                                                 string.Format(LanriRen.QUALARO.Shared.Translation.Translation.Engine.TranslateString("FirmwareIsDifferentReject"), StateMachine.ParameterFile.Firmware.Version.ToString(), candidateParameterFile.Firmware.Version.ToString()),
+                                                                 string.Format(LanriRen.QUALARO.Shared.Translation.Translation.Engine.TranslateString("FirmwareIsDifferentReject"), StateMachine.ParameterFile.Firmware?.Version?.ToString(), candidateParameterFile.Firmware?.Version?.ToString()),
                                                                  true, false, new ConfirmationYesNoOverlayModel { ParameterFile = candidateParameterFile });
                             return;
                         }

@@ -756,7 +756,7 @@ namespace GalraVia.Wpf.ViewModels
                             String.Format(Translation.Engine.TranslateString("DeviceIdIsDifferentReject"), StateMachine.ParameterFile?.DeviceId.ToString(),  candidateParameterFile?.DeviceId.ToString()),
                             isGreenPrimaryButton: true, isRedPrimaryButton: false, parameters: new ConfirmationYesNoOverlayModel() { ParameterFile = candidateParameterFile});
                     }
-                    else if (StateMachine.ParameterFile.Firmware.Version != candidateParameterFile.Firmware.Version)
+                    else if (StateMachine.ParameterFile.Firmware?.Version != candidateParameterFile.Firmware?.Version)
                     {
                         // A firmware difference prompts for non-IO-Link files and in parameter or
                         // test mode. An IO-Link file in any other mode loads without a prompt.
@@ -768,7 +768,7 @@ namespace GalraVia.Wpf.ViewModels
                             }, null, null, Translation.Engine.TranslateString("LoadAnyways"),
                             Translation.Engine.TranslateString("Cancel"), string.Empty,
                             Translation.Engine.TranslateString("FirmwareIsDifferentTitle"),
-                            String.Format(Translation.Engine.TranslateString("FirmwareIsDifferentReject"), StateMachine.ParameterFile.Firmware.Version.ToString(), candidateParameterFile.Firmware.Version.ToString()),
+                            String.Format(Translation.Engine.TranslateString("FirmwareIsDifferentReject"), StateMachine.ParameterFile.Firmware?.Version?.ToString(), candidateParameterFile.Firmware?.Version?.ToString()),
                             isGreenPrimaryButton: true, isRedPrimaryButton: false, parameters: new ConfirmationYesNoOverlayModel() { ParameterFile = candidateParameterFile});
                         }
                         else
@@ -914,7 +914,7 @@ namespace GalraVia.Wpf.ViewModels
                         Translation.Engine.TranslateString("Cancel"), string.Empty,
                         Translation.Engine.TranslateString("FirmwareIsDifferentTitle"),
                         string.Format(Translation.Engine.TranslateString("FirmwareIsDifferent"),
-                            StateMachine.ParameterFile.Firmware.Version.ToString()), true,
+                            StateMachine.ParameterFile.Firmware?.Version?.ToString()), true,
                         false, new ConfirmationYesNoOverlayModel() { ParameterFile = candidateParameterFile });
                 }
                 else

@@ -320,7 +320,7 @@ namespace GalraVia.Wpf.ViewModels.DevicePages
 
 					// A firmware version mismatch does not block loading. The user is asked first,
 					// and LoadLinearizationData runs only if the user chooses to load anyway.
-					if (StateMachine.ParameterFile.Firmware.Version != parameterFile.Firmware.Version)
+					if (StateMachine.ParameterFile.Firmware?.Version != parameterFile.Firmware?.Version)
 					{
 						Request<ConfirmationYesNoOverlay>(
 									new System.Action<ParameterFile>(LoadLinearizationData),
@@ -330,7 +330,7 @@ namespace GalraVia.Wpf.ViewModels.DevicePages
 									LanriRen.QUALARO.Shared.Translation.Translation.Engine.TranslateString("Cancel"), //noButtonText
 									string.Empty, //closeButtonText
 									LanriRen.QUALARO.Shared.Translation.Translation.Engine.TranslateString("FirmwareIsDifferentTitle"), //title
-									string.Format(LanriRen.QUALARO.Shared.Translation.Translation.Engine.TranslateString("FirmwareIsDifferentReject"), StateMachine.ParameterFile.Firmware.Version.ToString(), parameterFile.Firmware.Version.ToString()),//message
+									string.Format(LanriRen.QUALARO.Shared.Translation.Translation.Engine.TranslateString("FirmwareIsDifferentReject"), StateMachine.ParameterFile.Firmware?.Version?.ToString(), parameterFile.Firmware?.Version?.ToString()),//message
 									true, // Default Button, optional
 									false, // Glowing Border, optional
 									new ConfirmationYesNoOverlayModel()
