@@ -175,16 +175,16 @@ namespace GalraVia.Business.Wpf.Implementation
 
                                 // Only the part before "-b" is parsed. For example, "1.2.3-b45"
                                 // becomes Version 1.2.3 for parameterFile.Firmware, while the full
-                                // string is still shown. System.Version throws on text it cannot
-                                // parse, and that is not caught here.
+                                // string is still shown. Text that holds no version leaves the
+                                // firmware as it is.
                                 if (deviceVersionParameter.Value.ToString().Contains("-b"))
                                 {
                                     string version = deviceVersionParameter.Value.ToString().Substring(0, deviceVersionParameter.Value.ToString().IndexOf("-b"));
-                                    parameterFile.Firmware =  new Firmware { Version = new Version(version) };
+                                    parameterFile.Firmware = ToFirmware(version) ?? parameterFile.Firmware;
                                 }
                                 else
                                 {
-                                    parameterFile.Firmware = new Firmware { Version = new Version(deviceVersionParameter.Value.ToString()) };
+                                    parameterFile.Firmware = ToFirmware(deviceVersionParameter.Value.ToString()) ?? parameterFile.Firmware;
                                 }
                             }
                             else
@@ -411,6 +411,17 @@ namespace GalraVia.Business.Wpf.Implementation
             SettingsSaveModel model = this._settingService.Load();
             model.IsLicenseAgreementAccept = isLicenseAgreementAccept;
             this._settingService.Save(model);
+        }
+
+        /// <summary>
+        /// A leading letter is dropped and a single number is read as its major version, so "V1.2"
+        /// gives 1.2 and "3" gives 3.0; null when the text holds no version.
+        /// </summary>
+        private static Firmware ToFirmware(string text)
+        {
+            Version version;
+            text = new string(text.Trim().SkipWhile(char.IsLetter).ToArray());
+            return Version.TryParse(text.Contains('.') ? text : text + ".0", out version) ? new Firmware { Version = version } : null;
         }
 
         public void OpenPtsServer()

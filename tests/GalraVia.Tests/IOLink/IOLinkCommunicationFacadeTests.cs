@@ -96,10 +96,10 @@ namespace GalraVia.Tests.IOLink
             Assert.Equal(100d, Convert.ToDouble(ValueOf("65")));
             // The start page names the device and its firmware by the ISDU objects 18 and 23.
             var start = _stateMachine.GetScreenModel<GalraVia.Models.Wpf.MainScreenModel>();
-            // The stand-in's revision is 1.2.0 until the firmware update test flashes it.
+            // The stand-in's revision is 1.2.0 until the firmware update test flashes V1.5.0.
             var revision = ValueOf("23").ToString();
             Assert.Equal(("IOL-DFP-01", revision), (start.ConnectedDeviceName, start.ConnectedDeviceFirmware));
-            Assert.Equal(new Version(revision), _stateMachine.ParameterFile.Firmware.Version);
+            Assert.Equal(new Version(revision.TrimStart('V')), _stateMachine.ParameterFile.Firmware.Version);
             // The start page's report (MainScreenViewModel) lists the device's parameters.
             var report = new FileInfo(Path.Combine(SessionFolder, "report.xlsx"));
             _stateMachine.CreateXlsxReport(_stateMachine.ParameterFile, new Language { Culture = new CultureInfo("en-US") }, report);
@@ -332,7 +332,7 @@ namespace GalraVia.Tests.IOLink
         {
             Connect();
             var overlay = _stateMachine.GetScreenModel<FirmwareupdateOverlayModel>();
-            string file = FirmwareFile("1.5.0");
+            string file = FirmwareFile("V1.5.0");
 
             // Without the firmware password the update stops at the password step, asks for it (the
             // overlay's PasswordRequester.ShowFirmwarePassword) and offers retry and cancel.
@@ -350,7 +350,13 @@ namespace GalraVia.Tests.IOLink
             Assert.True(SpinWait.SpinUntil(() => overlay.OkButtonVisible, 5000));
             Assert.Equal(100, overlay.CurrentPercentageNumber);
 
-            // The device reports 1.5.0 now: 1.4.0 is a downgrade.
+            // The overlay's OK reads the parameters again; the start page takes the revision with
+            // its letter as the file's firmware.
+            _facade.ReadAllParametersAsync().Wait();
+            _stateMachine.GetScreenModel<GalraVia.Models.Wpf.MainScreenModel>();
+            Assert.Equal(new Version(1, 5, 0), _stateMachine.ParameterFile.Firmware.Version);
+
+            // The device reports V1.5.0 now: 1.4.0 is a downgrade.
             Assert.Equal(FirmwareCompatibility.Compatible, _facade.StartFirmwareUpdate(FirmwareFile("1.6.0"), true));
             Assert.Equal(FirmwareCompatibility.FirmwareDowngrade, _facade.StartFirmwareUpdate(FirmwareFile("1.4.0"), true));
             Assert.Equal(FirmwareCompatibility.IncompatibleVersion, _facade.StartFirmwareUpdate(FirmwareFile("2.0.0"), true));
