@@ -648,11 +648,11 @@ namespace GalraVia.Business.Wpf.Implementation
             var value = valueA;
             do
             {
-                // The half-period in milliseconds is 1000 / frequency, truncated to int; 2 Hz
-                // toggles about every 500 ms. The first level is sent at once without waiting. A
+                // The half-period in milliseconds is 500 / frequency, truncated to int; 2 Hz
+                // toggles about every 250 ms. The first level is sent at once without waiting. A
                 // frequency of zero or below makes the cast of an infinite or negative value
                 // meaningless, so callers must pass a positive frequency.
-                if (isFirst || stopWatch.ElapsedMilliseconds > (int)(1000 / frequency))
+                if (isFirst || stopWatch.ElapsedMilliseconds > (int)(500 / frequency))
                 {
                     // Each write is awaited before the level flips, so a slow link stretches the
                     // period instead of queueing commands.

@@ -281,7 +281,11 @@ namespace GalraVia.Tests.Facades
 
                 Assert.True(SpinWait.SpinUntil(() => Facade.SendCommand("U4") == "300", 10000));
                 Assert.True(SpinWait.SpinUntil(() => Facade.SendCommand("U4") == "-100", 10000));
+                // 2 Hz: one period of both levels takes 500 ms.
+                var period = System.Diagnostics.Stopwatch.StartNew();
                 Assert.True(SpinWait.SpinUntil(() => Facade.SendCommand("U4") == "300", 10000));
+                Assert.True(SpinWait.SpinUntil(() => Facade.SendCommand("U4") == "-100", 10000));
+                Assert.InRange(period.ElapsedMilliseconds, 0, 750);
                 Assert.True(StateMachine.IsSignalGeneratorRunning);
 
                 press();
