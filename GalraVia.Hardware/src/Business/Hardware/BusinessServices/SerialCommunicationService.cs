@@ -200,7 +200,8 @@ namespace GalraVia.Business.Hardware.BusinessServices
         /// Runs one device operation at a time behind _operationSemaphore, with the life-cycle poll
         /// stopped. On a timeout or any other error, the connection is torn down and the search
         /// starts again from the current port. continueLifeCycle=false leaves polling stopped
-        /// afterwards, as used by the min/max and calibration modes.
+        /// afterwards, as used by the min/max and calibration modes; so does an operation that
+        /// leaves no device type set, such as a failed probe of the search.
         /// </summary>
         private async Task RunOperation(Func<Task> operation, bool continueLifeCycle = true)
         {
@@ -212,7 +213,7 @@ namespace GalraVia.Business.Hardware.BusinessServices
                 _lifeCycle.Stop();
                 await operation();
 
-                if (continueLifeCycle)
+                if (continueLifeCycle && _electronicType != null)
                 {
                     _lifeCycle.Start();
                 }
@@ -287,11 +288,16 @@ namespace GalraVia.Business.Hardware.BusinessServices
             });
         }
 
+        /// <summary>
+        /// Closes the ports at once, also under a running operation or send, which then ends on the
+        /// closed port; Disconnect is called from inside both, so it does not wait for them. It
+        /// releases only the semaphores it took, so no second operation starts beside a running one.
+        /// </summary>
         public void Disconnect()
         {
             _disconnectDevices = true;
-            _operationSemaphore.WaitAsync();
-            _writeSemaphore.WaitAsync();
+            var hasOperation = _operationSemaphore.Wait(0);
+            var hasWrite = _writeSemaphore.Wait(0);
 
             _lifeCycle.Stop();
             _inOscilloscopeMode = false;
@@ -316,8 +322,15 @@ namespace GalraVia.Business.Hardware.BusinessServices
             }
             finally
             {
-                _writeSemaphore.Release();
-                _operationSemaphore.Release();
+                if (hasWrite)
+                {
+                    _writeSemaphore.Release();
+                }
+
+                if (hasOperation)
+                {
+                    _operationSemaphore.Release();
+                }
             }
         }
 
