@@ -6,11 +6,14 @@ namespace LanriRen.QUALARO.Core.Services
 {
     public class ServiceContext : IServiceContext
     {
+        private string _userName;
+
         /// <summary>
-        /// Read from the current principal on every access, so the value follows the
-        /// thread rather than the instance; an empty string means no user is present.
+        /// The name given to the constructor; without one it is read from the current principal
+        /// on every access, so the value follows the thread rather than the instance; an empty
+        /// string means no user is present.
         /// </summary>
-        public string UserName { get => ClaimsPrincipal.Current != null ? ClaimsPrincipal.Current.Identity.Name : ""; private set { } }
+        public string UserName { get => _userName ?? (ClaimsPrincipal.Current != null ? ClaimsPrincipal.Current.Identity.Name : ""); private set { _userName = value; } }
         #region Instance-related
 
         // Note: The order of declaration is important here.
