@@ -561,7 +561,7 @@ namespace LanriRen.QUALARO.Components
                 // centring between two inferred links or by a horizontal link.
                 if (topConnected.Length.Type != LengthType.Inferred)
                 {
-                    y = topElementTranslated.Y + topElementSize.Height + CalculateActualLength(topConnected, Orientation.Vertical);
+                    y = topElementTranslated.Y + topElementSize.Height + CalculateActualLength(topConnected, Orientation.Vertical, element);
                 }
 
                 // The element is centred horizontally under the element above it. For example, a
@@ -578,7 +578,7 @@ namespace LanriRen.QUALARO.Components
                 if (bottomConnected.Length.Type != LengthType.Inferred)
                 {
                     double bottomY = bottomElementTranslated.Y
-                                        - CalculateActualLength(bottomConnected, Orientation.Vertical)
+                                        - CalculateActualLength(bottomConnected, Orientation.Vertical, element)
                                         - element.DesiredSize.Height;
                     if (topConnected != null)
                     {
@@ -615,7 +615,7 @@ namespace LanriRen.QUALARO.Components
                 // link has already centred x on its element.
                 if (leftConnected.Length.Type != LengthType.Inferred && topConnected == null && bottomConnected == null)
                 {
-                    x = leftElementTranslated.X + leftElementSize.Width + CalculateActualLength(leftConnected, Orientation.Horizontal);
+                    x = leftElementTranslated.X + leftElementSize.Width + CalculateActualLength(leftConnected, Orientation.Horizontal, element);
                 }
 
                 // When both vertical links have non-inferred lengths, y comes from them, and the
@@ -636,7 +636,7 @@ namespace LanriRen.QUALARO.Components
                 if (rightConnected.Length.Type != LengthType.Inferred)
                 {
                     double rightX = rightElementTranslated.X
-                                        - CalculateActualLength(rightConnected, Orientation.Horizontal)
+                                        - CalculateActualLength(rightConnected, Orientation.Horizontal, element)
                                         - element.DesiredSize.Width;
                     if (leftConnected != null)
                     {
@@ -862,7 +862,7 @@ namespace LanriRen.QUALARO.Components
             }
         }
 
-        private double CalculateActualLength(LayoutLink link, Orientation orientation)
+        private double CalculateActualLength(LayoutLink link, Orientation orientation, UIElement element = null)
         {
             switch (link.Length.Type)
             {
@@ -894,9 +894,9 @@ namespace LanriRen.QUALARO.Components
                         throw new ArgumentException("Element must not be null.");
                     }
 
-                    // A weighted length shares the free space along the element's chain in
-                    // proportion to its weight.
-                    return link.Length.Value * GetSpacePerWeightUnit(link.Element, orientation);
+                    // A weighted length shares the free space along the chain of the element that
+                    // holds the link in proportion to its weight.
+                    return link.Length.Value * GetSpacePerWeightUnit(element, orientation);
 
                 default:
                     throw new NotSupportedException();
